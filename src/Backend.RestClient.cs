@@ -1,0 +1,18 @@
+using UnityEngine;
+
+public class PendingRestRequest {
+	public RestClient.RestRequest request;
+	public Coroutine coroutine;
+}
+
+/// <summary>
+/// Wraps message ids to acknowledge; ids are stored without copying.
+/// </summary>
+public class AckRequest {
+
+	public string[] ackIds;
+
+	public AckRequest(params string[] ids) {
+		ackIds = ids;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// The parameterless constructor lets Fish.CreateInstance build it via Activator.
+/// </summary>
+public class Carp : Fish, FishCommon, CollectibleCommon, CollectibleItem {
+
+    public Carp() {}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// An essential field crop that pets can also eat.
+/// </summary>
+public class Corn : FieldProduct, Food, EssentialProduct
+{
+    public bool IsDrink()
+    {
+        return false;
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// List of different currencies that exist in the store.
+/// </summary>
+public enum Currency
+{
+    Coins,
+    Gems,
+    Clovers
+}

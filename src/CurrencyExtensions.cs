@@ -1,0 +1,14 @@
+public static class CurrencyExtensions {
+	/// <summary>
+	/// Convert product type to a sprite filename.
+	/// </summary>
+	public static string ToSpritePath(this Currency me) {
+		switch(me) {
+			case Currency.Coins:	return "sprites/products/coins";
+			case Currency.Gems:		return "sprites/products/gems";
+		}
+
+		// Unknown currencies return this text instead of a path.
+		return "Undefined Currency";
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Some foods are your drink.
+/// </summary>
+public interface Food
+{
+    bool IsDrink();
+}

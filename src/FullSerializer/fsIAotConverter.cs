@@ -1,0 +1,12 @@
+using System;
+
+namespace FullSerializer
+{
+    public interface fsIAotConverter
+    {
+        Type ModelType { get; }
+
+        fsAotVersionInfo VersionInfo { get; }
+
+    }
+}

@@ -1,0 +1,5 @@
+internal interface IBoard
+{
+    void SetText(string str);
+    string GetText();
+}

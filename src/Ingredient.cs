@@ -1,0 +1,36 @@
+using System;
+using UnityEngine.UI;
+
+public class Ingredient : ProductCount
+{
+	public Ingredient(Type t, int count)
+		: base(t, count)
+	{
+	}
+
+	public Ingredient(Product p, int count)
+		: base(p, count)
+	{
+	}
+
+	public Ingredient(ProductCount pc)
+		: base(pc.type, pc.count)
+	{
+	}
+
+	/// <summary>
+	/// Shows the count and marks it red or checked when the player cannot spend it.
+	/// </summary>
+	public static void FormatQuantity(ProductCount ingredient, Text text)
+	{
+		text.text = ingredient.FormatCount();
+		if (text is CheckableText)
+		{
+			(text as CheckableText).isChecked = !ingredient.CanSpend();
+		}
+		else
+		{
+			text.color = ((!ingredient.CanSpend()) ? Colors.NEGATIVE : Colors.TEXT_DEFAULT_LIGHT);
+		}
+	}
+}

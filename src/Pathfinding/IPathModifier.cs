@@ -1,0 +1,11 @@
+namespace Pathfinding
+{
+    public interface IPathModifier
+    {
+        int Order { get; }
+
+        void Apply(Path p);
+
+        void PreProcess(Path p);
+    }
+}

@@ -1,0 +1,30 @@
+using System;
+using System.Collections.Generic;
+
+/// <summary>
+/// Pigs eat pig feed and give bacon.
+/// </summary>
+public class Pigpen : AnimalBuilding {
+	public Pigpen() {
+	}
+
+	public override Type GetAnimalType() {
+		return typeof(Pig);
+	}
+
+	public override Type GetProductType() {
+		return typeof(Bacon);
+	}
+
+	public override Type GetFeedType() {
+		return typeof(PigFeed);
+	}
+
+	public override List<BuildingCollectible> GetCollectibleCards() {
+		List<BuildingCollectible> list = new List<BuildingCollectible>();
+		list.Add(new PigpenLevel1Card());
+		list.Add(new PigpenLevel2Card());
+		list.Add(new PigpenLevel3Card());
+		return list;
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// An essential field crop grown in a Field.
+/// </summary>
+public class Potato : FieldProduct, EssentialProduct
+{
+
+}

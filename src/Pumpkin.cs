@@ -1,0 +1,7 @@
+/// <summary>
+/// An essential field crop grown in a Field.
+/// </summary>
+public class Pumpkin : FieldProduct, EssentialProduct
+{
+
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public interface WaterImpactListener
+{
+    void OnImpactSound(Sound<WaterImpactListener> sound);
+}
