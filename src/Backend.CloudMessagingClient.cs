@@ -96,7 +96,7 @@ public class CloudMessagingClient {
 	public void Shutdown() {
 		if (_initialized) {
 			// Iterates a copy because Unsubscribe removes entries from the same set.
-			foreach (var publisherId in Utils.ToList(_subscribedPublishers)) {
+			foreach (var publisherId in Utils.ToList<string>(_subscribedPublishers)) {
 				Unsubscribe(null, publisherId);
 			}
 			if (!Utils.NO_GOOGLE_API) {

@@ -1,10 +1,5 @@
 using UnityEngine;
 
-public class PendingRestRequest {
-	public RestClient.RestRequest request;
-	public Coroutine coroutine;
-}
-
 /// <summary>
 /// Wraps message ids to acknowledge; ids are stored without copying.
 /// </summary>

@@ -142,7 +142,7 @@ public class BackendCredentialProvider : ICredentialsProvider
 	{
 		BackendCredentialProvider _provider;
 
-		public CredentialsRequest(BackendCredentialProvider provider) : base(BackendCredentialProvider.ACCESS_TOKEN_URL)
+		public CredentialsRequest(BackendCredentialProvider provider) : base(BackendCredentialProvider.ACCESS_TOKEN_URL, null)
 		{
 			_provider = provider;
 		}

@@ -31,6 +31,8 @@ public abstract class Building : MapObject
 
 	public abstract Type GetPanelType();
 
+	public static ICollection<Building> all { get { return GameController.buildings; } }
+
 	public new static string TypeToName(Type type)
 	{
 		string locKey = string.Format("Building.{0}", type.Name);

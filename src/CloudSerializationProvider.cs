@@ -248,15 +248,14 @@ public class CloudSerializationProvider : MonoBehaviour
 
 	public void ReadStateIfNewer(SaveData data, SavedStateMetadata localStateMetadata)
 	{
-		// Reads the cloud copy only when ShouldUserDecide finds no difference and the cloud is not
-		// empty. Any difference leaves the local files untouched.
+		// Reads the cloud copy only when it is not empty and was played after the local one.
 		if (_syncState != SyncState.Synced)
 		{
 			return;
 		}
 		SavedStateMetadata cloudMetadata = cloudStateMetadata;
 
-		if (!ShouldUserDecide(localStateMetadata, cloudMetadata) && !cloudMetadata.isEmpty)
+		if (localStateMetadata.lastPlay < cloudMetadata.lastPlay && !cloudMetadata.isEmpty)
 		{
 			ReadState(data);
 		}
@@ -457,7 +456,7 @@ public class CloudSerializationProvider : MonoBehaviour
 
 	private bool CanOverwriteState(SavedStateMetadata localMetadata, SavedStateMetadata cloudMetadata)
 	{
-		return localMetadata.farmLevel > cloudMetadata.farmLevel || (localMetadata.farmLevel == cloudMetadata.farmLevel && localMetadata.experience >= cloudStateMetadata.experience);
+		return localMetadata.farmLevel > cloudMetadata.farmLevel || (localMetadata.farmLevel == cloudMetadata.farmLevel && localMetadata.experience >= cloudMetadata.experience);
 	}
 
 	void OnInitialized(bool initialized)

@@ -202,12 +202,12 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 	{
 		// The hash of the key string is what gets stored in the controllers file, so renaming a
 		// controller class (or its key) orphans its saved state.
-		_controllerRegistry[key.GetHashCode()] = obj;
+		_controllerRegistry[Animator.StringToHash(key)] = obj;
 		if (isTransient)
 		{
 			// Transient controllers also stay in the main registry, so their state is written to
 			// both the controllers file and the transient file.
-			_transientRegistry[key.GetHashCode()] = obj;
+			_transientRegistry[Animator.StringToHash(key)] = obj;
 		}
 	}
 
@@ -538,7 +538,7 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 
 	protected override void OnBackendInitialized()
 	{
-		BackendManager.instance.RegisterCallbacks(this, notifyImmediately: true);
+		BackendManager.instance.RegisterCallbacks(this, callNow: true);
 	}
 
 	private void OnBackendRequestFinished(GameEvent ev)
@@ -769,7 +769,7 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 		SavedStateMetadata meta = SavedStateMetadata.fromCurrentState();
 		// This only fills _saveData.metaData in memory; the file is written in OnSaveFinished
 		// together with the other files.
-		WriteMetadata(_saveData.tmpMetaDataName, meta, 
+		WriteMetadata(_saveData.tmpMetaDataPath, meta, 
 			Utils.GetCurrentStateVersion(), GameController.GetVersionNumber());
 
 		// Cloud and backend saves run only after the local files are in place. A local write
@@ -1181,7 +1181,7 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 
 	private static byte[] GetObfuscatorKey()
 	{
-		return Encoding.UTF8.GetBytes("OBFUSCATOR_KEY_PLACEHOLDER");
+		return Encoding.UTF8.GetBytes("OBFUSCATOR_KEY_PLACEHOLDER__");
 	}
 
 	public StateReader backwardCompatibleReader {

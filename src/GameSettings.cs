@@ -19,7 +19,7 @@ public class GameSettings : LazyMonoBehaviour, SerializableObject {
 	protected override void Awake () {
 		base.Awake ();
 
-		GameSerializer.RegisterController (this, priority: false);
+		GameSerializer.RegisterController (this, isTransient: false);
 		SetLanguageCode (LanguageManager.Instance.CurrentlyLoadedCulture.languageCode);
 	}
 

@@ -112,13 +112,13 @@ public static class IAPDefinitions {
 	public static OfferType GetOfferType(string id) {
 		// Order matters: the first matching substring wins, and anything unmatched counts as a
 		// gems pack.
-		if(id.Contains("tools_pack_")) {
+		if(id.Contains("tools_pack")) {
 			return OfferType.ToolsPack;
-		} else if(id.Contains("coins_pack_")) {
+		} else if(id.Contains("coins_pack")) {
 			return OfferType.CoinsPack;
-		} else if(id.Contains("cards_pack_")) {
+		} else if(id.Contains("cards_pack")) {
 			return OfferType.CardsPack;
-		} else if(id.Contains("fishing_pack_")) {
+		} else if(id.Contains("fishing_pack")) {
 			return OfferType.FishingPack;
 		} else if(id.Contains("christmas")) {
 			return OfferType.ChristmasPack;

@@ -115,13 +115,11 @@ public class IAPDiscount : TimedEvent, SerializableObject {
 	{
 		if(item.IsPromo())
 		{
-			// Drops the promo suffix plus two more characters before the localization key is
-			// built.
-			return Utils.GetLocalized(string.Format("IAP.{0}.Desc", item.id.Substring(0, _item.id.Length - 2 - IAPDefinitions.promo.Length)));	// Remove promo tag
+			return Utils.GetLocalized(string.Format("IAP.{0}.Desc", item.id.Substring(0, _item.id.Length - IAPDefinitions.promo.Length)));	// Remove promo tag
 		}
 		else
 		{
-			return Utils.GetLocalized(string.Format("IAP.{0}.Desc", item.id.Substring(0, _item.id.Length - 2)));	// Remove last two characters ("v2"-like tags)
+			return Utils.GetLocalized(string.Format("IAP.{0}.Desc", item.id));
 		}
 	}
 

@@ -67,7 +67,7 @@ public class IAPManager : IStoreListener, ILoginListener, StoreClient {
 			if (IsControllerInitialized()) {
 				// ... look up the Product reference with the general product identifier and the Purchasing 
 				// system's products collection.
-				Product product = _storeController.products.WithID (id);
+				var product = _storeController.products.WithID (id);
 
 				// If the look up found a product for this device's store and that product is ready to be sold ... 
 				if (product != null && product.availableToPurchase) {
@@ -139,7 +139,7 @@ public class IAPManager : IStoreListener, ILoginListener, StoreClient {
 	/// <summary>
 	/// Throws if called before initialization, because the controller is still null.
 	/// </summary>
-	public Product GetProduct(string id){
+	public UnityEngine.Purchasing.Product GetProduct(string id){
 		return _storeController.products.WithID (id);
 	}
 
@@ -175,7 +175,7 @@ public class IAPManager : IStoreListener, ILoginListener, StoreClient {
 
 	}
 
-	public void OnPurchaseFailed (Product product, PurchaseFailureReason failureReason) {
+	public void OnPurchaseFailed (UnityEngine.Purchasing.Product product, PurchaseFailureReason failureReason) {
 		// This case will occur if the customer has tried to buy the preview item
 		Debug.Log (string.Format("OnPurchaseFailed: FAIL. Product: '{0}', PurchaseFailureReason: {1}", 
 			product.definition.storeSpecificId, failureReason));
@@ -185,7 +185,7 @@ public class IAPManager : IStoreListener, ILoginListener, StoreClient {
 	/// <summary>
 	/// Only needed for purchases left pending; ProcessPurchase itself never returns Pending.
 	/// </summary>
-	public void CompletePurchase(Product product){
+	public void CompletePurchase(UnityEngine.Purchasing.Product product){
 		_storeController.ConfirmPendingPurchase (product);
 	}
 

@@ -17,6 +17,7 @@ public class IAPSaleView : View {
 	}
 
 	protected override void ApplyObject(object obj) {
+		_sale = obj as IAPSale;
 		// Marked as seen at once, so the HUD sale button below is hidden.
 		_sale.shown = true;
 

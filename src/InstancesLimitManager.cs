@@ -32,7 +32,7 @@ public class InstancesLimitManager : SerializableObject {
     public static void Init () {
         if (instance == null) {
 			instance = new InstancesLimitManager ();
-			GameSerializer.RegisterController (instance ,priority: false);
+			GameSerializer.RegisterController (instance ,isTransient: false);
 		}
     }
 

@@ -122,7 +122,7 @@ public class MyGameAnalytics : LazyMonoBehaviour
 			string iapId = purchaseInformation.item.iapId;
 			string id = purchaseInformation.item.id;
 			// Every offer type other than GEMS is reported as "SpecialOffer".
-			string itemType = (purchaseInformation.item.offerType != StoreInventory.OfferType.GEMS) ? "SpecialOffer" : "Gems";
+			string itemType = (purchaseInformation.item.offerType != OfferType.GemsPack) ? "SpecialOffer" : "Gems";
 			// The price is converted to hundredths and truncated, e.g. 4.99f becomes 498 or 499
 			// depending on float rounding, because the cast drops the fraction.
 			int amount = (int)(purchaseInformation.price * 100f);

@@ -1,6 +1,6 @@
 using System;
 using System.Linq;
-using Notifications;
+using static Notifications;
 using SmartLocalization;
 using VoxelBusters.NativePlugins;
 

@@ -602,7 +602,7 @@ public class PlayerManager : Handler, BackendObserver {
     }
 
     bool NeedsUpdate(Player player) {
-        return isGameLoaded && player.level < GameController.farmLevel;
+        return LazyMonoBehaviour.isGameLoaded && player.level < GameController.farmLevel;
     }
 
     void OnPlayerRegistered (Player p)

@@ -245,7 +245,7 @@ public abstract class Product
 			Recipe r = RecipesManager.GetRecipe(p.GetType());
 			// Field time bonuses shorten the growing time shown to the player.
 			int reduction = (int)GameController.bonuses.GetBonusTypeCount<Time>(typeof(Field), r);
-			TimeSpan t = Utils.TimeSpanFromSeconds(r.productionTime - (float)reduction);
+			TimeSpan t = Utils.TimeSpanFromSeconds(r.productionTime - reduction);
 			return Utils.GetLocalized("EssentialProduct.Description", Utils.FormatCompact(t));
 		}
 		

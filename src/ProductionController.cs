@@ -402,7 +402,7 @@ public abstract class ProductionController : Handler, SerializableObject
 
 	private void OnApplicationPause(bool pause)
 	{
-		if (initPhase == InitializationPhase.READY)
+		if (LazyMonoBehaviour.initPhase == InitializationPhase.READY)
 		{
 			// On resume the absence is caught up next frame; on pause the routine stops so no time
 			// is counted twice.

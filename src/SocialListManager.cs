@@ -24,10 +24,10 @@ public class SocialListManager : LazyMonoBehaviour, SerializableObject, BackendO
 
         public RelationshipsContainer(List<PlayerRelationship> data)
         {
-            _data[PlayerRelationship.FOLLOWING] = new Dictionary<string, PlayerRelationship>();
-            _data[PlayerRelationship.FRIEND] = new Dictionary<string, PlayerRelationship>();
-            _data[PlayerRelationship.FACEBOOK_FRIEND] = new Dictionary<string, PlayerRelationship>();
-            _data[PlayerRelationship.BOT] = new Dictionary<string, PlayerRelationship>();
+            _data[PlayerRelationship.TYPE_FOLLOWER] = new Dictionary<string, PlayerRelationship>();
+            _data[PlayerRelationship.TYPE_FRIEND] = new Dictionary<string, PlayerRelationship>();
+            _data[PlayerRelationship.TYPE_FACEBOOK_FRIEND] = new Dictionary<string, PlayerRelationship>();
+            _data[PlayerRelationship.TYPE_FAKE_FRIEND] = new Dictionary<string, PlayerRelationship>();
 
             data.ForEach(pr =>
             {
@@ -41,25 +41,25 @@ public class SocialListManager : LazyMonoBehaviour, SerializableObject, BackendO
 
         public Dictionary<string, PlayerRelationship> following
         {
-            get { return _data[PlayerRelationship.FOLLOWING]; }
+            get { return _data[PlayerRelationship.TYPE_FOLLOWER]; }
         }
 
         public Dictionary<string, PlayerRelationship> friends
         {
-            get { return _data[PlayerRelationship.FRIEND]; }
+            get { return _data[PlayerRelationship.TYPE_FRIEND]; }
         }
 
         public IEnumerable<PlayerRelationship> friendsCombined
         {
             // Bot entries are appended last, after in-game and Facebook friends.
-            get { return friendsAndFacebook.Concat(_data[PlayerRelationship.BOT].Values); }
+            get { return friendsAndFacebook.Concat(_data[PlayerRelationship.TYPE_FAKE_FRIEND].Values); }
         }
 
         public IEnumerable<PlayerRelationship> friendsAndFacebook
         {
             // A player can appear here twice, once as a friend and once as a Facebook friend;
             // callers deduplicate by related player id.
-            get { return friends.Values.Concat(_data[PlayerRelationship.FACEBOOK_FRIEND].Values); }
+            get { return friends.Values.Concat(_data[PlayerRelationship.TYPE_FACEBOOK_FRIEND].Values); }
         }
 
         /// <summary>
@@ -239,7 +239,7 @@ public class SocialListManager : LazyMonoBehaviour, SerializableObject, BackendO
     {
         PlayerRelationship rel = new PlayerRelationship();
         rel.relatedPlayer = friend;
-        rel.type = PlayerRelationship.FACEBOOK_FRIEND;
+        rel.type = PlayerRelationship.TYPE_FACEBOOK_FRIEND;
         return rel;
     }
 
@@ -253,7 +253,7 @@ public class SocialListManager : LazyMonoBehaviour, SerializableObject, BackendO
         {
             relatedPlayer = PlayerManager.fakeFriend,
             id = 0,
-            type = PlayerRelationship.BOT,
+            type = PlayerRelationship.TYPE_FAKE_FRIEND,
         });
 
         // The new-item set is rebuilt from scratch on each load, dropping entries whose
@@ -383,7 +383,7 @@ public class SocialListManager : LazyMonoBehaviour, SerializableObject, BackendO
     public bool IsFollowing(Player player)
     {
         RelationshipsContainer data = _dataLoader.GetRecentData();
-        return data != null && data.ContainsKey(player.id, PlayerRelationship.FOLLOWING);
+        return data != null && data.ContainsKey(player.id, PlayerRelationship.TYPE_FOLLOWER);
     }
 
     /// <summary>
@@ -394,7 +394,7 @@ public class SocialListManager : LazyMonoBehaviour, SerializableObject, BackendO
         RelationshipsContainer data = _dataLoader.GetRecentData();
         // False while no data is cached; the limit comes from the game parameter loaded in
         // InitRemoteProperties.
-        return(data != null && data.following.Count < _maxFollowing && !data.ContainsKey(player.id, PlayerRelationship.FOLLOWING));
+        return(data != null && data.following.Count < _maxFollowing && !data.ContainsKey(player.id, PlayerRelationship.TYPE_FOLLOWER));
     }
 
     public void SendFriendRequest(Player player, Action<bool> successCallback)
@@ -416,14 +416,14 @@ public class SocialListManager : LazyMonoBehaviour, SerializableObject, BackendO
     public bool IsFriend(Player player)
     {
         RelationshipsContainer data = _dataLoader.GetRecentData();
-        return (data != null && data.ContainsKey(player.id, PlayerRelationship.FRIEND));
+        return (data != null && data.ContainsKey(player.id, PlayerRelationship.TYPE_FRIEND));
     }
 
     public bool CanSendFriendRequest(Player player)
     {
         RelationshipsContainer data = _dataLoader.GetRecentData();
         // Counts all friend entries including pending ones against the limit.
-        return(data != null && friendsCount < _maxFriends && !data.ContainsKey(player.id, PlayerRelationship.FRIEND));
+        return(data != null && friendsCount < _maxFriends && !data.ContainsKey(player.id, PlayerRelationship.TYPE_FRIEND));
     }
 
     public void AcceptFriendRequest(PlayerRelationship request)

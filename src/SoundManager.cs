@@ -78,14 +78,14 @@ public class SoundManager : LazyMonoBehaviour
 			_layers[i] = AddLayer();
 		}
 		DontDestroyOnLoad(gameObject);
-		Events.Register(HandleEvent, GameEvent.Type.FARM_LEVEL);
+		Events.Register(HandleEvent, GameEvent.Type.ANIMAL_FEED);
 		base.Awake();
 	}
 
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
-		Events.Unregister(HandleEvent, GameEvent.Type.FARM_LEVEL);
+		Events.Unregister(HandleEvent, GameEvent.Type.ANIMAL_FEED);
 	}
 
 	private AudioSource AddLayer()
@@ -144,7 +144,7 @@ public class SoundManager : LazyMonoBehaviour
 		});
 	}
 
-	public void PlayMusic(bool fromIntro)
+	public void PlayMusic(bool fromIntro = false)
 	{
 		if(!fromIntro){
 			Play("enterGameMusic", Layer.BACKGROUND, false);

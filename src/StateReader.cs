@@ -59,7 +59,7 @@ public class StateReader: IDisposable
 		}
 	}
 
-	public T ReadAfterVersion<T> (int versionNumber, T defaultValue)
+	public T ReadAfterVersion<T> (int versionNumber, T defaultValue = default(T))
 	{
 		if (_stateVersion >= versionNumber) {
 			return reader.Read<T> ();

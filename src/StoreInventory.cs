@@ -355,7 +355,7 @@ public partial class StoreInventory : LazyMonoBehaviour, SerializableObject, IAP
             return _profiler.SelectSpecialOffer(farmLevel);
         } else {
             return _allProducts.Values
-                               .Where(item => item.offerType != VirtualItem.OfferType.NONE && item.minLevel <= farmLevel)
+                               .Where(item => item.offerType != OfferType.GemsPack && item.minLevel <= farmLevel)
                                .MaxT(item => item.minLevel);
         }
     }

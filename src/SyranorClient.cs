@@ -62,7 +62,7 @@ public class SyranorClient {
 	private void CallAuthEndpoint(string method, Dictionary<string, string> args, Action<AuthResult> callback) {
 		args ["game"] = Uri.EscapeDataString("BlockyFarm");
 		string url = new URLBuilder(_endpointUrl).Build(method, args);
-		_client.Execute<AuthResult>(new SyranorRequest(url, "POST", isEndpoint: true), (AuthResult result) => {
+		_client.Execute<AuthResult>(new SyranorRequest(url, "POST", useAuthorization: true), (AuthResult result) => {
 			Debug.LogFormat("Current user is {0}", result.data != null ? result.data.userid : "null");
 			// Login and register both count as logged in whenever data is present, whatever the
 			// success value.

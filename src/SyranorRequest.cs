@@ -1,6 +1,6 @@
 using System;
 using System.Security.Cryptography;
-using RestClient;
+using static RestClient;
 
 
 public class SyranorRequest : SimpleRequest {

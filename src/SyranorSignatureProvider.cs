@@ -3,7 +3,7 @@ using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
 using LitJson;
-using RestClient;
+using static RestClient;
 using UnityEngine.Assertions;
 
 public class SyranorSignatureProvider : ICredentialsProvider
@@ -45,7 +45,7 @@ public class SyranorSignatureProvider : ICredentialsProvider
 		return true;
 	}
 
-	public PendingRestRequest RefreshAccessToken (RestClient.RestClient client)
+	public PendingRestRequest RefreshAccessToken (RestClient client)
 	{
 		return null;
 	}

@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine.SceneManagement;
-using UI;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.Events;

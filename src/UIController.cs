@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using DG.Tweening;
-using Game.Common;
 using Pathfinding;
 using SmartLocalization;
 using UnityEngine;
@@ -195,7 +194,6 @@ public class UIController : LazyMonoBehaviour, BackendObserver {
 		Utils.SetListener(_hud.settingsButton.onClick, ShowSettingsPanel);
 		Utils.SetListener(_hud.socialButton.onClick, ShowSocialPanel);
 		Utils.SetListener(_hud.farmersDiaryButton.onClick, ShowFarmersDiaryPanel);
-		Utils.SetListener(_hud.shopButton.onClick, ShowShopPanel);
 		Utils.SetListener(_hud.offlineButton.onClick, ShowOfflineAlert);
 		Utils.SetListener(_hud.saveFailButton.onClick, ShowDeviceStorageFullAlert);
 		_hud.coinsIndicator.SetClickListener(() => {
@@ -1019,7 +1017,7 @@ public class UIController : LazyMonoBehaviour, BackendObserver {
 		});
 	}
 
-	public void ShowTractorHintPanel(Panel parent, bool animate) {
+	public void ShowTractorHintPanel(Panel parent = null, bool animate = true) {
 		ObjectPool.GetObjectAsync<GameObject>(Prefabs.UI_HINTS_TRACTOR_INFO_VIEW, (o) => {
 			HintsView view = o.GetComponent<HintsView>();
 			CreatePanel<HintsPanel>(Prefabs.UI_HINTS_PANEL, d => {

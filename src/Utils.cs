@@ -301,7 +301,7 @@ public static class Utils {
     #region Helpers
 
     public static bool Equal(float l, float r, float precision) {
-        return Math.Abs(l - r) > precision;
+        return Math.Abs(l - r) <= precision;
     }
 
     public static bool Contains<T>(T[,] arr, T o) {
@@ -1249,6 +1249,12 @@ public static class Utils {
         }
     }
 
+    public static void DeleteFiles(params string[] paths) {
+        foreach (string path in paths) {
+            DeleteFile(path);
+        }
+    }
+
     //will overwrite if overwrite=true (overwrite is by default)
     public static void MoveFile(string sourcePath, string dstPath, bool overwrite = true) {
         if (sourcePath == null || dstPath == null) {
@@ -1371,7 +1377,7 @@ public static class Utils {
         return Mathf.RoundToInt(value * Mathf.Pow(10, precision));
     }
 
-    public static float IntToFloat(int value, int precision) {
+    public static float IntToFloat(this int value, int precision) {
         return value / Mathf.Pow(10, precision);
     }
 

@@ -46,7 +46,7 @@ public class VirtualItem
 		return item;
 	}
 
-	public void ApplyProduct(Product product)
+	public void ApplyProduct(UnityEngine.Purchasing.Product product)
 	{
 		if (Application.isEditor)
 		{

@@ -253,17 +253,19 @@ public class WaypointMovementController : MovementController {
 	}
 
 	public bool FindCycle() {
-		return FindCycle(this);
+		return FindCycle(this, new HashSet<WaypointMovementController>());
 	}
 
 	/// <summary>
-	/// Recursive depth-first search with no visited set.
+	/// Recursive depth-first search; each controller is searched once.
 	/// </summary>
-	private bool FindCycle(WaypointMovementController start) {
+	private bool FindCycle(WaypointMovementController start, HashSet<WaypointMovementController> visited) {
 		if (_collidedObjects.Contains(start))
 			return true;
+		if (!visited.Add(this))
+			return false;
 		foreach (WaypointMovementController obj in _collidedObjects) {
-			if (obj.FindCycle(start))
+			if (obj.FindCycle(start, visited))
 				return true;
 		}
 		return false;

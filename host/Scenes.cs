@@ -1,0 +1,118 @@
+// The start: the game's scenes as the least object graph its scripts look up by name on their way through start-up, with the real components on it (no art, no layout).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static class Scenes
+{
+    public const string LOAD_SCENE = "LoadScene";
+    public const string NEW_SCENE = "NewScene";
+
+    /// <summary>Registers the scenes in build order: LoadScene 0, NewScene 1, the demo farm 2, the intro farm 3.</summary>
+    public static void Register()
+    {
+        Headless.RegisterScene(LOAD_SCENE, BuildLoadScene);
+        Headless.RegisterScene(NEW_SCENE, BuildNewScene);
+        Headless.RegisterScene("DemoScene", () => { });
+        Headless.RegisterScene("IntroScene", () => { });
+    }
+
+    /// <summary>Creates the object at a "/"-separated path (with its missing parents) and adds the components.</summary>
+    public static GameObject Make(string path, params Type[] components)
+    {
+        Transform parent = null;
+        GameObject go = null;
+        foreach (string name in path.Split('/'))
+        {
+            Transform found = parent == null ? GameObject.Find("/" + name)?.transform : parent.Find(name);
+            go = found != null ? found.gameObject : new GameObject(name);
+            if (found == null && parent != null)
+            {
+                // Objects under a UI object are UI objects too.
+                if (parent is RectTransform)
+                {
+                    go.AddComponent<RectTransform>();
+                }
+                go.transform.SetParent(parent, false);
+            }
+            parent = go.transform;
+        }
+        foreach (Type type in components)
+        {
+            if (go.GetComponent(type) == null)
+            {
+                go.AddComponent(type);
+            }
+        }
+        return go;
+    }
+
+    private static void BuildLoadScene()
+    {
+        Make("LoaderCanvas", typeof(RectTransform), typeof(Canvas));
+        Make("LoaderCanvas/Loader", typeof(RectTransform));
+        Make("LoaderCanvas/Loader/Footer/Bottom/HintsText", typeof(RectTransform), typeof(Text), typeof(Animator));
+        Make("LoaderCanvas/Loader/Footer/Bottom/ProgressBar", typeof(RectTransform), typeof(ProgressBar));
+        Make("LoaderCanvas/Loader/Image", typeof(RectTransform));
+        Make("LoaderCanvas/Loader/Logo/Default", typeof(RectTransform));
+        Make("LoaderCanvas/Loader", typeof(RectTransform), typeof(Loader));
+    }
+
+    private static void BuildNewScene()
+    {
+        // The game controller wakes first: the others read its parameters in their Awake.
+        Make("GameController", typeof(GameController), typeof(DutyController), typeof(TimeLimitedOffersManager), typeof(DailyRewards),
+            typeof(StoreInventory), typeof(PooController), typeof(Notifications), typeof(GameSettings),
+            typeof(SocialListManager), typeof(TrafficController), typeof(WeatherController), typeof(Quests));
+        Make("Directional Light", typeof(Light));
+        GameObject camera = Make("Main Camera", typeof(Camera), typeof(CameraController));
+        camera.tag = "MainCamera";
+        Make("InputModule", typeof(InputModule));
+        Make("DynamicResources", typeof(DynamicResources));
+        Make("WildLife", typeof(WildLifeController));
+        Make("PlayArea", typeof(Map));
+
+        Make("Buildings/Home", typeof(Home));
+        Make("Buildings/OrdersBoard", typeof(OrdersBoard));
+        Make("Buildings/Train Station", typeof(TrainStation));
+        Make("Buildings/Silo", typeof(Silo));
+        Make("Buildings/Barn", typeof(Barn));
+        Make("Buildings/FishingStorage", typeof(FishingStorage));
+        Make("Buildings/Market/MyShop", typeof(MyRoadsideShop));
+        Make("Buildings/Market/ForeignShop", typeof(ForeignRoadsideShop));
+        Make("Buildings/Bridge", typeof(Bridge));
+        Make("Buildings/Well", typeof(Well));
+        Make("Buildings/Fisherman", typeof(Fisherman));
+        Make("Buildings/Boat", typeof(Boat));
+        Make("Buildings/PostBox", typeof(AdsPoint));
+        Make("Buildings/Tractor", typeof(Tractor));
+
+        Make("Lake/EventsBoard", typeof(FishingEventsBoard));
+        Make("City/City/EventsBoard", typeof(EventsBoard));
+        // One visitor object per row of the QuestVisitorDescriptions sheet.
+        string sheet = System.IO.File.ReadAllText(System.IO.Path.Combine(Headless.ResourcesPath, "Params", "QuestVisitorDescriptions.json"));
+        foreach (string visitor in System.Text.Json.Nodes.JsonNode.Parse(sheet).AsObject().Select(p => p.Key))
+        {
+            Make("City/Visitors/Visitor" + visitor, typeof(FarmVisitor));
+        }
+        Make("Board/Parking", typeof(FarmVisitorParking));
+        Make("Board/Gate", typeof(Gate));
+        Make("Board/PromoGuyStand", typeof(PromoGuyStand));
+        Make("Board/PromoGuy", typeof(FarmVisitor));
+
+        Make("Canvas", typeof(RectTransform), typeof(Canvas));
+        Make("Canvas3D", typeof(RectTransform), typeof(Canvas));
+        Make("Canvas/Dim", typeof(RectTransform), typeof(CanvasDim));
+        Make("Canvas/TractorInputPanel", typeof(RectTransform));
+        Make("Canvas/FishingInputPanel", typeof(RectTransform));
+        Make("Canvas/IntroImage", typeof(RectTransform), typeof(IntroImageFadeInOutEffect)).SetActive(false);
+        Make("Canvas3D", typeof(RectTransform), typeof(Canvas));
+        Make("Canvas3D/HUD", typeof(RectTransform), typeof(HUD));
+
+        Make("Backend", typeof(Backend), typeof(BackendManager));
+        Make("GameSerializer", typeof(GameSerializer));
+        Make("UIController", typeof(UIController), typeof(HUDItemAnimator));
+    }
+}

@@ -1,0 +1,12 @@
+using System;
+
+/// <summary>
+/// Pigs give bacon.
+/// </summary>
+public class Bacon : AnimalProduct
+{
+    public override Type GetProductOrigin()
+    {
+        return typeof(Pig);
+    }
+}

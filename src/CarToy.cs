@@ -1,0 +1,6 @@
+/// <summary>
+/// A pet toy of the unique tier.
+/// </summary>
+public class CarToy : Toy, CollectibleUnique
+{
+}

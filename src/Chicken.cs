@@ -1,0 +1,6 @@
+/// <summary>
+/// Lives in the Henhouse and gives eggs.
+/// </summary>
+public class Chicken : ProducingAnimal
+{
+}

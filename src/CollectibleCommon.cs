@@ -1,0 +1,6 @@
+/// <summary>
+/// Common tier of a collectible.
+/// </summary>
+public interface CollectibleCommon : CollectibleItem
+{
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Rare tier of a collectible.
+/// </summary>
+public interface CollectibleRare : CollectibleItem
+{
+}

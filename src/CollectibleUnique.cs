@@ -1,0 +1,6 @@
+/// <summary>
+/// Unique tier of a collectible.
+/// </summary>
+public interface CollectibleUnique : CollectibleItem
+{
+}

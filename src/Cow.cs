@@ -1,0 +1,6 @@
+/// <summary>
+/// Lives in the Cowshed and gives milk.
+/// </summary>
+public class Cow : ProducingAnimal
+{
+}

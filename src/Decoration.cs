@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using UnityEngine;
+using UnityEngine.EventSystems;
+
+/// <summary>
+/// A placeable decoration bought in the shop. Every decoration on the map is listed in
+/// GameController.decorations, which is also what gets saved.
+/// </summary>
+public class Decoration : MapObject
+{
+	public static ICollection<Decoration> all
+	{
+		get { return GameController.decorations; }
+	}
+
+	public override bool OnClick(PointerEventData eventData)
+	{
+		if (base.OnClick(eventData))
+		{
+			return true;
+		}
+		UIController.instance.ShowDecorationInfoPanel(this, null);
+		OnFocusGained();
+		return true;
+	}
+
+	public override bool IsMovable()
+	{
+		return true;
+	}
+
+	public override void OnBeforeMapPlace()
+	{
+		base.OnBeforeMapPlace();
+		if (!GameController.decorations.Contains(this))
+		{
+			GameController.decorations.Add(this);
+		}
+	}
+
+	public override void Dispose()
+	{
+		GameController.decorations.Remove(this);
+		base.Dispose();
+	}
+}

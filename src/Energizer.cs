@@ -1,0 +1,6 @@
+/// <summary>
+/// A pet consumable that raises the pet's energy.
+/// </summary>
+public interface Energizer
+{
+}

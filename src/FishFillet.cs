@@ -1,0 +1,6 @@
+/// <summary>
+/// Fish fillet from the fishing net.
+/// </summary>
+public class FishFillet : FishingNetProduct
+{
+}

@@ -1,0 +1,5 @@
+/// <summary>
+/// Marks a fish species as rare: found once a fishing sector reaches level 2.
+/// </summary>
+public interface FishRare {
+}

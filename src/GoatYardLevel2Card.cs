@@ -1,0 +1,9 @@
+/// <summary>
+/// GoatYard card for level 2.
+/// </summary>
+public class GoatYardLevel2Card : BuildingCollectible, CollectibleRare
+{
+    public GoatYardLevel2Card() : base(2)
+    {
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Building material for upgrading storages.
+/// </summary>
+public class Nail : ConstructionResource
+{
+}

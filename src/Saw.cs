@@ -1,0 +1,6 @@
+/// <summary>
+/// A farm tool for removing obstacles.
+/// </summary>
+public class Saw : FarmTool
+{
+}

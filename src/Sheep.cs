@@ -1,0 +1,6 @@
+/// <summary>
+/// Lives in the SheepPasture and gives wool.
+/// </summary>
+public class Sheep : ProducingAnimal
+{
+}

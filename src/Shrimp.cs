@@ -1,0 +1,6 @@
+/// <summary>
+/// Shrimps from the fishing net.
+/// </summary>
+public class Shrimp : FishingNetProduct
+{
+}

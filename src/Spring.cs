@@ -1,0 +1,6 @@
+/// <summary>
+/// A pet toy of the rare tier.
+/// </summary>
+public class Spring : Toy, CollectibleRare
+{
+}

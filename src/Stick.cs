@@ -1,0 +1,6 @@
+/// <summary>
+/// A pet toy of the common tier.
+/// </summary>
+public class Stick : Toy, CollectibleCommon
+{
+}

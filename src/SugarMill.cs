@@ -1,0 +1,6 @@
+/// <summary>
+/// Makes sugar goods such as sirup.
+/// </summary>
+public class SugarMill : QueuedProductionBuilding
+{
+}

@@ -1,0 +1,10 @@
+// Stand-in of the Facebook SDK for Unity: the HTTP method of a Graph API request.
+namespace Facebook.Unity
+{
+    public enum HttpMethod
+    {
+        GET,
+        POST,
+        DELETE
+    }
+}

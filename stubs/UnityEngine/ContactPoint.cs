@@ -1,0 +1,12 @@
+// Stand-in of the Unity engine: ContactPoint, one contact of a Collision.
+namespace UnityEngine
+{
+	public struct ContactPoint
+	{
+		public Vector3 point { get; set; }
+		public Vector3 normal { get; set; }
+		public Collider thisCollider { get; set; }
+		public Collider otherCollider { get; set; }
+		public float separation { get; set; }
+	}
+}

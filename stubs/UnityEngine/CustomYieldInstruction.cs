@@ -1,0 +1,21 @@
+// Stand-in of the Unity engine: CustomYieldInstruction, a coroutine wait that lasts while keepWaiting is true.
+using System.Collections;
+
+namespace UnityEngine {
+
+	public abstract class CustomYieldInstruction : IEnumerator {
+
+		public abstract bool keepWaiting { get; }
+
+		public object Current {
+			get { return null; }
+		}
+
+		public bool MoveNext() {
+			return keepWaiting;
+		}
+
+		public virtual void Reset() {
+		}
+	}
+}

@@ -1,0 +1,12 @@
+// Stand-in of the Unity engine: Gizmos, editor-only debug drawing (nothing is drawn here).
+namespace UnityEngine
+{
+	public static class Gizmos
+	{
+		public static Color color { get; set; } = Color.white;
+
+		public static void DrawWireCube(Vector3 center, Vector3 size)
+		{
+		}
+	}
+}

@@ -1,0 +1,9 @@
+// Stand-in of the Unity engine: NetworkReachability, how the device reaches the internet.
+namespace UnityEngine {
+
+	public enum NetworkReachability {
+		NotReachable = 0,
+		ReachableViaCarrierDataNetwork = 1,
+		ReachableViaLocalAreaNetwork = 2
+	}
+}

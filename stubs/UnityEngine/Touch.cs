@@ -1,0 +1,16 @@
+// Stand-in of the Unity engine: Touch, one finger on the screen (there are none here).
+namespace UnityEngine {
+
+	public struct Touch {
+
+		public int fingerId { get; set; }
+
+		public Vector2 position { get; set; }
+
+		public Vector2 deltaPosition { get; set; }
+
+		public TouchPhase phase { get; set; }
+
+		public int tapCount { get; set; }
+	}
+}

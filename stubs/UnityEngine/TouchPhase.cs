@@ -1,0 +1,11 @@
+// Stand-in of the Unity engine: TouchPhase, the stage of a finger's touch.
+namespace UnityEngine {
+
+	public enum TouchPhase {
+		Began = 0,
+		Moved = 1,
+		Stationary = 2,
+		Ended = 3,
+		Canceled = 4
+	}
+}

@@ -1,0 +1,31 @@
+// Stand-in of the Unity engine: ColorBlock, a Selectable's tint per state.
+using System;
+
+namespace UnityEngine.UI
+{
+	[Serializable]
+	public struct ColorBlock
+	{
+		public Color normalColor { get; set; }
+		public Color highlightedColor { get; set; }
+		public Color pressedColor { get; set; }
+		public Color selectedColor { get; set; }
+		public Color disabledColor { get; set; }
+		public float colorMultiplier { get; set; }
+		public float fadeDuration { get; set; }
+
+		public static ColorBlock defaultColorBlock {
+			get {
+				return new ColorBlock {
+					normalColor = new Color(1f, 1f, 1f, 1f),
+					highlightedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+					pressedColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 1f),
+					selectedColor = new Color(0.9607843f, 0.9607843f, 0.9607843f, 1f),
+					disabledColor = new Color(0.78431374f, 0.78431374f, 0.78431374f, 0.5019608f),
+					colorMultiplier = 1f,
+					fadeDuration = 0.1f
+				};
+			}
+		}
+	}
+}

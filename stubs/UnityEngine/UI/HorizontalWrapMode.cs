@@ -1,0 +1,9 @@
+// Stand-in of the Unity engine: HorizontalWrapMode of a UI Text.
+namespace UnityEngine
+{
+	public enum HorizontalWrapMode
+	{
+		Wrap,
+		Overflow
+	}
+}

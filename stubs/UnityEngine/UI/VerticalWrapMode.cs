@@ -1,0 +1,9 @@
+// Stand-in of the Unity engine: VerticalWrapMode of a UI Text.
+namespace UnityEngine
+{
+	public enum VerticalWrapMode
+	{
+		Truncate,
+		Overflow
+	}
+}

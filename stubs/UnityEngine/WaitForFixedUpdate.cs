@@ -1,0 +1,6 @@
+// Stand-in of the Unity engine: WaitForFixedUpdate, resumes a coroutine after the next FixedUpdate.
+namespace UnityEngine {
+
+	public sealed class WaitForFixedUpdate : YieldInstruction {
+	}
+}
