@@ -16,7 +16,7 @@ public static class Program
         {
             game.Start();
             bool loaded = game.RunUntilLoaded(frames);
-            Console.WriteLine(loaded ? "Host: the farm is loaded." : "Host: the farm did not load in " + frames + " frames.");
+            Console.WriteLine(loaded ? "Host: the farm is loaded." : "Host: the farm did not load in " + frames + " frames (phase " + LazyMonoBehaviour.initPhase + ").");
             game.RunFrames(30);
             game.Quit();
             Console.WriteLine("Host: saved in " + game.dataPath);

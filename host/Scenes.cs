@@ -41,6 +41,11 @@ public static class Scenes
         }
         foreach (Type type in components)
         {
+            // A building is built through the construction controller beside it.
+            if (typeof(Building).IsAssignableFrom(type) && go.GetComponent<BuildingConstructionController>() == null)
+            {
+                go.AddComponent<BuildingConstructionController>();
+            }
             if (go.GetComponent(type) == null)
             {
                 go.AddComponent(type);
@@ -89,15 +94,19 @@ public static class Scenes
         Make("Buildings/PostBox", typeof(AdsPoint));
         Make("Buildings/Tractor", typeof(Tractor));
 
-        Make("Lake/EventsBoard", typeof(FishingEventsBoard));
-        Make("City/City/EventsBoard", typeof(EventsBoard));
+        Make("Lake/EventsBoard", typeof(FishingEventController), typeof(FishingEventsBoard));
+        Make("City/City/EventsBoard", typeof(GlobalEventController), typeof(EventsBoard));
         // One visitor object per row of the QuestVisitorDescriptions sheet.
         string sheet = System.IO.File.ReadAllText(System.IO.Path.Combine(Headless.ResourcesPath, "Params", "QuestVisitorDescriptions.json"));
         foreach (string visitor in System.Text.Json.Nodes.JsonNode.Parse(sheet).AsObject().Select(p => p.Key))
         {
             Make("City/Visitors/Visitor" + visitor, typeof(FarmVisitor));
+            ParkingSlot slot = Make("Board/Parking/Slot" + visitor, typeof(ParkingSlot)).GetComponent<ParkingSlot>();
+            slot.visitorName = visitor;
+            slot.outgoing = Make("Board/Parking/Slot" + visitor + "/Out", typeof(Waypoint)).GetComponent<Waypoint>();
         }
         Make("Board/Parking", typeof(FarmVisitorParking));
+        Make("Board/Gate/Model", typeof(TextMesh));
         Make("Board/Gate", typeof(Gate));
         Make("Board/PromoGuyStand", typeof(PromoGuyStand));
         Make("Board/PromoGuy", typeof(FarmVisitor));
@@ -109,10 +118,11 @@ public static class Scenes
         Make("Canvas/FishingInputPanel", typeof(RectTransform));
         Make("Canvas/IntroImage", typeof(RectTransform), typeof(IntroImageFadeInOutEffect)).SetActive(false);
         Make("Canvas3D", typeof(RectTransform), typeof(Canvas));
+        Make("Canvas3D/HUD/FarmLevelIndicator", typeof(FarmLevelController));
+        Make("Canvas3D/HUD/FarmLoveIndicator", typeof(FarmLoveController));
         Make("Canvas3D/HUD", typeof(RectTransform), typeof(HUD));
 
-        Make("Backend", typeof(Backend), typeof(BackendManager));
-        Make("GameSerializer", typeof(GameSerializer));
+        Make("Backend", typeof(Backend));
         Make("UIController", typeof(UIController), typeof(HUDItemAnimator));
     }
 }

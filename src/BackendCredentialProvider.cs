@@ -22,9 +22,11 @@ public class BackendCredentialProvider : ICredentialsProvider
 		_projectName = Backend.backendAppId;
 
 		var fileName = Utils.DEBUG_MODE ? "ApiCertificate-dev" : "ApiCertificate";
-		var bytes = ObjectPool.GetObject<UnityEngine.TextAsset>(fileName).bytes;
+		var asset = ObjectPool.GetObject<UnityEngine.TextAsset>(fileName);
 
-		_certificate = new X509Certificate2(bytes, string.Empty);
+		// Without the certificate nothing can be signed and requests go unauthorized.
+		if (asset != null)
+			_certificate = new X509Certificate2(asset.bytes, string.Empty);
 	}
 
 	public bool retrieveTokenAsync
@@ -35,6 +37,8 @@ public class BackendCredentialProvider : ICredentialsProvider
 
 	public PendingRestRequest RefreshAccessToken(RestClient client)
 	{
+		if (_certificate == null)
+			return new PendingRestRequest();
 		if (_asyncTokenRetrieval) 
 		{
 			return client.Execute<TokenResponse> (new CredentialsRequest (this), OnTokenReceived, (byte[] data) => {

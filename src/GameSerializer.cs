@@ -231,6 +231,7 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 			csp.onReloadNeeded += OnReloadNeeded;
 		});
 
+		RegisterForEvents();
 		base.Awake();
 	}
 
@@ -387,7 +388,7 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 			string dataPath = _saveData.mapDataPath;
 			try
 			{
-				using (StateReader reader = StateReader.Create(dataPath, settings))
+				using (StateReader reader = StateReader.Create(ReadStateBytes(dataPath), settings))
 					CheckStateVersion(reader);
 			}
 			catch (Exception e)
@@ -400,7 +401,7 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 				if (_saveData.Exists(dataPath))
 				{
 					_saveData.Clear();
-					using (StateReader reader = StateReader.Create(dataPath, settings))
+					using (StateReader reader = StateReader.Create(ReadStateBytes(dataPath), settings))
 						CheckStateVersion(reader);
 				}
 				else
@@ -412,7 +413,7 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 
 			// _stateReader keeps pointing at this reader after the using block disposes it;
 			// backwardCompatibleReader exposes that last reader.
-			using (StateReader reader = StateReader.Create(dataPath, settings)) {
+			using (StateReader reader = StateReader.Create(ReadStateBytes(dataPath), settings)) {
 				_stateReader = reader;
 				VerifyStateSignature(reader); 
 				VerifyPlayerObject(reader);
@@ -430,7 +431,7 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 		if (_saveData.controllersDataName != null && _saveData.Exists(_saveData.controllersDataName))
 		{
 			ES2Settings controllersSettings = CreateSettings(_saveData.controllersDataPath, ES2Settings.SaveLocation.File);
-			using (StateReader reader = StateReader.Create(_saveData.controllersDataPath, controllersSettings))
+			using (StateReader reader = StateReader.Create(ReadStateBytes(_saveData.controllersDataPath), controllersSettings))
 			{
 				_stateReader = reader;
 				_saveData.version = reader.stateVersion;
@@ -441,7 +442,7 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 		if (_saveData.transientDataName != null && _saveData.Exists(_saveData.transientDataName))
 		{
 			ES2Settings transientSettings = CreateSettings(_saveData.transientDataPath, ES2Settings.SaveLocation.File);
-			using (StateReader reader = StateReader.Create(_saveData.transientDataPath, transientSettings))
+			using (StateReader reader = StateReader.Create(ReadStateBytes(_saveData.transientDataPath), transientSettings))
 			{
 				yield return ReadObjectsState(reader, _transientRegistry, null, PostProcessDeserializedController);
 			}
@@ -520,7 +521,7 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 	private void ReadControllerState()
 	{
 		var settings = CreateSettings(_saveData.controllersDataPath, ES2Settings.SaveLocation.File);
-		using (StateReader reader = StateReader.Create(_saveData.controllersDataPath, settings))
+		using (StateReader reader = StateReader.Create(ReadStateBytes(_saveData.controllersDataPath), settings))
 		{
 			_stateReader = reader;
 			_saveData.version = reader.stateVersion;
@@ -728,6 +729,9 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 		ES2Settings settings = CreateSettings(_saveData.tmpControllersDataPath, ES2Settings.SaveLocation.Memory);
 		using (ES2Writer writer = ES2Writer.Create(settings))
 		{
+			// Every state file starts with the versions StateReader reads first.
+			writer.Write(Utils.GetCurrentStateVersion());
+			writer.Write(GameController.GetVersionNumber());
 			yield return SaveObjectsState(writer, _controllerRegistry);
 			writer.Save(false);
 			_saveData.controllersData = writer.stream.ReadAllBytes();
@@ -736,6 +740,9 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 		settings = CreateSettings(_saveData.tmpTransientDataPath, ES2Settings.SaveLocation.Memory);
 		using (ES2Writer writer = ES2Writer.Create(settings))
 		{
+			// Every state file starts with the versions StateReader reads first.
+			writer.Write(Utils.GetCurrentStateVersion());
+			writer.Write(GameController.GetVersionNumber());
 			yield return SaveObjectsState(writer, _transientRegistry);
 			writer.Save(false);
 			_saveData.transientData = writer.stream.ReadAllBytes();
@@ -745,8 +752,10 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 		byte[] mapData;
 		using (ES2Writer writer = ES2Writer.Create(settings))
 		{
-			// The player object must come first; VerifyPlayerObject reads it before any map
-			// objects.
+			writer.Write(Utils.GetCurrentStateVersion());
+			writer.Write(GameController.GetVersionNumber());
+			// The player object must come first after the versions; VerifyPlayerObject reads it
+			// before any map objects.
 			WritePlayerVerificationObject(writer);
 			// The five object groups are written in the same order Initialize reads them, after
 			// the player object. Each group starts with its count, so reordering either side

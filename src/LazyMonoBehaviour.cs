@@ -151,7 +151,6 @@ public abstract class LazyMonoBehaviour : Handler
 		Events.Register(OnServerConnectionInit, GameEvent.Type.SERVER_CONNECTION_INIT);
 		Events.Register(OnParamsUpdated, GameEvent.Type.PARAMS_UPDATED);
 
-		InitRemoteProperties();
 		OnObjectCreated();
 
 		StartCoroutine(RunInitialization());
@@ -190,8 +189,8 @@ public abstract class LazyMonoBehaviour : Handler
 	}
 
 	/// <summary>
-	/// Reads the values that come from the parameter sheets. Runs on Awake and again when the
-	/// parameters are updated.
+	/// Reads the values that come from the parameter sheets. Runs before Initialize, once every
+	/// object of the scene has awoken, and again when the parameters are updated.
 	/// </summary>
 	protected virtual void InitRemoteProperties()
 	{
@@ -232,6 +231,7 @@ public abstract class LazyMonoBehaviour : Handler
 	{
 		// Wait a frame so that every object of the scene has awoken and joined its phase.
 		yield return null;
+		InitRemoteProperties();
 
 		IEnumerator routine = Initialize();
 		while (true)

@@ -142,6 +142,8 @@ public abstract class TimedEventController : LazyMonoBehaviour, SerializableObje
 			}
 			yield return new WaitForSecondsRealtime(CHECK_INTERVAL);
 		}
+		// With no event running, the next one is looked for after the interval.
+		yield return new WaitForSecondsRealtime(CHECK_INTERVAL);
 		_monitor = null;
 		Refresh();
 	}

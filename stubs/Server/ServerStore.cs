@@ -162,6 +162,10 @@ namespace Server
 				} else {
 					stored = NewPlayer(id);
 					CopyClientFields(player, stored);
+					// A new account is named after its id until the game sends the farm's name.
+					if (string.IsNullOrEmpty(Str(stored, "name"))) {
+						stored["name"] = "Farmer " + id.Substring(0, Math.Min(6, id.Length));
+					}
 					_players[id] = stored;
 				}
 				// When the account's last session was on another install, that install learns it was taken over.

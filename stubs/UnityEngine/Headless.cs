@@ -28,7 +28,7 @@ namespace UnityEngine {
 		public static float FrameTime { get; set; } = 1f / 30f;
 
 		/// <summary>Host name to "127.0.0.1:port": where the network layer sends requests for that host.</summary>
-		public static Dictionary<string, string> HostMap { get; set; } = new Dictionary<string, string>();
+		public static Dictionary<string, string> HostMap { get; set; } = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 
 		/// <summary>Set when the game called Application.Quit.</summary>
 		public static bool QuitRequested { get; internal set; }
