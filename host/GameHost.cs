@@ -24,6 +24,7 @@ public sealed class GameHost : IDisposable
             Headless.HostMap[host] = "127.0.0.1:" + server.Port;
         }
         Scenes.Register();
+        PrefabStandIns.Register();
     }
 
     /// <summary>Loads the first scene, as the player does at launch.</summary>

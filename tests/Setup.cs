@@ -13,6 +13,31 @@ public static class Player
     {
         Headless.Reset();
         Headless.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        Headless.DataPath = Path.Combine(Path.GetTempPath(), "farm-" + Guid.NewGuid().ToString("N"));
+        Headless.DataPath = NewDataPath();
+    }
+
+    public static string NewDataPath()
+    {
+        return Path.Combine(Path.GetTempPath(), "farm-" + Guid.NewGuid().ToString("N"));
+    }
+}
+
+/// <summary>The game started through the host on a saved farm: the intro is played once, saved, and the save loaded.</summary>
+public static class LoadedGame
+{
+    public static GameHost Start()
+    {
+        string data = Player.NewDataPath();
+        using (var intro = new GameHost(data))
+        {
+            intro.Start();
+            Assert.True(intro.RunUntilLoaded(3000));
+            intro.RunFrames(30);
+            intro.Quit();
+        }
+        var game = new GameHost(data);
+        game.Start();
+        Assert.True(game.RunUntilLoaded(3000));
+        return game;
     }
 }

@@ -62,6 +62,42 @@ namespace UnityEngine {
 			return done();
 		}
 
+		private static readonly Dictionary<string, Action<GameObject>> _prefabs = new Dictionary<string, Action<GameObject>>(StringComparer.OrdinalIgnoreCase);
+
+		/// <summary>
+		/// Registers the least object graph of a prefab the game instantiates by path: build adds the prefab's
+		/// components and children to its blank template when Resources first loads it.
+		/// </summary>
+		public static void RegisterPrefab(string path, Action<GameObject> build) {
+			_prefabs[path] = build;
+		}
+
+		/// <summary>Adds the part at a "/"-separated path under a prefab's template (a template too) with these components.</summary>
+		public static GameObject AddPrefabPart(GameObject prefab, string path, params Type[] components) {
+			Transform node = prefab.transform;
+			foreach (string name in path.Split('/')) {
+				Transform child = node.Find(name);
+				if (child == null) {
+					child = new GameObject(name, true, node is RectTransform ? new[] { typeof(RectTransform) } : new Type[0]).transform;
+					child.SetParent(node, false);
+				}
+				node = child;
+			}
+			foreach (Type type in components) {
+				if (node.gameObject.GetComponent(type) == null) {
+					node.gameObject.AddComponent(type);
+				}
+			}
+			return node.gameObject;
+		}
+
+		internal static void BuildPrefab(string path, GameObject template) {
+			Action<GameObject> build;
+			if (_prefabs.TryGetValue(path, out build)) {
+				build(template);
+			}
+		}
+
 		/// <summary>Runs action at the start of the next frame, on the frame loop's thread. Callable from any thread.</summary>
 		public static void Post(Action action) {
 			EngineLoop.Post(action);

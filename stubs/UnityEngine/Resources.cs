@@ -79,7 +79,9 @@ namespace UnityEngine {
 				return material;
 			}
 			if (type == typeof(GameObject) || type == typeof(Object)) {
-				return new GameObject(name, true);
+				GameObject prefab = new GameObject(name, true);
+				Headless.BuildPrefab(path, prefab);
+				return prefab;
 			}
 			if (typeof(Component).IsAssignableFrom(type) && !type.IsAbstract) {
 				return new GameObject(name, true).AddComponent(type);
