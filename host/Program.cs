@@ -1,5 +1,7 @@
 // The start: does the Unity player's part for the game, headless (see README).
 using System;
+using UnityEngine;
+using UnityEngine.UI;
 
 public static class Program
 {
@@ -15,12 +17,26 @@ public static class Program
         using (var game = new GameHost(data ?? System.IO.Path.Combine(Environment.CurrentDirectory, "data")))
         {
             game.Start();
-            bool loaded = game.RunUntilLoaded(frames);
+            bool loaded = game.RunUntil(() => { PrintLoaderProgress(); return GameHost.isLoaded; }, frames);
             Console.WriteLine(loaded ? "Host: the farm is loaded." : "Host: the farm did not load in " + frames + " frames (phase " + LazyMonoBehaviour.initPhase + ").");
-            game.RunFrames(30);
+            game.RunUntil(() => { PrintLoaderProgress(); return false; }, 60);
             game.Quit();
             Console.WriteLine("Host: saved in " + game.dataPath);
             return loaded ? 0 : 1;
+        }
+    }
+
+    private static string _lastProgress;
+
+    /// <summary>Prints the loader's progress bar text each time it changes.</summary>
+    private static void PrintLoaderProgress()
+    {
+        GameObject loader = GameObject.Find("LoaderCanvas");
+        Text text = loader == null ? null : loader.GetComponentInChildren<ProgressBar>()?.GetComponentInChildren<Text>();
+        if (text != null && text.text != _lastProgress)
+        {
+            _lastProgress = text.text;
+            Console.WriteLine("Loading: " + _lastProgress);
         }
     }
 }
