@@ -14,6 +14,8 @@ public sealed class GameHost : IDisposable
     public GameHost(string dataPath)
     {
         Headless.Reset();
+        // As the game does before it reloads: no handler of an earlier game's objects stays registered.
+        Events.Reset();
         this.dataPath = Path.GetFullPath(dataPath);
         Directory.CreateDirectory(this.dataPath);
         Headless.DataPath = this.dataPath;

@@ -71,6 +71,7 @@ public static class Scenes
         Make("GameController", typeof(GameController), typeof(DutyController), typeof(TimeLimitedOffersManager), typeof(DailyRewards),
             typeof(StoreInventory), typeof(PooController), typeof(Notifications), typeof(GameSettings),
             typeof(SocialListManager), typeof(TrafficController), typeof(WeatherController), typeof(Quests));
+        Make("GameController", typeof(MyGameAnalytics));
         Make("Directional Light", typeof(Light));
         GameObject camera = Make("Main Camera", typeof(Camera), typeof(CameraController));
         camera.tag = "MainCamera";
@@ -78,8 +79,15 @@ public static class Scenes
         Make("DynamicResources", typeof(DynamicResources));
         Make("WildLife", typeof(WildLifeController));
         Make("PlayArea", typeof(Map));
+        // A piece of land for sale (6 x 6, ringed by fences), as the scene's designer sizes it.
+        Make("Areas/Fences");
+        GameObject area = Make("Areas/AreaForSale", typeof(BoxCollider));
+        area.transform.position = new Vector3(30f, 0f, 30f);
+        typeof(AreaForSale).GetField("_areaBounds", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(area.AddComponent<AreaForSale>(), new Bounds(Vector3.zero, new Vector3(6f, 1f, 6f)));
 
         Make("Buildings/Home", typeof(Home));
+        Make("Buildings/Home/HomeMarker", typeof(MissionMarker));
         Make("Buildings/OrdersBoard", typeof(OrdersBoard));
         Make("Buildings/Train Station", typeof(TrainStation));
         Make("Buildings/Silo", typeof(Silo));
@@ -88,14 +96,21 @@ public static class Scenes
         Make("Buildings/Market/MyShop", typeof(MyRoadsideShop));
         Make("Buildings/Market/ForeignShop", typeof(ForeignRoadsideShop));
         Make("Buildings/Bridge", typeof(Bridge));
+        Make("Buildings/Bridge/Abandoned", typeof(AbandonedBuilding), typeof(Animator));
         Make("Buildings/Well", typeof(Well));
         Make("Buildings/Fisherman", typeof(Fisherman));
-        Make("Buildings/Boat", typeof(Boat));
+        Make("Buildings/Boat", typeof(FishingBoat), typeof(Boat));
+        Make("Lake/Sectors/Sector1", typeof(FishingSector));
         Make("Buildings/PostBox", typeof(AdsPoint));
         Make("Buildings/Tractor", typeof(Tractor));
+        Make("Buildings/DiscoHummer/Model");
+        Make("Buildings/DiscoHummer", typeof(Animator), typeof(AudioSource), typeof(DiscoHummer));
 
         Make("Lake/EventsBoard", typeof(FishingEventController), typeof(FishingEventsBoard));
         Make("City/City/EventsBoard", typeof(GlobalEventController), typeof(EventsBoard));
+        Make("City/City/Cinema/CinemaGlow");
+        Make("City/City/Cinema", typeof(Cinema));
+        Make("City/City/ChristmasGiftTree", typeof(ChristmasGiftTree));
         // One visitor object per row of the QuestVisitorDescriptions sheet.
         string sheet = System.IO.File.ReadAllText(System.IO.Path.Combine(Headless.ResourcesPath, "Params", "QuestVisitorDescriptions.json"));
         foreach (string visitor in System.Text.Json.Nodes.JsonNode.Parse(sheet).AsObject().Select(p => p.Key))
@@ -114,7 +129,16 @@ public static class Scenes
         Make("Canvas", typeof(RectTransform), typeof(Canvas));
         Make("Canvas3D", typeof(RectTransform), typeof(Canvas));
         Make("Canvas/Dim", typeof(RectTransform), typeof(CanvasDim));
+        Make("Canvas3D/Dim", typeof(RectTransform), typeof(CanvasDim));
+        // The developer console: kept in a development build, destroyed by the game controller otherwise.
+        Make("Canvas/Console", typeof(RectTransform), typeof(Wenzil.Console.ConsoleUI), typeof(Wenzil.Console.DefaultCommands));
         Make("Canvas/TractorInputPanel", typeof(RectTransform));
+        Make("Canvas/TractorInputPanel/ForwardButton", typeof(TouchInputButton));
+        Make("Canvas/TractorInputPanel/ReverseButton", typeof(TouchInputButton));
+        Make("Canvas/TractorInputPanel/HarvestButton", typeof(Button));
+        Make("Canvas/TractorInputPanel/InfoButton", typeof(Button));
+        Make("Canvas/TractorInputPanel/SteeringWheel", typeof(SteeringWheel));
+        Make("Canvas/TractorInputPanel/RewardCondition/PenaltyIndicator", typeof(ProgressBar));
         Make("Canvas/FishingInputPanel", typeof(RectTransform));
         Make("Canvas/IntroImage", typeof(RectTransform), typeof(IntroImageFadeInOutEffect)).SetActive(false);
         Make("Canvas3D", typeof(RectTransform), typeof(Canvas));

@@ -16,6 +16,7 @@ public class DiscoLayer : MonoBehaviour {
 		_targetColor = new Color(0.5f, 0.2f, 0.5f, 0.5f);
 		// Uses the first Light found in the scene.
 		_light = GameObject.FindObjectOfType<Light>();
+		_discoBall = transform.Find("DiscoBall").GetComponent<Image>();
 		Invoke( "ChangeColor", 3 );
 	}
 

@@ -69,7 +69,7 @@ public static class ES2UserTypeSupport
 	/// <summary>
 	/// A new game object carrying the component, as its prefab would: components are all added
 	/// while the object is inactive, so each one's Awake finds the others. A building also gets
-	/// its construction controller.
+	/// its construction controller, a beehive its honey production.
 	/// </summary>
 	public static Component CreateComponent(Type type)
 	{
@@ -78,6 +78,10 @@ public static class ES2UserTypeSupport
 		if (typeof(Building).IsAssignableFrom(type))
 		{
 			go.AddComponent<BuildingConstructionController>();
+		}
+		if (typeof(Beehive).IsAssignableFrom(type))
+		{
+			go.AddComponent<BeehiveProductionController>();
 		}
 		Component component = go.AddComponent(type);
 		go.SetActive(true);

@@ -570,6 +570,7 @@ public class GameController : LazyMonoBehaviour, SerializableObject, BackendObse
         // Initialize the game state
         PrepareToLoad(GameEvent.Type.GAME_INIT);
         GameSerializer.RegisterController(this, true);
+        GameSerializer.RegisterController(_stats);
 
         Application.targetFrameRate = 60;
 
@@ -680,6 +681,7 @@ public class GameController : LazyMonoBehaviour, SerializableObject, BackendObse
 
         _foreignRoadsideShop = buildingsTransform.Find("Market").GetComponentInChildren<ForeignRoadsideShop>();
         _adsPoint = buildingsTransform.Find("PostBox").GetComponent<AdsPoint>();
+        _discoHummer = buildingsTransform.GetComponentInChildren<DiscoHummer>(true);
         _likesController = Utils.GetOrAddComponent<LikesController>(gameObject);
         _trafficController = GetComponent<TrafficController>();
         _weatherController = GetComponent<WeatherController>();

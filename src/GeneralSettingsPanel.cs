@@ -116,7 +116,7 @@ public class GeneralSettingsPanel : MonoBehaviour {
 		_confirmGemsText = _confirmGemsToggle.GetComponentInChildren<Text>();
 
 		_restorePurchasesButton = _content.Find("Info/RestorePurchases").GetComponent<Button>();
-		_restorePurchasesText = _restorePurchasesButton.GetComponentInChildren<Text>();
+		_restorePurchasesText = _restorePurchasesButton.GetComponentInChildren<Text>(true);
 
         _facebookLoginButton.onClick.SetListener(() => {
 			FacebookLogin();
@@ -141,10 +141,10 @@ public class GeneralSettingsPanel : MonoBehaviour {
 
 
 		_privacyPolicyButton = _content.Find("Info/PrivacyPolicy").GetComponent<Button>();
-		_privacyPolicyText = _privacyPolicyButton.GetComponentInChildren<Text>();
+		_privacyPolicyText = _privacyPolicyButton.GetComponentInChildren<Text>(true);
 
 		_termsOfServiceButton = _content.Find("Info/TermsOfService").GetComponent<Button>();
-		_termsOfServiceText = _termsOfServiceButton.GetComponentInChildren<Text>();
+		_termsOfServiceText = _termsOfServiceButton.GetComponentInChildren<Text>(true);
 
 
 		_showHUDToggleText.text = SmartLocalization.LanguageManager.Instance.GetTextValue("Panel.Settings.AllowToHideHUD");
@@ -214,13 +214,13 @@ public class GeneralSettingsPanel : MonoBehaviour {
 		});
 
 		_redeemButton = _content.Find("Info/RedeemButton").GetComponent<Button>();
-		_redeemButton.GetComponentInChildren<Text>().text = Utils.GetLocalized("UI.RedeemCode");
+		_redeemButton.GetComponentInChildren<Text>(true).text = Utils.GetLocalized("UI.RedeemCode");
 		_redeemButton.onClick.SetListener(() => {
 			UIController.instance.ShowRedeemCodePanel(GetComponentInParent<Panel>());
 		});
 
 		Button recoveryButton = _content.Find("Info/RecoverButton").GetComponent<Button>();
-		recoveryButton.GetComponentInChildren<Text>().text = Utils.GetLocalized("UI.Recover");
+		recoveryButton.GetComponentInChildren<Text>(true).text = Utils.GetLocalized("UI.Recover");
 		recoveryButton.onClick.SetListener(() => {
 			UIController.instance.ShowRecoveryCodePanel(GetComponentInParent<Panel>());
 		});

@@ -51,8 +51,8 @@ public class GuidePanel : MonoBehaviour
         _levelWinnerText.text = Utils.GetLocalized("Panel.Help.Guide");
         _helpText.text = Utils.GetLocalized("Panel.Help.Help");
         
-        _beginnerGuideButton.GetComponentInChildren<Text>().text = Utils.GetLocalized("Panel.Help.BeginnerGuide");
-        _advancedGuideButton.GetComponentInChildren<Text>().text = Utils.GetLocalized("Panel.Help.AdvancedGuide");
+        _beginnerGuideButton.GetComponentInChildren<Text>(true).text = Utils.GetLocalized("Panel.Help.BeginnerGuide");
+        _advancedGuideButton.GetComponentInChildren<Text>(true).text = Utils.GetLocalized("Panel.Help.AdvancedGuide");
         
         _tractorButton.GetComponentInChildren<Text>().text = Utils.GetLocalized("Building.Tractor");
         _fishingButton.GetComponentInChildren<Text>().text = Utils.GetLocalized("Building.Boat");

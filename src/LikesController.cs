@@ -53,7 +53,7 @@ public class LikesController : LazyMonoBehaviour, SerializableObject {
             // The liked set and count update at once without waiting for the backend result.
             Backend.instance.LikePlayer(player, result => {});
             // Only hashes of ids are kept, so two ids with the same hash count as both liked.
-            _likedFarms.Add(player.id.GetHashCode());
+            _likedFarms.Add(Animator.StringToHash(player.id));
             player.likes++;
         }
     }
@@ -63,7 +63,7 @@ public class LikesController : LazyMonoBehaviour, SerializableObject {
             !Utils.IsEmpty(player.id) &&
             GameController.playerManager.CanReportScores(player) &&
             !GameController.playerManager.IsMe(player) &&
-            !_likedFarms.Contains(player.id.GetHashCode()); 
+            !_likedFarms.Contains(Animator.StringToHash(player.id)); 
     }
 
 

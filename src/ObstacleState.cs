@@ -108,13 +108,17 @@ public class ObstacleState : SerializableObject
 	}
 
 	/// <summary>
-	/// Shows or hides the obstacle as the loaded state says.
+	/// Shows (restored to its configuration) or hides the obstacle as the loaded state says.
 	/// </summary>
 	public void OnGameStateLoaded()
 	{
 		if (_instance != null)
 		{
 			_instance.gameObject.SetActive(!_isDestroyed);
+			if (!_isDestroyed && _configuration != null)
+			{
+				_instance.OnRestoreConfiguration(_configuration);
+			}
 		}
 	}
 

@@ -214,7 +214,8 @@ public class Pet : FarmAnimal
 	}
 
 	/// <summary>
-	/// Order: the FarmAnimal data, then the needs and the time they were last updated.
+	/// Order: the FarmAnimal data, then the needs and the time they were last updated. A read pet
+	/// is placed on the map again.
 	/// </summary>
 	public override void WriteState(ES2Writer writer)
 	{
@@ -234,5 +235,6 @@ public class Pet : FarmAnimal
 		_state.fed = reader.Read<float>();
 		_state.energy = reader.Read<float>();
 		_state.lastUpdate = new DateTime(reader.Read<long>());
+		OnBeforeMapPlace();
 	}
 }

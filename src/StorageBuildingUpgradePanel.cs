@@ -1,35 +1,26 @@
-using System.Collections.Generic;
-
 /// <summary>
-/// Raises the capacity of a storage building (barn, silo) with its upgrade ingredients; the
-/// capacity is the CAPACITY of the Buildings sheet times the level.
+/// Raises the capacity of a storage building (barn, silo) with its upgrade ingredients: each
+/// level adds the CAPACITY of the Buildings sheet to the storage (StorageBuilding.UpgradeCapacity).
 /// </summary>
 public class StorageBuildingUpgradePanel : CapacityUpgradePanel {
-	private Building building {
-		get { return (Building) _object; }
+	private StorageBuilding building {
+		get { return (StorageBuilding) _object; }
 	}
 
 	protected override void UpgradeCapacity() {
-		List<Ingredient> ingredients = building.GetUpgradeIngredients();
-		if (!ingredients.TrueForAll(i => i.CanSpend())) {
+		if (!building.UpgradeCapacity()) {
 			UIController.ShowToastMessage(Utils.GetLocalized("UI.NotEnoughResources"));
 			return;
 		}
-		ingredients.ForEach(i => i.Spend());
-		building.Upgrade();
 		Dismiss();
 	}
 
 	protected override int GetCapacity() {
-		return GetCapacity(building.currentLevel);
+		return building.GetStorage().capacity;
 	}
 
 	protected override int GetUpgradedCapacity() {
-		return GetCapacity(building.currentLevel + 1);
-	}
-
-	private int GetCapacity(int level) {
-		return GameController.parameters.GetParam<int>("Buildings", building.GetType().Name, Params.CAPACITY) * level;
+		return GetCapacity() + building.GetCapacityIncrease();
 	}
 
 	protected override string GetCapacityIconName() {

@@ -34,7 +34,7 @@ public class ToolsPackView : View
     protected void DisplayProduct(ProductCount pc, Transform element)
     {
         UIController.DisplaySprite(pc.type, element.Find("Image").GetComponent<Image>());
-        element.GetComponentInChildren<Text>().text = pc.count.ToString();
+        element.GetComponentInChildren<Text>(true).text = pc.count.ToString();
         element.gameObject.SetActive(true);
     }
 

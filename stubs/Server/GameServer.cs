@@ -51,6 +51,9 @@ namespace Server
 		/// <summary>The login server's shared secret; the client signs with the same placeholder.</summary>
 		public string SyranorSecret { get; set; } = "SYRANOR_SECRET_PLACEHOLDER";
 
+		/// <summary>How far the time servlet's clock is from this machine's (a test may move it).</summary>
+		public TimeSpan ClockOffset { get; set; }
+
 		/// <summary>What the servers keep; a host or test may also publish params, events, a sale or codes here.</summary>
 		public ServerStore Store { get; } = new ServerStore();
 
@@ -236,7 +239,7 @@ namespace Server
 				Api(call, s.Skip(4).ToArray());
 			} else if (first == "time" && s.Length == 1) {
 				// Milliseconds since the epoch (TimeSync adds them to the epoch); HEAD is the backend's reachability probe.
-				Number(call, DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+				Number(call, DateTimeOffset.UtcNow.Add(ClockOffset).ToUnixTimeMilliseconds());
 			} else if (first == "upload" && s.Length == 2) {
 				string host = call.context.Request.Headers["Host"] ?? ("127.0.0.1:" + Port);
 				Ok(call, string.Format("http://{0}/blobupload/{1}", host, Uri.EscapeDataString(s[1])));

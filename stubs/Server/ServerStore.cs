@@ -295,6 +295,12 @@ namespace Server
 			}
 		}
 
+		/// <summary>The player reports received so far.</summary>
+		public JsonArray Reports
+		{
+			get { lock (_lock) return new JsonArray(_reports.Select(r => (JsonNode)Clone(r)).ToArray()); }
+		}
+
 		public bool ReportError(JsonObject report)
 		{
 			lock (_lock) {

@@ -5,9 +5,9 @@ namespace UnityEngine {
 
 	public static class Debug {
 
-		/// <summary>A release player build.</summary>
+		/// <summary>A release player build unless Headless.DevelopmentBuild.</summary>
 		public static bool isDebugBuild {
-			get { return false; }
+			get { return Headless.DevelopmentBuild; }
 		}
 
 		public static void Log(object message) {

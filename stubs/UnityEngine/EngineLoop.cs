@@ -303,6 +303,7 @@ namespace UnityEngine {
 				}
 				Component component = (Component)c.CloneAsset();
 				component._gameObject = copy;
+				OwnCollections(component);
 				MonoBehaviour behaviour = component as MonoBehaviour;
 				if (behaviour != null) {
 					behaviour._awoken = false;
@@ -319,6 +320,26 @@ namespace UnityEngine {
 				copy._transform._children.Add(childCopy._transform);
 			}
 			return copy;
+		}
+
+		private static readonly Type[] OWN_COLLECTIONS = { typeof(List<>), typeof(Dictionary<,>), typeof(HashSet<>) };
+
+		/// <summary>
+		/// A copy gets its own lists, dictionaries and arrays (with the original's items), as an instantiated
+		/// object does: a shallow copy would share them with the prefab and every other copy.
+		/// </summary>
+		private static void OwnCollections(Component copy) {
+			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
+			for (Type t = copy.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != null; t = t.BaseType) {
+				foreach (FieldInfo field in t.GetFields(flags)) {
+					object value = field.GetValue(copy);
+					if (value is Array) {
+						field.SetValue(copy, ((Array)value).Clone());
+					} else if (value != null && value.GetType().IsGenericType && Array.IndexOf(OWN_COLLECTIONS, value.GetType().GetGenericTypeDefinition()) >= 0) {
+						field.SetValue(copy, Activator.CreateInstance(value.GetType(), value));
+					}
+				}
+			}
 		}
 
 		/// <summary>Points the copies' fields that referred to originals in the tree at the matching copies.</summary>

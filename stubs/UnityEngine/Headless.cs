@@ -20,6 +20,9 @@ namespace UnityEngine {
 		/// <summary>The player's bundle version (Application.version).</summary>
 		public static string Version { get; set; } = "1.2.67";
 
+		/// <summary>A development build (Debug.isDebugBuild): the game turns its developer console on.</summary>
+		public static bool DevelopmentBuild { get; set; }
+
 		public static int ScreenWidth { get; set; } = 1280;
 
 		public static int ScreenHeight { get; set; } = 720;

@@ -1,0 +1,93 @@
+// The start: the least object graph of the farm's prefabs (panels of production, animals, storage, pets and collectibles) the game instantiates on a job's path.
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class PrefabStandIns
+{
+    static partial void RegisterFarm()
+    {
+        // Preloaded panels keep their component on the prefab (a component added to a pooled, inactive copy would wake too late).
+        Prefab(Prefabs.UI_ALERT_DIALOG, null, typeof(RectTransform), typeof(AlertDialog));
+        Prefab(Prefabs.UI_PET_INFO_PANEL, null, typeof(RectTransform), typeof(PetInfoPanel));
+
+        // A farm animal's panel content: name, hearts, the hats and glasses switches; a pet's also its four need bars.
+        Prefab(Prefabs.UI_PET_PANEL_CONTENT, p =>
+        {
+            AnimalPanelContent(p);
+            foreach (string need in new[] { "FunStatus", "FeedStatus", "HealthStatus", "EnergyStatus" })
+            {
+                Part(p, need + "/Image", typeof(Image));
+                Part(p, need, typeof(CheckableButton), typeof(ProgressButton), typeof(ProgressBarIndicator));
+            }
+        }, typeof(RectTransform));
+
+        // A new collectible card: it is revealed with a tap on the panel.
+        Prefab(Prefabs.UI_BONUS_ITEM_PANEL, p =>
+        {
+            Part(p, "Title", typeof(Text));
+            Part(p, "Subtitle", typeof(Text));
+            Part(p, "Button", typeof(Button));
+            GameObject card = Part(p, "ItemSlot/CollectibleListItem", typeof(CollectibleListItem));
+            Part(card, "Locked", typeof(Image));
+            Part(card, "Unlocked/Bg", typeof(Image));
+            Part(card, "Unlocked/ProgressIndicator/ProgressBarFrame", typeof(Image));
+            Part(card, "Unlocked/ProgressIndicator", typeof(ProgressBar), typeof(CollectibleItemIndicator));
+            Part(card, "Unlocked/Card/Image", typeof(Image));
+            Part(card, "Unlocked/Card/Name", typeof(Text));
+            Part(p, "ItemSlot", typeof(Animator));
+            p.AddComponent<BonusItemPanel>();
+        }, typeof(RectTransform));
+
+        // A producing animal's panel: its production status with the rush button.
+        Prefab("Prefabs/UI/ProducingAnimalPanel", null, typeof(RectTransform), typeof(ProducingAnimalPanel));
+        Prefab(Prefabs.UI_ANIMAL_PANEL_CONTENT, p =>
+        {
+            AnimalPanelContent(p);
+            Part(p, "StatusBar/Idle/Text", typeof(Text));
+            Part(p, "StatusBar/Product/Image", typeof(Image));
+            Part(p, "StatusBar/ProgressBar", typeof(ProgressBar));
+            Part(p, "StatusBar/RushButton/Text", typeof(Text));
+            Part(p, "StatusBar/RushButton", typeof(RushButton));
+            Part(p, "HelpButton", typeof(Button));
+        }, typeof(RectTransform));
+
+        // Droppings left by the farm animals.
+        Prefab(Prefabs.POO, null, typeof(Poo));
+
+        // The beehive's model: finished honey waits on its spawn point.
+        Prefab("Prefabs/Buildings/Beehive/BeehiveLevel1", p => Part(p, "SpawnPoint"));
+
+        // Barn and silo upgrade: one row per upgrade resource.
+        Prefab(Prefabs.UI_STORAGE_BUILDING_UPGRADE_PANEL, p =>
+        {
+            Part(p, "Wrapper/Content/UpgradeButton", typeof(Button), typeof(ButtonTransitionAnimator));
+            Part(p, "Wrapper/Indicator/Text", typeof(Text));
+            Part(p, "Wrapper/Indicator/Stats/Capacity/Label", typeof(Text));
+            Part(p, "Wrapper/Indicator/Stats/Capacity/LabelUpgrade", typeof(Text));
+            Part(p, "Wrapper/Indicator/Stats/Capacity/Image", typeof(Image));
+            for (int i = 0; i < 3; i++)
+            {
+                GameObject row = Part(p, "Wrapper/Content/Row" + i, typeof(ListItem));
+                row.transform.SetSiblingIndex(i);
+                Part(row, "Image", typeof(Image));
+                Part(row, "Text", typeof(Text));
+                Part(row, "Check", typeof(Image));
+                Part(row, "RushButton/Text", typeof(Text));
+                Part(row, "RushButton", typeof(RushButton));
+            }
+            p.AddComponent<StorageBuildingUpgradePanel>();
+        }, typeof(RectTransform));
+    }
+
+    static void AnimalPanelContent(GameObject p)
+    {
+        Part(p, "Name", typeof(InputField));
+        Part(p, "ActionSwitch/Hats/Icon", typeof(Image));
+        Part(p, "ActionSwitch/Hats", typeof(CheckableButton));
+        Part(p, "ActionSwitch/Glasses/Icon", typeof(Image));
+        Part(p, "ActionSwitch/Glasses", typeof(CheckableButton));
+        Part(p, "Hearts", typeof(ToggleBar));
+        p.AddComponent<CheckableButtonGroup>();
+    }
+}

@@ -1,0 +1,60 @@
+// The start: the least object graph of the world's prefabs (buildings' parts, tractor, fish, disco layer) the game instantiates on a job's path.
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+
+public static partial class PrefabStandIns
+{
+    static partial void RegisterWorld()
+    {
+        Prefab(Prefabs.BUILDING_GIFT_BOX, null, typeof(BuildingGiftBox));
+        Prefab(Prefabs.SCAFFOLDING, null, typeof(Scaffolding));
+        Prefab(Prefabs.DROP_DUST, null, typeof(ParticleSystem));
+        Prefab("Prefabs/FX/RepairDust", p => Part(p, "Dust", typeof(ParticleSystem)));
+        Prefab("Prefabs/AreaForSaleFence", null, typeof(AreaForSaleFence));
+        Prefab(Prefabs.UI_DISCO_LAYER, p => Part(p, "DiscoBall", typeof(Image), typeof(Animator)), typeof(RectTransform), typeof(DiscoLayer));
+        Prefab(Prefabs.UI_CINEMA_PANEL, p =>
+        {
+            Part(p, "Wrapper/CurtainPanel/AdImage", typeof(Image));
+            Part(p, "Wrapper/CurtainPanel/CurtainRight", typeof(Animator));
+            Part(p, "Wrapper/CurtainPanel/CurtainLeft", typeof(Animator));
+            Part(p, "Wrapper/Ticket", typeof(Image), typeof(Animator));
+            Part(p, "Wrapper/Ticket/TicketAvailable/Reward", typeof(Text));
+            Part(p, "Wrapper/Ticket/TicketAvailable/RewardText", typeof(Text));
+            Part(p, "Wrapper/Ticket/TicketAvailable/WatchButton", typeof(Button), typeof(ButtonTransitionAnimator));
+            Part(p, "Wrapper/Ticket/TicketUnavailable/Text", typeof(Text));
+            Part(p, "Wrapper/BonusRewardPanel/ProgressBar", typeof(ProgressBar));
+            Part(p, "Wrapper/BonusRewardPanel/Description", typeof(Text));
+            p.AddComponent<CinemaPanel>();
+        }, typeof(RectTransform));
+        Prefab(Prefabs.UI_CHRISTMAS_GIFT_TREE_PANEL, p =>
+        {
+            foreach (string text in new[] { "Description", "Counter", "Timer", "AdButton/Text", "GiftWrapper/Count" })
+            {
+                Part(p, "Content/" + text, typeof(Text));
+            }
+            Part(p, "Content/AdButton", typeof(Button), typeof(ButtonTransitionAnimator));
+            Part(p, "Content/ClaimButton", typeof(Button), typeof(ButtonTransitionAnimator));
+            Part(p, "Content/GiftWrapper/Icon", typeof(Image), typeof(Button));
+            p.AddComponent<ChristmasGiftTreePanel>();
+        }, typeof(RectTransform));
+        Prefab("Prefabs/Vehicles/Tractor", tractor =>
+        {
+            tractor.tag = "Player";
+            Part(tractor, "Body", typeof(MeshRenderer));
+            Part(tractor, "Harrows");
+            Part(tractor, "Cargo/DeliveryBoxes/Boxes");
+            Part(tractor, "Cargo/DeliveryReward/Particles", typeof(ParticleSystem));
+            Part(tractor, "Arrow");
+            tractor.GetComponent<TractorController>().axleInfos = new List<WheelVehicle.AxleInfo>();
+        }, typeof(Rigidbody), typeof(TractorController));
+        // One hooked-fish model per row of the Fish sheet.
+        string sheet = File.ReadAllText(Path.Combine(Headless.ResourcesPath, "Params", "Fish.json"));
+        foreach (string fish in System.Text.Json.Nodes.JsonNode.Parse(sheet).AsObject().Select(p => p.Key))
+        {
+            Prefab("Prefabs/Buildings/Fisherman/" + fish, null, typeof(FishComponent), typeof(FishMovementController));
+        }
+    }
+}

@@ -1,0 +1,190 @@
+using System;
+using System.Collections.Generic;
+using System.Reflection;
+using System.Text;
+using System.Text.Json.Nodes;
+using Firebase.Messaging;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J27-J34: the started game against the server stand-in, through the game's own classes.</summary>
+public class OnlineTests
+{
+    /// <summary>A second player, stored on the server as another device's session would store it.</summary>
+    static string AddPlayer(GameHost game, string name)
+    {
+        string id = Guid.NewGuid().ToString();
+        game.server.Store.StartSession(new JsonObject { ["id"] = id, ["localId"] = "other-device", ["name"] = name, ["level"] = 3 });
+        return id;
+    }
+
+    static JsonObject ServerPlayer(GameHost game, string id)
+    {
+        return game.server.Store.FindPlayer(new JsonObject { ["propertyName"] = "id", ["array"] = new JsonArray(id) });
+    }
+
+    [Fact]
+    public void SessionStartsAndRenameReachesServer()
+    {
+        using var game = LoadedGame.Start();
+        var me = GameController.playerManager;
+        Assert.True(BackendManager.IsBackendAvailable);
+        Assert.True(Backend.instance.usingPrimaryDomain);
+        Assert.Equal(me.localId, (string)ServerPlayer(game, me.playerId)["localId"]);
+        GameController.instance.RenameFarm("  Sunny Acres ");
+        Assert.True(game.RunUntil(() => (string)ServerPlayer(game, me.playerId)["name"] == "Sunny Acres", 300));
+    }
+
+    [Fact]
+    public void SyranorRegisterAndLoginLinkTheAccount()
+    {
+        using var game = LoadedGame.Start();
+        var me = GameController.playerManager;
+        string message = null;
+        me.syranor.Register("farmer", "farmer@example.org", "secret", r => message = r.message);
+        Assert.True(game.RunUntil(() => message != null, 300));
+        Assert.True(me.IsLoggedInToWebPlay());
+        me.WebPlayLogout();
+        message = null;
+        me.syranor.Login("farmer", "wrong", r => message = r.message);
+        Assert.True(game.RunUntil(() => message != null, 300));
+        Assert.False(me.IsLoggedInToWebPlay());
+        me.syranor.Login("farmer@example.org", "secret", r => message = null);
+        Assert.True(game.RunUntil(() => message == null, 300));
+        Assert.True(game.RunUntil(() => (string)ServerPlayer(game, me.playerId)["webPlayId"] == me.webPlayId, 600));
+    }
+
+    /// <summary>A message as Firebase hands it to the game's messaging client.</summary>
+    static void Push(string eventName, string recipient, string field, string json)
+    {
+        var data = new Dictionary<string, string> { ["eventName"] = eventName, ["recipient"] = recipient, [field] = json };
+        var deliver = (EventHandler<MessageReceivedEventArgs>)typeof(FirebaseMessaging).GetField("MessageReceived", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+        deliver(null, new MessageReceivedEventArgs(new FirebaseMessage("1", "data", data, null, null)));
+    }
+
+    [Fact]
+    public void FollowSendFriendRequestAndUnfollow()
+    {
+        using var game = LoadedGame.Start();
+        var social = GameController.socialListsManager;
+        string me = GameController.playerManager.playerId, id = AddPlayer(game, "Neighbour");
+        var other = GameController.playerManager.CreateRandomPlayer();
+        social.FindPlayerByTag(PlayerManager.PlayerIdToTag(id), p => other = p);
+        Assert.True(game.RunUntil(() => other.id == id && social.CanFollow(other), 300));
+        social.Follow(other);
+        bool? sent = null;
+        social.SendFriendRequest(other, ok => sent = ok);
+        Assert.True(game.RunUntil(() => social.IsFollowing(other) && sent == true, 300));
+        Assert.True(social.GetRelationship(other, PlayerRelationship.TYPE_FRIEND).IsSent());
+        social.RemoveRelationship(social.GetRelationship(other, PlayerRelationship.TYPE_FOLLOWER));
+        Assert.True(game.RunUntil(() => !social.IsFollowing(other), 300));
+        var left = Assert.Single(game.server.Store.GetRelationships(me, null));
+        Assert.Equal(PlayerRelationship.TYPE_FRIEND, (int)left["type"]);
+    }
+
+    [Fact]
+    public void PushedFriendRequestIsShownAndAccepted()
+    {
+        using var game = LoadedGame.Start();
+        var social = GameController.socialListsManager;
+        string me = GameController.playerManager.playerId, id = AddPlayer(game, "Neighbour");
+        Assert.True(game.RunUntil(() => CloudMessagingClient.instance.IsSubscribed(me), 300));
+        game.server.Store.AddRelationship(id, me, PlayerRelationship.TYPE_FRIEND);
+        Push("RELATIONSHIP_CHANGED", me, "relationship", game.server.Store.GetRelationships(me, null)[0].ToJsonString());
+        Assert.Equal(1, social.newIncomingFriendRequestCount);
+        PlayerRelationship request = null;
+        social.GetInGameFriends(list => request = list.Find(r => r.IsReceived()), true);
+        Assert.True(game.RunUntil(() => request != null, 300));
+        social.AcceptFriendRequest(request);
+        Assert.True(game.RunUntil(() => social.friendsAcceptedCount == 1, 300));
+        Assert.Equal(PlayerRelationship.STATUS_ACCEPTED, (int)game.server.Store.GetRelationships(id, null)[0]["status"]);
+    }
+
+    [Fact]
+    public void FarmIsMirroredVisitedLikedBoughtFromAndLeft()
+    {
+        using var game = LoadedGame.Start();
+        var store = game.server.Store;
+        string me = GameController.playerManager.playerId, id = AddPlayer(game, "Neighbour");
+        Events.Trigger(GameEvent.Type.BUILDING_FINISHED);
+        Assert.True(game.RunUntil(() => store.GetBlob(me) != null, 300));
+        // The neighbour's farm: this map under the neighbour's id.
+        store.PutBlob(id, Encoding.Latin1.GetBytes(Encoding.Latin1.GetString(store.GetBlob(me)).Replace(me, id)));
+        store.Sell(new JsonObject { ["seller"] = new JsonObject { ["id"] = id }, ["item"] = new JsonObject { ["boxIndex"] = 0, ["type"] = "Wheat", ["quantity"] = 2, ["price"] = 5 } });
+        var other = GameController.playerManager.CreateRandomPlayer();
+        other.id = id;
+        GameController.instance.LoadOtherFarm(other);
+        Assert.True(game.RunUntil(() => GameController.playerManager.currentPlayer.id == id && GameHost.isLoaded && GameController.foreignRoadsideShop.GetBoxes().Count > 0, 3000));
+        UIController.instance.OnLikeClick();
+        GameController.instance.ReportCurrentPlayer();
+        Assert.True(game.RunUntil(() => Panel.current is AlertDialog, 60));
+        Panel.current.transform.Find("PositiveButton").GetComponent<Button>().onClick.Invoke();
+        Assert.False(GameController.likesController.CanLike(GameController.playerManager.currentPlayer));
+        // The stall panel's buy: the price is paid, the goods taken, then the shop buys.
+        int coins = GameController.store.coins;
+        var box = GameController.foreignRoadsideShop.GetBoxes()[0];
+        Assert.True(box.item.GetPrice().Spend() && box.item.GetProductToSell().Collect());
+        GameController.foreignRoadsideShop.Buy(box.item);
+        Assert.True(game.RunUntil(() => box.item.isSold && (long)ServerPlayer(game, id)["likes"] == 1, 300));
+        Assert.Equal(id, (string)Assert.Single(store.Reports)["player"]["id"]);
+        GameController.instance.LeaveForeignFarm();
+        Assert.True(game.RunUntil(() => GameController.playerManager.IsCurrentPlayerMe() && GameHost.isLoaded, 3000));
+        Assert.Equal(coins - 5, GameController.store.coins);
+    }
+
+    [Fact]
+    public void OwnStallSellsListsAndCancels()
+    {
+        using var game = LoadedGame.Start();
+        var shop = GameController.roadsideShop;
+        string me = GameController.playerManager.playerId;
+        new ProductCount(typeof(Wheat), 3).Collect();
+        GameController.store.gems += MyRoadsideShop.CANCEL_PRICE;
+        var item = new RoadShopItem(new ProductCount(typeof(Wheat), 3), 12, true) { boxIndex = 1 };
+        shop.Sell(item);
+        Assert.True(game.RunUntil(() => item.id != "", 300));
+        Assert.Equal(0, Storage.GetCount(typeof(Wheat)));
+        Assert.Equal(12, (int)Assert.Single(game.server.Store.ListSales(new JsonObject { ["id"] = me }))["price"]);
+        Assert.True(shop.CancelSale(shop.GetBoxes()[1].item));
+        Assert.True(game.RunUntil(() => game.server.Store.ListSales(new JsonObject { ["id"] = me }).Count == 0, 300));
+        Assert.Equal(3, Storage.GetCount(typeof(Wheat)));
+    }
+
+    [Fact]
+    public void LeaderboardsRankScoresAndReceivedLikes()
+    {
+        using var game = LoadedGame.Start();
+        var players = GameController.playerManager;
+        string me = players.playerId, id = AddPlayer(game, "Neighbour");
+        game.server.Store.UpdatePlayer(new JsonObject { ["id"] = id, ["score"] = 1L << 40 }, null);
+        GameController.farmLevelController.AddExperience(30);
+        players.UpdatePlayer();
+        long xp = GameController.farmLevelController.totalExperience;
+        Assert.True(game.RunUntil(() => ServerPlayer(game, me)["score"]?.ToString() == xp.ToString(), 300));
+        List<string> top = null;
+        Backend.instance.GetGlobalLeaderboard(list => top = list.ConvertAll(p => p.id));
+        Assert.True(game.RunUntil(() => top != null, 300));
+        Assert.Equal(new[] { id, me }, top);
+        bool scored = false;
+        Backend.instance.UpdateMyScore(new ScoreUpdate { boardId = "cup", score = 40 }, ok => scored = ok);
+        Assert.True(game.RunUntil(() => scored, 300));
+        int rank = 0;
+        Backend.instance.GetRank("cup", 30, r => rank = r);
+        Assert.True(game.RunUntil(() => rank == 2, 300));
+        Push("PLAYER_LIKED", me, "player", ServerPlayer(game, me).ToJsonString());
+        Assert.Equal(1, GameController.likesController.likesToClaim);
+    }
+
+    [Fact]
+    public void ServerTimeSetsTheTrustedClock()
+    {
+        using var game = LoadedGame.Start();
+        var clock = GameController.unbiasedTime;
+        game.server.ClockOffset = TimeSpan.FromMinutes(-10);
+        bool synced = false;
+        clock.SyncWitNetwork(() => synced = true);
+        Assert.True(game.RunUntil(() => synced, 300));
+        Assert.InRange(clock.timeOffset, 598, 602);
+        Assert.InRange((DateTime.UtcNow.AddMinutes(-10) - clock.UtcNow).TotalSeconds, -3, 3);
+    }
+}

@@ -1,0 +1,230 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J12-J23: the farm world's jobs (buildings, land, fishing, tractor, traffic, disco, ad buildings, gate).</summary>
+public class WorldTests
+{
+    private static T Show<T>(GameHost game, Action show) where T : Component
+    {
+        show();
+        game.RunFrames(5);
+        return UnityEngine.Object.FindObjectOfType<T>();
+    }
+
+    /// <summary>J12: a dropped building is built, rushed for gems, opened, upgraded with its cards for coins; a broken one is repaired.</summary>
+    [Fact]
+    public void BuildingIsConstructedRushedUpgradedAndRepaired()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            GameController.farmLevel = 5;
+            GameObject go = new GameObject("Well");
+            go.SetActive(false);
+            go.AddComponent<BuildingConstructionController>();
+            Well well = go.AddComponent<Well>();
+            go.SetActive(true);
+            game.RunFrames(5);
+            well.StartConstruction(false);
+            game.RunFrames(5);
+            int gems = GameController.store.gems;
+            Show<RushButton>(game, () => UIController.instance.ShowPanel<BuildingConstructionPanel>(Prefabs.UI_BUILDING_CONSTRUCTION_PANEL, well)).Rush();
+            Assert.True(game.RunUntil(() => well._buildingGiftBox != null && well._buildingGiftBox.gameObject.activeSelf, 60));
+            Assert.True(GameController.store.gems < gems);
+            well._buildingGiftBox.OnClick(null);
+            Assert.True(well.constructionReady);
+
+            Storage.Add(typeof(WellLevel2Card), new WellLevel2Card().GetTarget());
+            GameController.store.coins += 1000;
+            int coins = GameController.store.coins;
+            Show<BuildingUpgradePanel>(game, () => UIController.instance.ShowBuildingUpgradePanel(well, null)).Upgrade();
+            Assert.Equal(2, well.currentLevel);
+            Assert.Equal(coins - well.GetUpgradePrice(2).count, GameController.store.coins);
+
+            Bridge bridge = GameController.bridge;
+            bridge.currentLevel = 0;
+            coins = GameController.store.coins;
+            Show<AbandonedBuildingPanel>(game, () => UIController.instance.ShowPanel<AbandonedBuildingPanel>("Prefabs/UI/AbandonedBuildingPanel", bridge)).Repair();
+            Assert.True(game.RunUntil(() => bridge.IsRepaired(), 90));
+            Assert.Equal(coins - bridge.GetRepairPrice().count, GameController.store.coins);
+        }
+    }
+
+    /// <summary>J18: a click on the tractor starts its engine and shows the input panel; the harvest button lowers the harrows; closing the panel stops the engine.</summary>
+    [Fact]
+    public void TractorStartsHarrowsAndStops()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            Assert.True(game.RunUntil(() => GameController.tractor != null, 60));
+            TractorController tractor = GameController.tractor;
+            Transform panel = UIController.tractorPanel;
+            Assert.True(tractor.OnClick(null));
+            Assert.True(tractor.engineOn && panel.gameObject.activeSelf);
+            panel.Find("HarvestButton").GetComponent<Button>().onClick.Invoke();
+            Assert.True(tractor.transform.Find("Harrows").gameObject.activeSelf);
+            panel.gameObject.SetActive(false);
+            game.RunFrames(2);
+            Assert.False(tractor.engineOn);
+        }
+    }
+
+    /// <summary>J19: on a loaded farm each visitor has come back with its saved quest and parks in its own slot.</summary>
+    [Fact]
+    public void VisitorsParkWithTheirQuests()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            Assert.NotEmpty(GameController.parking.slots);
+            Assert.All(GameController.parking.slots, s => Assert.True(s.isOccuppied && s.visitor.visitorName == s.visitorName && s.visitor.farmEvent is Quest));
+        }
+    }
+
+    /// <summary>J19: vehicles waiting for each other in a circle that does not hold the asking one end the search (no endless recursion).</summary>
+    [Fact]
+    public void TrafficCycleSearchEndsOnACircleBehind()
+    {
+        Player.Reset();
+        var cars = Enumerable.Range(0, 3).Select(i => new GameObject("Car" + i).AddComponent<WaypointMovementController>()).ToArray();
+        FieldInfo collided = typeof(WaypointMovementController).GetField("_collidedObjects", BindingFlags.NonPublic | BindingFlags.Instance);
+        Action<int, int> ahead = (a, b) => ((List<WaypointMovementController>)collided.GetValue(cars[a])).Add(cars[b]);
+        ahead(0, 1); ahead(1, 2); ahead(2, 1);
+        Assert.False(cars[0].FindCycle());
+        Assert.True(cars[1].FindCycle());
+    }
+
+    /// <summary>J21: the disco party is paid in coins, starts with its layer and ends after its duration.</summary>
+    [Fact]
+    public void DiscoPartyStartsAndEnds()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            DiscoHummer hummer = GameController.instance.discoHummer;
+            GameController.store.coins += hummer.price;
+            int coins = GameController.store.coins;
+            Show<DiscoPanel>(game, () => hummer.OnClick(null)).StartDisco();
+            Assert.True(game.RunUntil(() => hummer.DiscoStarted(), 120));
+            Assert.Equal(coins - (hummer.price - hummer.priceNextActivation), GameController.store.coins);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<DiscoLayer>());
+            Assert.True(game.RunUntil(() => !hummer.DiscoStarted(), (hummer.duration + 2) * 30));
+            game.RunFrames(2);
+            Assert.Null(UnityEngine.Object.FindObjectOfType<DiscoLayer>());
+        }
+    }
+
+    /// <summary>J22: with no ad to show, the cinema offers no ticket and the gift tree no ad; nothing is paid.</summary>
+    [Fact]
+    public void AdBuildingsWithoutAdPayNothing()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            GameController.farmLevel = 10;
+            Cinema cinema = Town.cinema;
+            CinemaPanel panel = Show<CinemaPanel>(game, () => UIController.instance.ShowPanel<CinemaPanel>(cinema.GetPanelPrefab(), cinema));
+            Assert.False(panel._watchAdButton.interactable);
+            int coins = GameController.store.coins;
+            panel._watchAdButton.onClick.Invoke();
+            game.RunFrames(90);
+            Assert.Equal(0, cinema.adsWatched);
+            Assert.Equal(coins, GameController.store.coins);
+
+            ChristmasGiftTree tree = UnityEngine.Object.FindObjectOfType<ChristmasGiftTree>();
+            Assert.False(tree.IsAdAvailable());
+            Show<ChristmasGiftTreePanel>(game, () => UIController.instance.ShowPanel<ChristmasGiftTreePanel>(tree.GetPanelPrefab(), tree));
+            Assert.Null(tree.currentGift);
+        }
+    }
+
+    /// <summary>J23: the gate shows the farm name and follows a rename; a click opens the farmer's diary; the atlas counts what the level unlocks.</summary>
+    [Fact]
+    public void GateShowsFarmNameAndAtlasFollowsLevel()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            Gate gate = GameController.farmGate;
+            Assert.Equal(GameController.farmName, gate.textMesh.text);
+            GameController.farmName = "Renamed";
+            Events.Trigger(GameEvent.Type.FARM_RENAMED, null);
+            Assert.Equal("Renamed", gate.textMesh.text);
+            Assert.Equal(1, Show<FarmersDiaryPanel>(game, () => gate.OnClick(null)).page);
+
+            FarmerAtlas.Page page = GameController.farmerAtlas.pages[0];
+            GameController.farmLevel = 1;
+            int low = page.collected;
+            GameController.farmLevel = 100;
+            Assert.True(page.collected > low);
+            Assert.Equal(1f, page.progress);
+        }
+    }
+
+    /// <summary>J13: land is bought with land deeds: the area clears, the land expands and experience is paid; its fences ring it.</summary>
+    [Fact]
+    public void LandIsBoughtWithDeeds()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            GameController.farmLevel = 5;
+            AreaForSale area = UnityEngine.Object.FindObjectOfType<AreaForSale>();
+            Assert.True(UnityEngine.Object.FindObjectsOfType<AreaForSaleFence>().Length > 0);
+            int price = area.GetPrice().count;
+            Storage.Add(typeof(LandDeed), price + 1);
+            bool expanded = false;
+            Events.Register(e => expanded = true, GameEvent.Type.LAND_EXPANDED);
+            Show<AreaForSalePanel>(game, () => UIController.instance.ShowObstaclePanel(area)).Buy();
+            Assert.True(game.RunUntil(() => !area.gameObject.activeSelf, 60));
+            Assert.True(expanded && area.state.isDestroyed);
+            Assert.Equal(1, Storage.GetCount(typeof(LandDeed)));
+        }
+    }
+
+    /// <summary>J16: a lure is thrown from the boat, a fish bites after six seconds and is fought until caught (a few throws at most).</summary>
+    [Fact]
+    public void FishBitesAndIsCaught()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            FishingBoat boat = GameController.boat.fishingBoat;
+            Storage.Add(typeof(Lure), 5);
+            Fish caught = null;
+            boat.controller.onFishCaught += (fish, model) => caught = fish;
+            for (int i = 0; i < 5 && caught == null; i++)
+            {
+                Assert.True(boat.StartFishing(new Lure()));
+                Assert.True(game.RunUntil(() => boat.controller.state == FishingController.State.BaitTaken, 200));
+                game.RunFrames(5);
+                boat.Pull(0.5f);
+                Assert.True(game.RunUntil(() => !boat.controller.isFishing, 3000));
+            }
+            Assert.NotNull(caught);
+            Assert.Equal(caught.mass, FishingRegistry.instance.GetBestMass(caught.GetType()));
+            Assert.True(boat.controller.reward.Count<Experience>() >= caught.GetExperience());
+        }
+    }
+
+    /// <summary>J17: a fishing competition from the backend keeps the heaviest catch of each listed fish and sends the sum to its leaderboard.</summary>
+    [Fact]
+    public void FishingCompetitionScoresBestCatches()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            Func<double, string> date = hours => Utils.FormatDate(DateTime.UtcNow.AddHours(hours));
+            game.server.Store.AddFishingEvent("{\"eventType\":\"FishingEvent\",\"startDate\":\"" + date(-1) + "\",\"endDate\":\"" + date(24)
+                + "\",\"bonusType\":\"Bleak,Roach\",\"goals\":[100,200],\"leaderboard\":\"fishing\"}");
+            GlobalEventController controller = GameController.fishingEventsBoard.eventController;
+            controller.Initialize(() => { });
+            Assert.True(game.RunUntil(() => controller.isEventActive, 300));
+            game.RunFrames(30);
+            foreach (Fish fish in new[] { Fish.CreateInstance(typeof(Bleak), 0.5f), Fish.CreateInstance(typeof(Bleak), 0.25f), Fish.CreateInstance(typeof(Roach), 0.3f) })
+            {
+                Events.Trigger(GameEvent.Type.FISH_CAUGHT, fish);
+            }
+            Assert.Equal(80, ((FishingEvent)controller.currentEvent).score);
+            Assert.True(game.RunUntil(() => game.server.Store.GetLeaderboard("fishing", 10).Count > 0, 300));
+            Assert.Equal(80, (long)game.server.Store.GetLeaderboard("fishing", 10)[0]["score"]);
+        }
+    }
+}
