@@ -11,7 +11,7 @@ public class ModesTests
     {
         Loader.demoMode = true;
         try {
-            using (var game = new GameHost(Player.NewDataPath()))
+            using (var game = new GameHost(Engine.NewDataPath()))
             {
                 game.Start();
                 Assert.True(game.RunUntilLoaded(3000));

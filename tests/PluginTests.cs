@@ -14,7 +14,7 @@ public class PluginTests
     [Fact]
     public void Es2ReadsBackEveryKindTheSaveWritesFromMemoryAndFromAFile()
     {
-        Player.Reset();
+        Engine.Reset();
         foreach (string file in new[] { null, "roundtrip.es2" })
         {
             byte[] bytes;
@@ -43,7 +43,7 @@ public class PluginTests
     [Fact]
     public void LanguageFileIsReadAndALanguageItLacksLeavesEnglish()
     {
-        Player.Reset();
+        Engine.Reset();
         LanguageManager language = LanguageManager.Instance;
         language.ChangeLanguage("en");
         Assert.Equal("Crops", language.GetTextValue("Notifications.CROPS.name"));
@@ -80,7 +80,7 @@ public class PluginTests
     [Fact]
     public void AsyncRoutineWorksOnAThreadAndResumesOnTheFrameLoop()
     {
-        Player.Reset();
+        Engine.Reset();
         var threads = new List<int>();
         IEnumerator Routine()
         {

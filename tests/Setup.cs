@@ -7,7 +7,7 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 /// <summary>A fresh, empty player for tests that drive game objects without the whole game.</summary>
-public static class Player
+public static class Engine
 {
     public static void Reset()
     {
@@ -27,7 +27,7 @@ public static class LoadedGame
 {
     public static GameHost Start()
     {
-        string data = Player.NewDataPath();
+        string data = Engine.NewDataPath();
         using (var intro = new GameHost(data))
         {
             intro.Start();

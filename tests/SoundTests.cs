@@ -7,7 +7,7 @@ public class SoundTests
     [Fact]
     public void LibraryReadsTheSoundTable()
     {
-        Player.Reset();
+        Engine.Reset();
         AudioLibrary library = new GameObject("Sounds").AddComponent<AudioLibrary>();
         Headless.RunFrames(3);
 

@@ -97,7 +97,7 @@ public class GlobalEventsTests
     [Fact]
     public void PublishedBonusIsAnnouncedAndShown()
     {
-        using (var game = new GameHost(Player.NewDataPath()))
+        using (var game = new GameHost(Engine.NewDataPath()))
         {
             string from = Utils.FormatDate(DateTime.UtcNow.AddDays(-1)), to = Utils.FormatDate(DateTime.UtcNow.AddDays(2));
             game.server.Store.AddGlobalEvent("{\"eventType\":\"GlobalBonus\",\"startDate\":\"" + from + "\",\"endDate\":\"" + to + "\",\"bonusType\":\"Tractor:Coins\",\"bonus\":1}");

@@ -88,7 +88,7 @@ public class WorldTests
     [Fact]
     public void TrafficCycleSearchEndsOnACircleBehind()
     {
-        Player.Reset();
+        Engine.Reset();
         var cars = Enumerable.Range(0, 3).Select(i => new GameObject("Car" + i).AddComponent<WaypointMovementController>()).ToArray();
         FieldInfo collided = typeof(WaypointMovementController).GetField("_collidedObjects", BindingFlags.NonPublic | BindingFlags.Instance);
         Action<int, int> ahead = (a, b) => ((List<WaypointMovementController>)collided.GetValue(cars[a])).Add(cars[b]);
