@@ -223,8 +223,9 @@ public class WorldTests
                 Events.Trigger(GameEvent.Type.FISH_CAUGHT, fish);
             }
             Assert.Equal(80, ((FishingEvent)controller.currentEvent).score);
-            Assert.True(game.RunUntil(() => game.server.Store.GetLeaderboard("fishing", 10).Count > 0, 300));
-            Assert.Equal(80, (long)game.server.Store.GetLeaderboard("fishing", 10)[0]["score"]);
+            // Each catch sends the score; the board ends with the best.
+            Assert.True(game.RunUntil(() => game.server.Store.GetLeaderboard("fishing", 10).Count > 0
+                && (long)game.server.Store.GetLeaderboard("fishing", 10)[0]["score"] == 80, 300));
         }
     }
 }

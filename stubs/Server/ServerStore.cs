@@ -439,7 +439,11 @@ namespace Server
 				if (!_boards.TryGetValue(board, out scores)) {
 					scores = _boards[board] = new Dictionary<string, JsonObject>();
 				}
-				scores[playerId] = new JsonObject { ["score"] = score, ["detailedScore"] = Clone(detailedScore) };
+				// A board keeps each player's best score: updates sent together may arrive in any order.
+				JsonObject stored;
+				if (!scores.TryGetValue(playerId, out stored) || (long)stored["score"] <= score) {
+					scores[playerId] = new JsonObject { ["score"] = score, ["detailedScore"] = Clone(detailedScore) };
+				}
 				return true;
 			}
 		}
