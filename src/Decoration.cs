@@ -38,6 +38,15 @@ public class Decoration : MapObject
 		}
 	}
 
+	/// <summary>
+	/// A decoration read from a save is on the map again, as a building is.
+	/// </summary>
+	public override void ReadState(StateReader reader)
+	{
+		base.ReadState(reader);
+		OnBeforeMapPlace();
+	}
+
 	public override void Dispose()
 	{
 		GameController.decorations.Remove(this);

@@ -73,7 +73,8 @@ public abstract class FarmAnimal : Animal
 			{
 				_animator.SetTrigger("Love");
 			}
-			Events.Trigger(GameEvent.Type.LOVE_COLLECTED, this);
+			// The love event carries the amount collected, as its listeners read it.
+			Events.Trigger(GameEvent.Type.LOVE_COLLECTED, _love - before);
 			if (_love == MAX_LOVE)
 			{
 				Events.Trigger(GameEvent.Type.LOVE_COMPLETED, GetType());

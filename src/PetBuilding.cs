@@ -66,5 +66,6 @@ public abstract class PetBuilding : MapObject
 	{
 		base.ReadState(reader);
 		_currentLevel = reader.Read<int>();
+		OnBeforeMapPlace();
 	}
 }

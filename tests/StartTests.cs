@@ -35,4 +35,29 @@ public class StartTests
             Assert.Equal(coins, GameController.store.coins);
         }
     }
+
+    /// <summary>A decoration placed on the farm is saved, loaded, and saved again with the loaded farm.</summary>
+    [Fact]
+    public void PlacedDecorationStaysThroughTwoLoads()
+    {
+        string data;
+        using (var game = LoadedGame.Start())
+        {
+            data = game.dataPath;
+            var flowers = (Decoration)ES2UserTypeSupport.CreateComponent(typeof(NectarSource));
+            flowers.OnBeforeMapPlace();
+            game.RunFrames(5);
+            game.Quit();
+        }
+        for (int run = 0; run < 2; run++)
+        {
+            using (var game = new GameHost(data))
+            {
+                game.Start();
+                Assert.True(game.RunUntilLoaded(3000));
+                Assert.Contains(GameController.decorations, d => d is NectarSource);
+                game.Quit();
+            }
+        }
+    }
 }
