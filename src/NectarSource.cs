@@ -74,6 +74,15 @@ public class NectarSource : Decoration
 		}
 	}
 
+	/// <summary>
+	/// A source gone with its scene (a reload) is no longer listed.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		_all.Remove(this);
+		base.OnDestroy();
+	}
+
 	public override void Dispose()
 	{
 		_all.Remove(this);

@@ -47,6 +47,15 @@ public abstract class PetBuilding : MapObject
 		Events.Trigger(GameEvent.Type.PET_BUILDING_FINISHED, this);
 	}
 
+	/// <summary>
+	/// A building gone with its scene (a reload) is no longer listed.
+	/// </summary>
+	protected override void OnDestroy()
+	{
+		_all.Remove(this);
+		base.OnDestroy();
+	}
+
 	public override void Dispose()
 	{
 		_all.Remove(this);
