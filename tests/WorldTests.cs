@@ -196,8 +196,14 @@ public class WorldTests
                 Assert.True(boat.StartFishing(new Lure()));
                 Assert.True(game.RunUntil(() => boat.controller.state == FishingController.State.BaitTaken, 200));
                 game.RunFrames(5);
-                boat.Pull(0.5f);
-                Assert.True(game.RunUntil(() => !boat.controller.isFishing, 3000));
+                // The player's hand: the pull eases while the fish is past the middle and tightens when it is short of it.
+                float strain = 0.5f;
+                Assert.True(game.RunUntil(() =>
+                {
+                    strain = Mathf.Clamp01(strain + (boat.controller.fishResistance > 0.5f ? -0.02f : 0.02f));
+                    boat.Pull(strain);
+                    return !boat.controller.isFishing;
+                }, 3000));
             }
             Assert.NotNull(caught);
             Assert.Equal(caught.mass, FishingRegistry.instance.GetBestMass(caught.GetType()));
