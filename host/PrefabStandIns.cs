@@ -11,12 +11,14 @@ public static partial class PrefabStandIns
         RegisterWorld();
         RegisterStore();
         RegisterOnline();
+        RegisterSocial();
     }
 
     static partial void RegisterFarm();
     static partial void RegisterWorld();
     static partial void RegisterStore();
     static partial void RegisterOnline();
+    static partial void RegisterSocial();
 
     /// <summary>Registers the prefab at path: its template gets these components, then build adds the rest.</summary>
     public static void Prefab(string path, Action<GameObject> build, params Type[] components)
@@ -32,6 +34,21 @@ public static partial class PrefabStandIns
                 build(prefab);
             }
         });
+    }
+
+    /// <summary>Sets a component's serialized field (private ones of its base classes too), as the prefab's saved value does.</summary>
+    public static void Serialized(Component component, string field, object value)
+    {
+        for (Type type = component.GetType(); type != null; type = type.BaseType)
+        {
+            System.Reflection.FieldInfo info = type.GetField(field, System.Reflection.BindingFlags.Instance | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.DeclaredOnly);
+            if (info != null)
+            {
+                info.SetValue(component, value);
+                return;
+            }
+        }
+        throw new ArgumentException(component.GetType().Name + " has no field " + field);
     }
 
     /// <summary>A part of a prefab at a "/"-separated path, with these components.</summary>

@@ -15,17 +15,7 @@ public class BadgedButton : CheckableButton {
 
 	protected override void Awake() {
 		base.Awake();
-		Transform badge = transform.Find("Badge");
-		if (badge == null) {
-			badge = new GameObject("Badge").transform;
-			badge.SetParent(transform, false);
-		}
-		_badge = badge.gameObject;
-		_badgeText = _badge.GetComponentInChildren<Text>(true);
-		if (_badgeText == null) {
-			_badgeText = _badge.AddComponent<Text>();
-		}
-		_badge.SetActive(false);
+		FindBadge();
 
 		Transform iconTransform = transform.Find("Icon");
 		icon = iconTransform != null ? iconTransform.GetComponent<Image>() : gameObject.GetOrAddComponent<Image>();
@@ -43,21 +33,43 @@ public class BadgedButton : CheckableButton {
 	}
 
 	/// <summary>
+	/// Found on first use: the counter beside the button may read or set the badge before the button wakes.
+	/// </summary>
+	private void FindBadge() {
+		if (_badge != null) {
+			return;
+		}
+		Transform badge = transform.Find("Badge");
+		if (badge == null) {
+			badge = new GameObject("Badge").transform;
+			badge.SetParent(transform, false);
+		}
+		_badge = badge.gameObject;
+		_badgeText = _badge.GetComponentInChildren<Text>(true);
+		if (_badgeText == null) {
+			_badgeText = _badge.AddComponent<Text>();
+		}
+		_badge.SetActive(false);
+	}
+
+	/// <summary>
 	/// Null or empty hides the badge.
 	/// </summary>
 	public string badge {
-		get { return _badgeText.text; }
+		get { FindBadge(); return _badgeText.text; }
 		set {
+			FindBadge();
 			_badgeText.text = value;
 			_badge.SetActive(!string.IsNullOrEmpty(value) && (showZeros || value != "0"));
 		}
 	}
 
 	public bool hasBadge {
-		get { return _badge.activeSelf; }
+		get { FindBadge(); return _badge.activeSelf; }
 	}
 
 	public void HideBadges() {
+		FindBadge();
 		_badgeText.text = null;
 		_badge.SetActive(false);
 	}

@@ -66,7 +66,7 @@ public class SocialPanel : ListViewPanel
         _tabs = transform.Find("Wrapper/Content/Categories").GetComponent<TabGroup>();
         _tabs.onTabChanged += OnTabChanged;
 
-        _emptyViewText = _emptyView.GetComponentInChildren<Text>();
+        _emptyViewText = _emptyView.GetComponentInChildren<Text>(true);
 
         transform.Find("Wrapper/Content/Categories/InactiveTabs/Friends/Label").GetComponent<Text>().text
             = Utils.GetLocalized("Panel.Social.Friends");

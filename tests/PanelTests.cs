@@ -1,0 +1,124 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>Panels on a job's path open from what the player presses and show their content (prefab stand-ins, host/PrefabStandIns*.cs).</summary>
+public class PanelTests
+{
+    static void LevelUp(GameHost game)
+    {
+        GameController.farmLevelController.AddExperience(GameController.farmLevelController.experienceForNextLevel);
+        game.RunFrames(10);
+    }
+
+    static void DismissAll(GameHost game)
+    {
+        while (Panel.current != null)
+        {
+            Panel.current.Dismiss();
+            game.RunFrames(10);
+        }
+    }
+
+    static void Press(GameHost game, Transform panel, string button)
+    {
+        panel.Find(button).GetComponent<Button>().onClick.Invoke();
+        game.RunFrames(30);
+    }
+
+    /// <summary>The rows a list shows (active ones under its content).</summary>
+    static ListItem[] Rows(Component list)
+    {
+        return list.GetComponentsInChildren<ListItem>().Where(row => row.tagObject != null).ToArray();
+    }
+
+    /// <summary>J18, J27: the level-up to 2 unlocks the tractor and shows its hint; at the social level the HUD's social button opens the friends list, whose tab, leaderboards and manage buttons open theirs.</summary>
+    [Fact]
+    public void LevelUpHintAndSocialPanelsOpenFromTheirButtons()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            int tractorLevel = Building.GetParameter<int>(typeof(Tractor), Params.MIN_FARM_LEVEL);
+            Assert.True(GameController.farmLevel < tractorLevel);
+            while (GameController.farmLevel < tractorLevel)
+            {
+                LevelUp(game);
+            }
+            Assert.True(game.RunUntil(() => Panel.IsShowing<HintsPanel>() && Panel.current.GetComponentInChildren<HintsView>() != null, 120));
+            while (!GameController.showSocialFeatures)
+            {
+                LevelUp(game);
+            }
+            game.RunFrames(90);
+            DismissAll(game);
+
+            var social = GameController.socialListsManager;
+            string id = Guid.NewGuid().ToString();
+            game.server.Store.StartSession(new System.Text.Json.Nodes.JsonObject { ["id"] = id, ["localId"] = "other-device", ["name"] = "Neighbour", ["level"] = 3 });
+            Player other = null;
+            social.FindPlayerByTag(PlayerManager.PlayerIdToTag(id), p => other = p);
+            Assert.True(game.RunUntil(() => other != null && social.CanFollow(other), 300));
+            social.Follow(other);
+            Assert.True(game.RunUntil(() => social.IsFollowing(other), 300));
+
+            UIController.hud.socialButton.onClick.Invoke();
+            Assert.True(game.RunUntil(() => Panel.IsShowing<SocialPanel>(), 60));
+            Transform panel = Panel.current.transform;
+            Press(game, panel, "Wrapper/Content/Categories/Tabs/Following");
+            Assert.True(game.RunUntil(() => Rows(panel).Any(row => row.transform.Find("Name").GetComponent<Text>().text == "Neighbour"), 300));
+
+            Press(game, panel, "Wrapper/Content/Header/LeaderboardsButton");
+            Assert.True(Panel.IsShowing<LeaderboardsPanel>());
+            Transform boards = Panel.current.transform;
+            Press(game, boards, "Header/Categories/Likes");
+            Assert.True(game.RunUntil(() => boards.GetComponentInChildren<LikesLeaderboardView>() != null && Rows(boards.GetComponentInChildren<LikesLeaderboardView>()).Length > 0, 300));
+            Panel.current.Dismiss();
+            game.RunFrames(10);
+
+            Press(game, panel, "Wrapper/Content/Header/ManageButton");
+            Assert.True(Panel.IsShowing<ManageSocialPanel>());
+            InvitesView invites = Panel.current.GetComponentInChildren<InvitesView>();
+            Press(game, invites.transform, "Header/CopyTag");
+            Assert.Equal(GameController.playerManager.playerTag, UniClipboard.GetText());
+        }
+    }
+
+    /// <summary>J26, J17: a tap on the roadside shop lists its boxes and an empty one opens the sale creator; a tap on the competitions board shows the running competition's score, and its tabs the leaderboards.</summary>
+    [Fact]
+    public void RoadsideShopAndFishingCompetitionOpenFromTaps()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            MyRoadsideShop shop = GameObject.Find("/Buildings/Market/MyShop").GetComponent<MyRoadsideShop>();
+            Assert.True(shop.OnClick(null));
+            Assert.True(game.RunUntil(() => Panel.IsShowing<RoadsideShopPanel>(), 60));
+            ListItem[] boxes = Rows(Panel.current);
+            Assert.Equal(shop.GetBoxes().Count, boxes.Length);
+            boxes.First(row => ((ShopBox)row.tagObject).isEmpty && !((ShopBox)row.tagObject).isExtender).OnClick(null);
+            Assert.True(game.RunUntil(() => Panel.IsShowing<SaleCreatorPanel>(), 60));
+            DismissAll(game);
+
+            Func<double, string> date = hours => Utils.FormatDate(DateTime.UtcNow.AddHours(hours));
+            game.server.Store.AddFishingEvent("{\"eventType\":\"FishingEvent\",\"startDate\":\"" + date(-1) + "\",\"endDate\":\"" + date(24)
+                + "\",\"bonusType\":\"Bleak,Roach\",\"goals\":[100,200],\"leaderboard\":\"fishing\"}");
+            GlobalEventController controller = GameController.fishingEventsBoard.eventController;
+            controller.Initialize(() => { });
+            Assert.True(game.RunUntil(() => controller.isEventActive, 300));
+            GameController.boat.Repair(true);
+            Events.Trigger(GameEvent.Type.FISH_CAUGHT, Fish.CreateInstance(typeof(Bleak), 0.5f));
+            game.RunFrames(30);
+
+            Assert.True(GameController.fishingEventsBoard.OnClick(null));
+            Assert.True(game.RunUntil(() => Panel.IsShowing<FishingEventPanel>(), 60));
+            Transform panel = Panel.current.transform;
+            FishingEventInfoView info = panel.GetComponentInChildren<FishingEventInfoView>();
+            Assert.Equal(((FishingEvent)controller.currentEvent).score.ToString(), info.transform.Find("ActiveInfo/ScoreInfo/Score").GetComponent<Text>().text);
+            Press(game, panel, "Header/Categories/Global");
+            Assert.True(game.RunUntil(() => panel.GetComponentInChildren<FishingCompetitionLeaderboard>() != null && Rows(panel).Length > 0, 300));
+            Press(game, panel, "Header/Categories/Friends");
+            Assert.True(game.RunUntil(() => panel.GetComponentInChildren<FriendsCompetitionLeaderboardView>() != null && Rows(panel).Length > 0, 300));
+        }
+    }
+}
