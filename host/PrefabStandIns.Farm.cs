@@ -43,6 +43,8 @@ public static partial class PrefabStandIns
         Prefab("Prefabs/UI/ProducingAnimalPanel", null, typeof(RectTransform), typeof(ProducingAnimalPanel));
         Prefab(Prefabs.UI_ANIMAL_PANEL_CONTENT, p =>
         {
+            // Its switches are feed, hats, glasses (ProducingAnimalPanel's 0, 1, 2).
+            Part(p, "ActionSwitch/Feed", typeof(CheckableButton));
             AnimalPanelContent(p);
             Part(p, "StatusBar/Idle/Text", typeof(Text));
             Part(p, "StatusBar/Product/Image", typeof(Image));
@@ -51,6 +53,13 @@ public static partial class PrefabStandIns
             Part(p, "StatusBar/RushButton", typeof(RushButton));
             Part(p, "HelpButton", typeof(Button));
         }, typeof(RectTransform));
+
+        // The cloud over a map object (a product ready, a need): bubble, icon with its shadow, hovering.
+        Prefab(Prefabs.UI_CLOUD_MESSAGE, p =>
+        {
+            Part(p, "Cloud", typeof(Image));
+            Part(p, "Cloud/MessageIcon", typeof(Image), typeof(Shadow));
+        }, typeof(RectTransform), typeof(Canvas), typeof(HoveringObject), typeof(ButtonTransitionAnimator), typeof(CloudMessage));
 
         // Droppings left by the farm animals.
         Prefab(Prefabs.POO, null, typeof(Poo));

@@ -89,6 +89,33 @@ public static partial class PrefabStandIns
             p.AddComponent<SpecialOfferPanel>();
         }, typeof(RectTransform));
 
+        // Views of the store's offers: the promo bargains, a special pack's items, the IAP sale shown in an alert dialog.
+        Prefab(Prefabs.UI_IAPS_SPECIAL_OFFER_VIEW, p =>
+        {
+            foreach (string promo in new[] { "CoinsPromoButton", "ToolsPromoButton" })
+            {
+                Part(p, promo + "/Amount", typeof(Text));
+                Part(p, promo + "/Image/Text", typeof(Text));
+                Part(p, promo + "/Price/Text", typeof(Text));
+                Part(p, promo, typeof(Button));
+            }
+        }, typeof(RectTransform), typeof(SpecialOfferView));
+        Prefab(Prefabs.UI_IAPS_SPECIAL_PACK_VIEW, p =>
+        {
+            for (int i = 0; i < 4; i++)
+            {
+                Part(p, "Items/Item" + i, typeof(Image));
+                Part(p, "Items/Item" + i + "/Count", typeof(Text));
+            }
+        }, typeof(RectTransform), typeof(SpecialPackItemsView));
+        Prefab(Prefabs.UI_IAP_SALE_VIEW, p =>
+        {
+            foreach (string text in new[] { "Label", "Text", "Badge/Text", "TimeLeft" })
+            {
+                Part(p, text, typeof(Text));
+            }
+        }, typeof(RectTransform), typeof(IAPSaleView));
+
         // Global events: the started notice, the events panel with the bonus view or the no-event view.
         Prefab(Prefabs.UI_GLOBAL_EVENT_STARTED_VIEW, p =>
         {
@@ -124,7 +151,35 @@ public static partial class PrefabStandIns
         Prefab(Prefabs.UI_STATS_VIEW, p => Part(p, "Text", typeof(Text)), typeof(RectTransform), typeof(GameStatsView));
 
         // Settings: the home panel's last tab, with the general, notifications, languages, credits and guide panels.
-        Prefab(Prefabs.UI_HOME_PANEL, null, typeof(RectTransform), typeof(HomePanel));
+        Prefab(Prefabs.UI_HOME_PANEL, p =>
+        {
+            foreach (string tab in new[] { "Decorations", "Collectibles", "Achievements", "Settings" })
+            {
+                Part(p, "Header/Tabs/" + tab, typeof(CheckableButton));
+            }
+            Part(p, "Header/Tabs", typeof(TabGroup));
+        }, typeof(RectTransform), typeof(HomePanel));
+        // The home panel's collectibles tab: one card row per collectible of the category tab.
+        Prefab(Prefabs.UI_COLLECTIBLES_PANEL, p =>
+        {
+            foreach (string tab in new[] { "Buildings", "Glasses", "Hats", "Toys" })
+            {
+                Part(p, "Header/Categories/" + tab, typeof(BadgedButton));
+            }
+            Part(p, "Header/Categories", typeof(TabGroup));
+            Part(p, "Header/UnlockedCount", typeof(Text));
+        }, typeof(RectTransform), typeof(CollectiblesView));
+        Prefab(Prefabs.UI_COLLECTIBLE_LIST_ITEM, p =>
+        {
+            Part(p, "Locked", typeof(Image));
+            Part(p, "Unlocked/Bg", typeof(Image));
+            Part(p, "Unlocked/ProgressIndicator/ProgressBarFrame", typeof(Image));
+            Part(p, "Unlocked/ProgressIndicator", typeof(ProgressBar), typeof(CollectibleItemIndicator));
+            Part(p, "Unlocked/Card/Image", typeof(Image));
+            Part(p, "Unlocked/Card/Name", typeof(Text));
+            Part(p, "Unlocked/Card/LevelPanel", typeof(ToggleBar));
+            Part(p, "Unlocked/Class/Label", typeof(Text));
+        }, typeof(RectTransform), typeof(Button), typeof(ClickableCollectibleListItem));
         Prefab(Prefabs.UI_TOGGLE, p => Part(p, "Label", typeof(Text)), typeof(RectTransform), typeof(Toggle));
         Prefab(Prefabs.UI_LANGUAGE_BUTTON, p =>
         {
@@ -135,6 +190,10 @@ public static partial class PrefabStandIns
         }, typeof(RectTransform));
         Prefab(Prefabs.UI_SETTINGS_VIEW, p =>
         {
+            foreach (string tab in new[] { "General", "Notifications", "Languages", "Credits", "Guide" })
+            {
+                Part(p, "Header/Categories/" + tab, typeof(CheckableButton));
+            }
             Part(p, "Header/Categories", typeof(TabGroup));
             Part(p, "Header/StateMarker/Image", typeof(Image));
             Part(p, "Header/StateMarker", typeof(Image), typeof(PlayerStateMarker));
@@ -180,6 +239,11 @@ public static partial class PrefabStandIns
                 Part(p, "Content/GuidePanel/ListView/Viewport/Content/" + button, typeof(Button));
             }
             Part(p, "Content/GuidePanel", typeof(GuidePanel));
+            foreach (string button in new[] { "Terms of service", "Privacy policy", "Parent's guide", "Restore purchases", "Credits" })
+            {
+                Part(p, "Content/MoreSettingsPanel/" + button, typeof(Button));
+            }
+            Part(p, "Content/MoreSettingsPanel", typeof(MoreSettingsPanel));
             p.AddComponent<SettingsView>();
         }, typeof(RectTransform));
     }

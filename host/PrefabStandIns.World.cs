@@ -1,4 +1,5 @@
 // The start: the least object graph of the world's prefabs (buildings' parts, tractor, fish, disco layer) the game instantiates on a job's path.
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
@@ -35,8 +36,12 @@ public static partial class PrefabStandIns
             {
                 Part(p, "Content/" + text, typeof(Text));
             }
-            Part(p, "Content/AdButton", typeof(Button), typeof(ButtonTransitionAnimator));
-            Part(p, "Content/ClaimButton", typeof(Button), typeof(ButtonTransitionAnimator));
+            // The panel wakes before its buttons: their animators hold their button as the prefab saved it.
+            foreach (string button in new[] { "Content/AdButton", "Content/ClaimButton" })
+            {
+                GameObject part = Part(p, button, typeof(Button), typeof(ButtonTransitionAnimator));
+                Serialized(part.GetComponent<ButtonTransitionAnimator>(), "_button", part.GetComponent<Button>());
+            }
             Part(p, "Content/GiftWrapper/Icon", typeof(Image), typeof(Button));
             p.AddComponent<ChristmasGiftTreePanel>();
         }, typeof(RectTransform));
@@ -50,6 +55,17 @@ public static partial class PrefabStandIns
             Part(tractor, "Arrow");
             tractor.GetComponent<TractorController>().axleInfos = new List<WheelVehicle.AxleInfo>();
         }, typeof(Rigidbody), typeof(TractorController));
+        // A pet's toys fly as bodies and land on what they touch.
+        foreach (Type toy in typeof(Toy).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Toy)) && !t.IsAbstract))
+        {
+            Prefab("Prefabs/Toys/" + toy.Name, null, typeof(Rigidbody), typeof(BoxCollider));
+        }
+        // A wild bird's treasure: a closed casket that falls and opens where it lands.
+        Prefab(Prefabs.OBJECT_WILD_ANIMAL_TREASURE, p =>
+        {
+            Part(p, "CasketClosed");
+            Part(p, "CasketOpened");
+        }, typeof(Rigidbody), typeof(BoxCollider), typeof(WildAnimalTreasure));
         // One hooked-fish model per row of the Fish sheet.
         string sheet = File.ReadAllText(Path.Combine(Headless.ResourcesPath, "Params", "Fish.json"));
         foreach (string fish in System.Text.Json.Nodes.JsonNode.Parse(sheet).AsObject().Select(p => p.Key))

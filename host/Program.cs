@@ -13,6 +13,7 @@ public static class Program
         {
             if (args[i] == "--data") data = args[++i];
             else if (args[i] == "--frames") frames = int.Parse(args[++i]);
+            else if (args[i] == "--demo") Loader.demoMode = true;
         }
         using (var game = new GameHost(data ?? System.IO.Path.Combine(Environment.CurrentDirectory, "data")))
         {

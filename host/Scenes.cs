@@ -15,8 +15,8 @@ public static class Scenes
     {
         Headless.RegisterScene(LOAD_SCENE, BuildLoadScene);
         Headless.RegisterScene(NEW_SCENE, BuildNewScene);
-        Headless.RegisterScene("DemoScene", () => { });
-        Headless.RegisterScene("IntroScene", () => { });
+        Headless.RegisterScene("DemoScene", BuildDemoScene);
+        Headless.RegisterScene("IntroScene", BuildIntroScene);
     }
 
     /// <summary>Creates the object at a "/"-separated path (with its missing parents) and adds the components.</summary>
@@ -120,6 +120,26 @@ public static class Scenes
             slot.visitorName = visitor;
             slot.outgoing = Make("Board/Parking/Slot" + visitor + "/Out", typeof(Waypoint)).GetComponent<Waypoint>();
         }
+        // City traffic: a car that the traffic controller starts from the spawn onto a loop of road.
+        GameObject car = Make("City/Traffic/Car", typeof(Rigidbody), typeof(BoxCollider), typeof(WaypointMovementController));
+        car.layer = LayerMask.NameToLayer("Vehicle");
+        Waypoint spawn = Make("City/Traffic/Spawns/Spawn", typeof(Waypoint)).GetComponent<Waypoint>();
+        spawn.transform.position = new Vector3(60f, 0f, 0f);
+        Waypoint[] road = new[] { new Vector3(60f, 0f, 20f), new Vector3(80f, 0f, 20f), new Vector3(80f, 0f, 0f) }.Select((position, i) =>
+        {
+            Waypoint waypoint = Make("City/Traffic/Road/Waypoint" + i, typeof(Waypoint)).GetComponent<Waypoint>();
+            waypoint.transform.position = position;
+            return waypoint;
+        }).ToArray();
+        spawn.next.Add(road[0]);
+        for (int i = 0; i < road.Length; i++)
+        {
+            road[i].next.Add(road[(i + 1) % road.Length]);
+        }
+        // A visitor walking about the city, and a wild bird on the farm.
+        Make("City/Walkers/Walker", typeof(Rigidbody), typeof(VisitorWalkController));
+        Make("WildLife/Bird/BirdWrapper/ItemSpawnPoint");
+        Make("WildLife/Bird", typeof(Rigidbody), typeof(WildAnimal));
         Make("Board/Parking", typeof(FarmVisitorParking));
         Make("Board/Gate/Model", typeof(TextMesh));
         Make("Board/Gate", typeof(Gate));
@@ -132,6 +152,7 @@ public static class Scenes
         Make("Canvas3D/Dim", typeof(RectTransform), typeof(CanvasDim));
         // The developer console: kept in a development build, destroyed by the game controller otherwise.
         Make("Canvas/Console", typeof(RectTransform), typeof(Wenzil.Console.ConsoleUI), typeof(Wenzil.Console.DefaultCommands));
+        Make("Canvas/Console/InputField", typeof(RectTransform), typeof(InputField));
         Make("Canvas/TractorInputPanel", typeof(RectTransform));
         Make("Canvas/TractorInputPanel/ForwardButton", typeof(TouchInputButton));
         Make("Canvas/TractorInputPanel/ReverseButton", typeof(TouchInputButton));
@@ -148,5 +169,31 @@ public static class Scenes
 
         Make("Backend", typeof(Backend));
         Make("UIController", typeof(UIController), typeof(HUDItemAnimator));
+    }
+
+    /// <summary>The intro farm: one of each kind the intro starts (a producing animal, a built production building, a fruit tree, a field with its default crop).</summary>
+    private static void BuildIntroScene()
+    {
+        BuildModeFarm();
+    }
+
+    /// <summary>The demo farm: what the demo starts, and the workshop it parks the tractor beside.</summary>
+    private static void BuildDemoScene()
+    {
+        BuildModeFarm();
+        Make("Workshop", typeof(Workshop)).transform.position = new Vector3(-12f, 0f, 12f);
+    }
+
+    /// <summary>A mode's farm objects stand at the scene's root: they join the map when placed.</summary>
+    private static void BuildModeFarm()
+    {
+        Make("Henhouse", typeof(Henhouse)).transform.position = new Vector3(-12f, 0f, -12f);
+        GameObject chicken = Make("Henhouse/Chicken", typeof(Rigidbody), typeof(Chicken));
+        chicken.tag = "Animal";
+        Make("SugarMill", typeof(SugarMill)).transform.position = new Vector3(-20f, 0f, -12f);
+        Make("AppleTree", typeof(AppleTree)).transform.position = new Vector3(-20f, 0f, -4f);
+        GameObject field = Make("Field", typeof(Field));
+        field.transform.position = new Vector3(-12f, 0f, -4f);
+        field.GetComponent<Field>().defaultTypeIndex = 0;
     }
 }

@@ -86,8 +86,11 @@ public abstract class Animal : MapObject
 		get { return _animator != null && _animator.isActiveAndEnabled; }
 	}
 
+	/// <summary>
+	/// Found on first use too: a building adopting its scene animals may wake before them.
+	/// </summary>
 	public AnimalMovement movement
 	{
-		get { return _movement; }
+		get { return _movement ?? (_movement = Utils.GetOrAddComponent<AnimalMovement>(gameObject)); }
 	}
 }

@@ -133,6 +133,19 @@ public abstract class Building : MapObject
 		isInitial = true;
 	}
 
+	/// <summary>
+	/// A building of a mode's scene joins the state load, not the game init: it starts on the map
+	/// as the game scene's buildings do, unless the state placed it.
+	/// </summary>
+	protected override void OnStateLoaded()
+	{
+		base.OnStateLoaded();
+		if (!isPlacedOnMap && !IsDisposed())
+		{
+			OnGameInitialized();
+		}
+	}
+
 	protected override void OnGameLoaded()
 	{
 		base.OnGameLoaded();

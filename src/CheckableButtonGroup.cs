@@ -28,6 +28,16 @@ public class CheckableButtonGroup : MonoBehaviour {
 	}
 
 	/// <summary>
+	/// The buttons are collected when the group wakes, so that a press reaches the group before
+	/// anything asks it for a tab; a group without buttons yet looks again on its next use.
+	/// </summary>
+	private void Awake() {
+		if (buttons.Length == 0) {
+			_buttons = null;
+		}
+	}
+
+	/// <summary>
 	/// Checks the button at index and raises onTabChanged when the index changes, or always with
 	/// force.
 	/// </summary>

@@ -29,6 +29,18 @@ public class Decoration : MapObject
 		return true;
 	}
 
+	/// <summary>
+	/// A decoration of a mode's scene (loaded with the state, not read from it) starts on the map.
+	/// </summary>
+	protected override void OnStateLoaded()
+	{
+		base.OnStateLoaded();
+		if (!isPlacedOnMap && !IsDisposed())
+		{
+			OnBeforeMapPlace();
+		}
+	}
+
 	public override void OnBeforeMapPlace()
 	{
 		base.OnBeforeMapPlace();

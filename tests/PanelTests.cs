@@ -121,4 +121,25 @@ public class PanelTests
             Assert.True(game.RunUntil(() => panel.GetComponentInChildren<FriendsCompetitionLeaderboardView>() != null && Rows(panel).Length > 0, 300));
         }
     }
+    /// <summary>J15, J35: the home panel's tab buttons switch its tabs: the collectibles tab lists its cards by category; the settings' own tab buttons switch their panels.</summary>
+    [Fact]
+    public void HomePanelTabsOpenFromTheirButtons()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            UIController.instance.ShowSettingsPanel();
+            Assert.True(game.RunUntil(() => Panel.IsShowing<HomePanel>(), 60));
+            Transform home = Panel.current.transform;
+            Transform settings = home.GetComponentInChildren<SettingsView>().transform;
+            Press(game, settings, "Header/Categories/Notifications");
+            Assert.True(settings.Find("Content/NotificationsPanel").gameObject.activeSelf);
+            Assert.False(settings.Find("Content/GeneralSettingsPanel").gameObject.activeSelf);
+
+            Press(game, home, "Header/Tabs/Collectibles");
+            CollectiblesView collectibles = home.GetComponentInChildren<CollectiblesView>();
+            Assert.Equal(Storage.GetProducts<BuildingCollectible>(null).Count, Rows(collectibles).Length);
+            Press(game, collectibles.transform, "Header/Categories/Hats");
+            Assert.Equal(Storage.GetProducts<Hat>(null).Count, Rows(collectibles).Length);
+        }
+    }
 }

@@ -61,7 +61,8 @@ public class PluginTests
             using (GameHost game = LoadedGame.Start())
             {
                 ConsoleUI console = GameObject.Find("Canvas/Console").GetComponent<ConsoleUI>();
-                console.OnSubmit("help netstat");
+                console.inputField.text = "help netstat";
+                console.inputField.DeactivateInputField();
                 Assert.Equal("netstat: Shows the network and backend status.\nUsage: netstat", console.lines.Last());
                 console.OnSubmit("netstat");
                 Assert.Contains("Backend available: True", console.lines.Last());

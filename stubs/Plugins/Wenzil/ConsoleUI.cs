@@ -1,7 +1,8 @@
-// Replacement of the Wenzil Console plugin: the console component; submitted lines run as commands and their output is logged (standard output through Debug.Log) and kept.
+// Replacement of the Wenzil Console plugin: the console component; lines ended in its input field (or submitted) run as commands and their output is logged (standard output through Debug.Log) and kept.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
+using UnityEngine.UI;
 
 namespace Wenzil.Console
 {
@@ -14,6 +15,23 @@ namespace Wenzil.Console
 	public class ConsoleUI : MonoBehaviour
 	{
 		private readonly List<string> _lines = new List<string>();
+
+		/// <summary>Where the player types a line: ending the edit runs it and clears the field.</summary>
+		public InputField inputField;
+
+		private void Awake()
+		{
+			if (inputField == null)
+				inputField = GetComponentInChildren<InputField>(true);
+			if (inputField != null)
+				inputField.onEndEdit.AddListener(OnInputEnded);
+		}
+
+		private void OnInputEnded(string input)
+		{
+			OnSubmit(input);
+			inputField.text = string.Empty;
+		}
 
 		public bool isConsoleOpen { get; private set; }
 
