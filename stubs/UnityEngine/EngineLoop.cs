@@ -42,6 +42,13 @@ namespace UnityEngine {
 			get { return _suspended > 0; }
 		}
 
+		internal static int _buildingPrefab;
+
+		/// <summary>A scene or a prefab is being built: listeners added now are its persistent ones.</summary>
+		internal static bool Building {
+			get { return _suspended > 0 || _buildingPrefab > 0; }
+		}
+
 		// ---- registry ----
 
 		internal static void Register(GameObject go) {
@@ -326,14 +333,17 @@ namespace UnityEngine {
 
 		/// <summary>
 		/// A copy gets its own lists, dictionaries and arrays (with the original's items), as an instantiated
-		/// object does: a shallow copy would share them with the prefab and every other copy.
+		/// object does: a shallow copy would share them with the prefab and every other copy. Its UnityEvents
+		/// are its own too, with only the persistent listeners.
 		/// </summary>
 		private static void OwnCollections(Component copy) {
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			for (Type t = copy.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != null; t = t.BaseType) {
 				foreach (FieldInfo field in t.GetFields(flags)) {
 					object value = field.GetValue(copy);
-					if (value is Array) {
+					if (value is Events.UnityEventBase) {
+						field.SetValue(copy, ((Events.UnityEventBase)value).CopyPersistent());
+					} else if (value is Array) {
 						field.SetValue(copy, ((Array)value).Clone());
 					} else if (value != null && value.GetType().IsGenericType && Array.IndexOf(OWN_COLLECTIONS, value.GetType().GetGenericTypeDefinition()) >= 0) {
 						field.SetValue(copy, Activator.CreateInstance(value.GetType(), value));
@@ -351,6 +361,10 @@ namespace UnityEngine {
 				}
 				for (Type t = copy.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType) {
 					foreach (FieldInfo field in t.GetFields(flags)) {
+						Events.UnityEventBase unityEvent = field.GetValue(copy) as Events.UnityEventBase;
+						if (unityEvent != null) {
+							unityEvent.RemapPersistent(map);
+						}
 						if (!typeof(Object).IsAssignableFrom(field.FieldType)) {
 							continue;
 						}
@@ -628,6 +642,7 @@ namespace UnityEngine {
 			_asyncLoads.Clear();
 			_deferredScene = null;
 			_suspended = 0;
+			_buildingPrefab = 0;
 			ActiveScene = new Scene(null, -1);
 			Quitting = false;
 		}

@@ -97,7 +97,12 @@ namespace UnityEngine {
 		internal static void BuildPrefab(string path, GameObject template) {
 			Action<GameObject> build;
 			if (_prefabs.TryGetValue(path, out build)) {
-				build(template);
+				EngineLoop._buildingPrefab++;
+				try {
+					build(template);
+				} finally {
+					EngineLoop._buildingPrefab--;
+				}
 			}
 		}
 
