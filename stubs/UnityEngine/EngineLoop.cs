@@ -56,6 +56,9 @@ namespace UnityEngine {
 		}
 
 		internal static void OnComponentAdded(Component component) {
+			if (component is Collider && !component.gameObject._isAsset) {
+				PhysicsWorld.Add((Collider)component);
+			}
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if (behaviour == null || component.gameObject._isAsset) {
 				return;
@@ -249,6 +252,9 @@ namespace UnityEngine {
 
 		private static void Forget(Component component) {
 			component._destroyed = true;
+			if (component is Collider) {
+				PhysicsWorld.Remove((Collider)component);
+			}
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if (behaviour != null) {
 				StopCoroutines(behaviour, null);
@@ -639,6 +645,7 @@ namespace UnityEngine {
 				_posted.Clear();
 			}
 			_scenes.Clear();
+			PhysicsWorld.Reset();
 			_asyncLoads.Clear();
 			_deferredScene = null;
 			_suspended = 0;
