@@ -40,15 +40,37 @@ public static partial class PrefabStandIns
             Part(p, "Content/GiftWrapper/Icon", typeof(Image), typeof(Button));
             p.AddComponent<ChristmasGiftTreePanel>();
         }, typeof(RectTransform));
+        // The tractor: a 2 x 1.5 x 3 body on four wheels (rear axle driven, front one steering), harrows behind; parked, its body is kinematic.
         Prefab("Prefabs/Vehicles/Tractor", tractor =>
         {
             tractor.tag = "Player";
-            Part(tractor, "Body", typeof(MeshRenderer));
-            Part(tractor, "Harrows");
+            BoxCollider body = Part(tractor, "Body", typeof(MeshRenderer), typeof(BoxCollider)).GetComponent<BoxCollider>();
+            body.center = new Vector3(0f, 0.75f, 0f);
+            body.size = new Vector3(2f, 1.5f, 3f);
+            BoxCollider harrows = Part(tractor, "Harrows", typeof(BoxCollider)).GetComponent<BoxCollider>();
+            harrows.transform.localPosition = new Vector3(0f, 0.25f, -2.25f);
+            harrows.size = new Vector3(2.4f, 0.5f, 1f);
+            harrows.isTrigger = true;
             Part(tractor, "Cargo/DeliveryBoxes/Boxes");
             Part(tractor, "Cargo/DeliveryReward/Particles", typeof(ParticleSystem));
             Part(tractor, "Arrow");
-            tractor.GetComponent<TractorController>().axleInfos = new List<WheelVehicle.AxleInfo>();
+            var axles = new List<WheelVehicle.AxleInfo>();
+            foreach (float z in new[] { 1f, -1f })
+            {
+                var axle = new WheelVehicle.AxleInfo { steering = z > 0f, motor = z < 0f };
+                axle.leftWheel = Wheel(tractor, (z > 0f ? "Front" : "Rear") + "LeftWheel", new Vector3(-1f, 0.5f, z));
+                axle.rightWheel = Wheel(tractor, (z > 0f ? "Front" : "Rear") + "RightWheel", new Vector3(1f, 0.5f, z));
+                axles.Add(axle);
+            }
+            tractor.GetComponent<TractorController>().axleInfos = axles;
+            foreach (Transform part in tractor.GetComponentsInChildren<Transform>(true))
+            {
+                part.gameObject.layer = LayerMask.NameToLayer("Vehicle");
+            }
+            Rigidbody rigidbody = tractor.GetComponent<Rigidbody>();
+            rigidbody.isKinematic = true;
+            rigidbody.mass = 400f;
+            rigidbody.drag = 0.5f;
         }, typeof(Rigidbody), typeof(TractorController));
         // One hooked-fish model per row of the Fish sheet.
         string sheet = File.ReadAllText(Path.Combine(Headless.ResourcesPath, "Params", "Fish.json"));
@@ -56,5 +78,14 @@ public static partial class PrefabStandIns
         {
             Prefab("Prefabs/Buildings/Fisherman/" + fish, null, typeof(FishComponent), typeof(FishMovementController));
         }
+    }
+
+    /// <summary>A wheel collider at a local position, with its visual wheel as first child.</summary>
+    static WheelCollider Wheel(GameObject vehicle, string name, Vector3 position)
+    {
+        GameObject wheel = Part(vehicle, name, typeof(WheelCollider));
+        wheel.transform.localPosition = position;
+        Part(wheel, "Model");
+        return wheel.GetComponent<WheelCollider>();
     }
 }

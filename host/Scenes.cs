@@ -75,6 +75,16 @@ public static class Scenes
         Make("Directional Light", typeof(Light));
         GameObject camera = Make("Main Camera", typeof(Camera), typeof(CameraController));
         camera.tag = "MainCamera";
+        // The farm camera looks down on the ground at 45 degrees, orthographic (its zoom is the orthographic size); taps are cast from it.
+        camera.transform.position = new Vector3(0f, 20f, -20f);
+        camera.transform.rotation = Quaternion.Euler(45f, 0f, 0f);
+        camera.GetComponent<Camera>().orthographic = true;
+        Make("EventSystem", typeof(UnityEngine.EventSystems.EventSystem));
+        // The ground: a wide box on the Ground layer with its top at y = 0 (drags point at it, falling bodies stop on it).
+        GameObject ground = Make("Ground", typeof(BoxCollider));
+        ground.layer = LayerMask.NameToLayer("Ground");
+        ground.GetComponent<BoxCollider>().center = new Vector3(0f, -0.5f, 0f);
+        ground.GetComponent<BoxCollider>().size = new Vector3(400f, 1f, 400f);
         Make("InputModule", typeof(InputModule));
         Make("DynamicResources", typeof(DynamicResources));
         Make("WildLife", typeof(WildLifeController));
@@ -87,7 +97,14 @@ public static class Scenes
             .SetValue(area.AddComponent<AreaForSale>(), new Bounds(Vector3.zero, new Vector3(6f, 1f, 6f)));
 
         Make("Buildings/Home", typeof(Home));
-        Make("Buildings/Home/HomeMarker", typeof(MissionMarker));
+        // The tractor's delivery marker: a trigger out of the taps' way that sees the vehicles.
+        GameObject marker = Make("Buildings/Home/HomeMarker", typeof(MissionMarker), typeof(BoxCollider));
+        marker.layer = LayerMask.NameToLayer("Ignore Raycast");
+        marker.GetComponent<BoxCollider>().isTrigger = true;
+        marker.GetComponent<BoxCollider>().center = new Vector3(0f, 1f, 0f);
+        marker.GetComponent<BoxCollider>().size = new Vector3(4f, 2f, 4f);
+        typeof(MissionMarker).GetField("_layerMask", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(marker.GetComponent<MissionMarker>(), (LayerMask)LayerMask.GetMask("Vehicle"));
         Make("Buildings/OrdersBoard", typeof(OrdersBoard));
         Make("Buildings/Train Station", typeof(TrainStation));
         Make("Buildings/Silo", typeof(Silo));

@@ -23,4 +23,22 @@ public class EngineTests
             Assert.True(GameController.notifications.GetNotificationsActive(Notifications.NOTIF_TYPE.CROPS));
         }
     }
+
+    /// <summary>A finger put down and lifted on the tractor, handed to Headless, reaches its OnClick through the camera's ray: its engine starts.</summary>
+    [Fact]
+    public void TapReachesAMapObjectsOnClick()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            Assert.True(game.RunUntil(() => GameController.tractor != null, 60));
+            TractorController tractor = GameController.tractor;
+            Vector2 point = Camera.main.WorldToScreenPoint(tractor.transform.Find("Body").GetComponent<Collider>().bounds.center);
+            Headless.TouchDown(0, point);
+            game.RunFrames(2);
+            Assert.False(tractor.engineOn);
+            Headless.TouchUp(0);
+            game.RunFrames(2);
+            Assert.True(tractor.engineOn);
+        }
+    }
 }

@@ -372,6 +372,7 @@ namespace UnityEngine {
 							unityEvent.RemapPersistent(map);
 						}
 						if (!typeof(Object).IsAssignableFrom(field.FieldType)) {
+							RemapSerializable(copy, field, map);
 							continue;
 						}
 						Object value = field.GetValue(copy) as Object;
@@ -382,6 +383,47 @@ namespace UnityEngine {
 					}
 				}
 			}
+		}
+
+		private static readonly MethodInfo MEMBERWISE_CLONE = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		/// <summary>
+		/// A [Serializable] plain object in the field (or in its list or array) that refers to objects of the copied
+		/// tree is copied, pointing at the copies, as Unity's serialization copies it (an axle's wheels).
+		/// </summary>
+		private static void RemapSerializable(Object copy, FieldInfo field, Dictionary<Object, Object> map) {
+			object value = field.GetValue(copy);
+			System.Collections.IList list = value as System.Collections.IList;
+			if (list != null) {
+				for (int i = 0; i < list.Count; i++) {
+					object item = list[i];
+					object remapped = RemapItem(item, map);
+					if (!ReferenceEquals(remapped, item)) {
+						list[i] = remapped;
+					}
+				}
+			} else if (value != null) {
+				object remapped = RemapItem(value, map);
+				if (!ReferenceEquals(remapped, value)) {
+					field.SetValue(copy, remapped);
+				}
+			}
+		}
+
+		private static object RemapItem(object item, Dictionary<Object, Object> map) {
+			if (item == null || item is Object || !item.GetType().IsClass || !item.GetType().IsSerializable || item is string) {
+				return item;
+			}
+			object clone = null;
+			foreach (FieldInfo field in item.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
+				Object value = typeof(Object).IsAssignableFrom(field.FieldType) ? field.GetValue(item) as Object : null;
+				Object mapped;
+				if (!ReferenceEquals(value, null) && map.TryGetValue(value, out mapped)) {
+					clone = clone ?? MEMBERWISE_CLONE.Invoke(item, null);
+					field.SetValue(clone, mapped);
+				}
+			}
+			return clone ?? item;
 		}
 
 		// ---- coroutines and Invoke ----
@@ -585,6 +627,7 @@ namespace UnityEngine {
 			System.Threading.SynchronizationContext.SetSynchronizationContext(_context);
 			try {
 				Time.Advance(Headless.FrameTime);
+				Input.BeginFrame();
 				RunPosted();
 				foreach (KeyValuePair<string, AsyncOperation> load in _asyncLoads.ToArray()) {
 					_asyncLoads.Remove(load);
@@ -597,6 +640,7 @@ namespace UnityEngine {
 					Broadcast("FixedUpdate");
 					RunCoroutines(true);
 				}
+				EventSystems.EventSystem.ProcessTouches();
 				Broadcast("Update");
 				RunCoroutines(false);
 				RunInvokes();

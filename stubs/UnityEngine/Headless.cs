@@ -106,6 +106,21 @@ namespace UnityEngine {
 			}
 		}
 
+		/// <summary>A finger touches the screen at a pixel position: Input shows it from the next frame (Began), and the event system sends it on.</summary>
+		public static void TouchDown(int fingerId, Vector2 position) {
+			Input.TouchDown(fingerId, position);
+		}
+
+		/// <summary>The finger moves to a pixel position (Moved in the next frame).</summary>
+		public static void TouchMove(int fingerId, Vector2 position) {
+			Input.TouchMove(fingerId, position);
+		}
+
+		/// <summary>The finger leaves the screen (Ended in the next frame it is seen).</summary>
+		public static void TouchUp(int fingerId) {
+			Input.TouchUp(fingerId);
+		}
+
 		/// <summary>Runs action at the start of the next frame, on the frame loop's thread. Callable from any thread.</summary>
 		public static void Post(Action action) {
 			EngineLoop.Post(action);
@@ -136,6 +151,7 @@ namespace UnityEngine {
 			PlayerPrefs.Reset();
 			Resources.Reset();
 			Screen.Reset();
+			Input.Reset();
 			Application.Reset();
 			QuitRequested = false;
 		}

@@ -24,6 +24,8 @@ namespace UnityEngine.EventSystems
 		public GameObject pointerPress { get; set; }
 		public GameObject pointerEnter { get; set; }
 		public bool dragging { get; set; }
+		public GameObject pointerDrag { get; set; }
+		public bool eligibleForClick { get; set; }
 
 		public override string ToString()
 		{
