@@ -60,6 +60,8 @@ public static partial class PrefabStandIns
                 var axle = new WheelVehicle.AxleInfo { steering = z > 0f, motor = z < 0f };
                 axle.leftWheel = Wheel(tractor, (z > 0f ? "Front" : "Rear") + "LeftWheel", new Vector3(-1f, 0.5f, z));
                 axle.rightWheel = Wheel(tractor, (z > 0f ? "Front" : "Rear") + "RightWheel", new Vector3(1f, 0.5f, z));
+                axle.leftParticle = axle.leftWheel.transform.Find("Dust").GetComponent<ParticleSystem>();
+                axle.rightParticle = axle.rightWheel.transform.Find("Dust").GetComponent<ParticleSystem>();
                 axles.Add(axle);
             }
             tractor.GetComponent<TractorController>().axleInfos = axles;
@@ -72,6 +74,15 @@ public static partial class PrefabStandIns
             rigidbody.mass = 400f;
             rigidbody.drag = 0.5f;
         }, typeof(Rigidbody), typeof(TractorController));
+        // A field's model: its crops, a 4 x 4 trigger on the Crops layer that the tractor's harrows pass over.
+        Prefab("Prefabs/Buildings/Field/FieldLevel1", p =>
+        {
+            GameObject crops = Part(p, "Crops", typeof(BoxCollider));
+            crops.layer = LayerMask.NameToLayer("Crops");
+            crops.GetComponent<BoxCollider>().center = new Vector3(0f, 0.25f, 0f);
+            crops.GetComponent<BoxCollider>().size = new Vector3(4f, 0.5f, 4f);
+            crops.GetComponent<BoxCollider>().isTrigger = true;
+        });
         // One hooked-fish model per row of the Fish sheet.
         string sheet = File.ReadAllText(Path.Combine(Headless.ResourcesPath, "Params", "Fish.json"));
         foreach (string fish in System.Text.Json.Nodes.JsonNode.Parse(sheet).AsObject().Select(p => p.Key))
@@ -80,12 +91,13 @@ public static partial class PrefabStandIns
         }
     }
 
-    /// <summary>A wheel collider at a local position, with its visual wheel as first child.</summary>
+    /// <summary>A wheel collider at a local position, with its visual wheel as first child and its dust.</summary>
     static WheelCollider Wheel(GameObject vehicle, string name, Vector3 position)
     {
         GameObject wheel = Part(vehicle, name, typeof(WheelCollider));
         wheel.transform.localPosition = position;
         Part(wheel, "Model");
+        Part(wheel, "Dust", typeof(ParticleSystem));
         return wheel.GetComponent<WheelCollider>();
     }
 }

@@ -1,5 +1,6 @@
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -39,6 +40,37 @@ public class EngineTests
             Headless.TouchUp(0);
             game.RunFrames(2);
             Assert.True(tractor.engineOn);
+        }
+    }
+
+    /// <summary>J18: the tractor, started, harrows down and Forward held by a finger, rolls onto a ready field ahead: its crop is harvested into the storage.</summary>
+    [Fact]
+    public void TractorDrivenOntoAReadyFieldWithHarrowsDownHarvestsIt()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            Assert.True(game.RunUntil(() => GameController.tractor != null, 60));
+            TractorController tractor = GameController.tractor;
+            Field field = (Field)ES2UserTypeSupport.CreateComponent(typeof(Field));
+            field.transform.position = tractor.transform.position + tractor.transform.forward * 8f;
+            field.StartConstruction(true);
+            Recipe recipe = field.GetRecipes().First();
+            field.productionController.StartProduction(recipe);
+            field.productionController.RushProduction(new ProductCount(typeof(Gems), 0));
+            game.RunFrames(2);
+            Assert.True(field.productionController.IsProductReady());
+            System.Type crop = recipe.reward.items.First(pc => typeof(FieldProduct).IsAssignableFrom(pc.type)).type;
+            int stored = Storage.GetCount(crop);
+
+            Assert.True(tractor.OnClick(null));
+            UIController.tractorPanel.Find("HarvestButton").GetComponent<Button>().onClick.Invoke();
+            Headless.TouchDown(1, new Vector2(1200f, 100f));
+            game.RunFrames(1);
+            ExecuteEvents.Execute(UIController.tractorPanel.Find("ForwardButton").gameObject, new PointerEventData(EventSystem.current) { pointerId = 1 }, ExecuteEvents.pointerDownHandler);
+            Assert.True(game.RunUntil(() => !field.productionController.IsProductReady(), 150));
+            Headless.TouchUp(1);
+            Assert.True(tractor.transform.position.z > field.transform.position.z - 2f);
+            Assert.True(Storage.GetCount(crop) > stored);
         }
     }
 }

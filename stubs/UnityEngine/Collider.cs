@@ -1,10 +1,13 @@
-// Stand-in of the Unity engine: Collider; it takes part in no simulation, but its box and ray test are real.
+// Stand-in of the Unity engine: Collider; physics queries and contacts see it by its world bounds (PhysicsWorld).
 namespace UnityEngine
 {
 	public class Collider : Component
 	{
 		public bool enabled { get; set; } = true;
 		public bool isTrigger { get; set; }
+
+		/// <summary>Order of creation: names a contact pair in the physics world.</summary>
+		internal int _physicsId;
 
 		/// <summary>The Rigidbody this collider moves with: the nearest one on it or above it.</summary>
 		public Rigidbody attachedRigidbody { get { return GetComponentInParent<Rigidbody>(); } }

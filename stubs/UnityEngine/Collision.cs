@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: Collision, what OnCollision* messages receive (no simulation raises them here).
+// Stand-in of the Unity engine: Collision, what OnCollision* messages receive (raised by PhysicsWorld after each fixed step).
 namespace UnityEngine
 {
 	public class Collision

@@ -56,8 +56,8 @@ namespace UnityEngine {
 		}
 
 		internal static void OnComponentAdded(Component component) {
-			if (component is Collider && !component.gameObject._isAsset) {
-				PhysicsWorld.Add((Collider)component);
+			if ((component is Collider || component is Rigidbody) && !component.gameObject._isAsset) {
+				PhysicsWorld.Add(component);
 			}
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if (behaviour == null || component.gameObject._isAsset) {
@@ -252,8 +252,8 @@ namespace UnityEngine {
 
 		private static void Forget(Component component) {
 			component._destroyed = true;
-			if (component is Collider) {
-				PhysicsWorld.Remove((Collider)component);
+			if (component is Collider || component is Rigidbody) {
+				PhysicsWorld.Remove(component);
 			}
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if (behaviour != null) {
@@ -610,8 +610,8 @@ namespace UnityEngine {
 		}
 
 		/// <summary>
-		/// One frame: posted actions, pending async scene loads, Start, FixedUpdate (and coroutines waiting for
-		/// it), Update, coroutines, Invoke, LateUpdate, then destroys; a LoadScene asked during the frame last.
+		/// One frame: touches, posted actions, pending async scene loads, Start, FixedUpdate, the physics step (and
+		/// coroutines waiting for the fixed update), the touches' pointer events, Update, coroutines, Invoke, LateUpdate, then destroys; a LoadScene asked during the frame last.
 		/// </summary>
 		/// <summary>The frame loop's SynchronizationContext: a post runs on the loop, as Unity's main thread context does.</summary>
 		private class LoopContext : System.Threading.SynchronizationContext {
@@ -638,6 +638,7 @@ namespace UnityEngine {
 				RunStarts();
 				if (Time.timeScale > 0f) {
 					Broadcast("FixedUpdate");
+					PhysicsWorld.Step(Time.deltaTime);
 					RunCoroutines(true);
 				}
 				EventSystems.EventSystem.ProcessTouches();

@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: RaycastHit, what a physics query hit (here physics hits nothing).
+// Stand-in of the Unity engine: RaycastHit, what a physics query hit.
 namespace UnityEngine
 {
 	public struct RaycastHit

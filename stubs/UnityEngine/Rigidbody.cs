@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: Rigidbody; no simulation runs: moves go straight to the transform, forces only change the kept velocity.
+// Stand-in of the Unity engine: Rigidbody; a non-kinematic body is moved each fixed step by its velocity (gravity when useGravity, its wheels) and stops at non-trigger colliders (PhysicsWorld); forces change the velocity.
 namespace UnityEngine
 {
 	public class Rigidbody : Component
