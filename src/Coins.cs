@@ -4,7 +4,7 @@ using UnityEngine;
 /// The coins currency as a product: it is kept by the store inventory and flies to the coins
 /// indicator of the HUD when collected.
 /// </summary>
-public class Coins : Product
+public class Coins : SpecialProduct
 {
 	public override Transform GetAnimationTarget()
 	{

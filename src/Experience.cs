@@ -4,7 +4,7 @@ using UnityEngine;
 /// Experience as a product: collecting it raises the farm level through the farm level
 /// controller, and it flies to the farm level indicator of the HUD.
 /// </summary>
-public class Experience : Product
+public class Experience : SpecialProduct
 {
 	public override Transform GetAnimationTarget()
 	{

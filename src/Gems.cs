@@ -4,7 +4,7 @@ using UnityEngine;
 /// The gems currency as a product: it is kept by the store inventory and flies to the gems
 /// indicator of the HUD when collected.
 /// </summary>
-public class Gems : Product
+public class Gems : SpecialProduct
 {
 	public override Transform GetAnimationTarget()
 	{
