@@ -1,13 +1,15 @@
 // Stand-in of Unity IAP (billing): the store-less "fake store" behind the standard module here; it takes no payment, so purchases fail unless a test has set one.
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace UnityEngine.Purchasing
 {
     /// <summary>
-    /// The store set up by UnityPurchasing.Initialize. Like Unity IAP's fake store it gives every
-    /// product placeholder metadata ("$0.01"); unlike it, it never takes a payment: a purchase ends
+    /// The store set up by UnityPurchasing.Initialize. It gives every product the game's own price
+    /// (IAPDefinitions.defaultPrices, in dollars; $0.01 for one not listed) and placeholder texts;
+    /// unlike Unity IAP's fake store, it never takes a payment: a purchase ends
     /// in OnPurchaseFailed(PurchasingUnavailable), except the one a test has set with
     /// UnityPurchasing.TestSetPurchased.
     /// </summary>
@@ -21,8 +23,16 @@ namespace UnityEngine.Purchasing
         {
             _listener = listener;
             _products = new ProductCollection(definitions
-                .Select(d => new Product(d, new ProductMetadata("$0.01", d.id, string.Empty, "USD", 0.01m)))
+                .Select(d => new Product(d, new ProductMetadata("$" + Price(d.id).ToString("0.00", CultureInfo.InvariantCulture), d.id, string.Empty, "USD", Price(d.id))))
                 .ToArray());
+        }
+
+        /// <summary>The game's price of the product, read from its IAPDefinitions.defaultPrices.</summary>
+        private static decimal Price(string id)
+        {
+            var prices = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType("IAPDefinitions")).FirstOrDefault(t => t != null)
+                ?.GetField("defaultPrices")?.GetValue(null) as IDictionary<string, float>;
+            return prices != null && prices.TryGetValue(id, out float price) ? (decimal)price : 0.01m;
         }
 
         public ProductCollection products {
