@@ -24,8 +24,11 @@ public abstract class RoadsideShop : NetworkComponent {
     /// </summary>
     public abstract void Buy(RoadShopItem item);
 
+    /// <summary>
+    /// A copy of the boxes: the panel clears its list when it closes.
+    /// </summary>
     public List<ShopBox> GetBoxes() {
-        return _boxes;
+        return new List<ShopBox>(_boxes);
     }
 
     public int size {

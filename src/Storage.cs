@@ -53,7 +53,8 @@ public class Storage : SerializableObject
 	public static Storage collectibles { get { return _collectibles; } }
 
 	/// <summary>
-	/// Creates the storages and registers them with the game serializer.
+	/// Creates the storages and registers them with the game serializer as transient, like the coins:
+	/// a visited farm saves only the transient file, so goods bought on a visit get home.
 	/// </summary>
 	public static void Init()
 	{
@@ -62,10 +63,10 @@ public class Storage : SerializableObject
 		_fishingStorage = new Storage("FishingStorage", typeof(FishingStorage));
 		_collectibles = new Storage("Collectibles", null);
 
-		GameSerializer.RegisterController("Storage.Silo", _silo);
-		GameSerializer.RegisterController("Storage.Barn", _barn);
-		GameSerializer.RegisterController("Storage.FishingStorage", _fishingStorage);
-		GameSerializer.RegisterController("Storage.Collectibles", _collectibles);
+		GameSerializer.RegisterController("Storage.Silo", _silo, true);
+		GameSerializer.RegisterController("Storage.Barn", _barn, true);
+		GameSerializer.RegisterController("Storage.FishingStorage", _fishingStorage, true);
+		GameSerializer.RegisterController("Storage.Collectibles", _collectibles, true);
 	}
 
 	/// <summary>
