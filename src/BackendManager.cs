@@ -147,6 +147,7 @@ public class BackendManager : LazyMonoBehaviour {
 		if (currentUser.IsCurrentPlayerMe()) {
 			Enqueue(GameController.roadsideShop.Initialize, waitForFinish: false);
 			Enqueue(GameController.eventsBoard.eventController.Initialize, waitForFinish: false);
+			Enqueue(GameController.fishingEventsBoard.eventController.Initialize, waitForFinish: false);
 		} else {
 			Enqueue(GameController.foreignRoadsideShop.Initialize, waitForFinish: false);
 		}

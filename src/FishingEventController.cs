@@ -7,7 +7,7 @@ public class FishingEventController : GlobalEventController {
 
     protected override void FindNextEvent(System.Action<TimedEvent> callback) {
         Backend.instance.GetFishingEvent((data) => {
-            callback(new FishingEvent(data));
+            callback(data != null ? new FishingEvent(data) : null);
         });
     }
     

@@ -180,9 +180,16 @@ public class RestClient
                     {
                         Debug.LogWarning("Request failed: " + webRequest.error);
                         // Only network-level failures are retried; HTTP error responses are final.
-                        // A request still leaves its earlier entry in _pendingRequests, and after
-                        // the last failed attempt no callback runs and no error event fires.
-                        continue; // retry if connectivity or other errors
+                        // After the last attempt the error handler runs, as for an HTTP error.
+                        if (trials < retryCount)
+                        {
+                            _pendingRequests.Remove(webRequest);
+                            continue; // retry if connectivity or other errors
+                        }
+                        if (req.errorHandler == null || !req.errorHandler(webRequest))
+                        {
+                            Events.TriggerBackendError(webRequest);
+                        }
                     }
                 }
                 else

@@ -121,7 +121,7 @@ public class OnlineTests
         Panel.current.transform.Find("PositiveButton").GetComponent<Button>().onClick.Invoke();
         Assert.False(GameController.likesController.CanLike(GameController.playerManager.currentPlayer));
         // The stall panel's buy: the price is paid, the goods taken, then the shop buys.
-        int coins = GameController.store.coins;
+        int coins = GameController.store.coins, wheat = Storage.GetCount(typeof(Wheat));
         var box = GameController.foreignRoadsideShop.GetBoxes()[0];
         Assert.True(box.item.GetPrice().Spend() && box.item.GetProductToSell().Collect());
         GameController.foreignRoadsideShop.Buy(box.item);
@@ -130,6 +130,7 @@ public class OnlineTests
         GameController.instance.LeaveForeignFarm();
         Assert.True(game.RunUntil(() => GameController.playerManager.IsCurrentPlayerMe() && GameHost.isLoaded, 3000));
         Assert.Equal(coins - 5, GameController.store.coins);
+        Assert.Equal(wheat + 2, Storage.GetCount(typeof(Wheat)));
     }
 
     [Fact]

@@ -215,13 +215,15 @@ public class WorldTests
     [Fact]
     public void FishingCompetitionScoresBestCatches()
     {
-        using (var game = LoadedGame.Start())
+        using (var game = new GameHost(Engine.NewDataPath()))
         {
             Func<double, string> date = hours => Utils.FormatDate(DateTime.UtcNow.AddHours(hours));
             game.server.Store.AddFishingEvent("{\"eventType\":\"FishingEvent\",\"startDate\":\"" + date(-1) + "\",\"endDate\":\"" + date(24)
                 + "\",\"bonusType\":\"Bleak,Roach\",\"goals\":[100,200],\"leaderboard\":\"fishing\"}");
+            game.Start();
+            Assert.True(game.RunUntilLoaded(3000));
+            // The backend starts the competition at post-load.
             GlobalEventController controller = GameController.fishingEventsBoard.eventController;
-            controller.Initialize(() => { });
             Assert.True(game.RunUntil(() => controller.isEventActive, 300));
             game.RunFrames(30);
             foreach (Fish fish in new[] { Fish.CreateInstance(typeof(Bleak), 0.5f), Fish.CreateInstance(typeof(Bleak), 0.25f), Fish.CreateInstance(typeof(Roach), 0.3f) })
