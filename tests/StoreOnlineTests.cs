@@ -37,6 +37,29 @@ public class StoreOnlineTests
     }
 
     [Fact]
+    public void OfferPanelLaysOutChestsAndCurrencies()
+    {
+        using var game = LoadedGame.Start();
+        Func<int, UnityEngine.Transform> show = level =>
+        {
+            UIController.instance.ShowTimeLimitedOfferPanel(new IAPDiscount(GameController.store.SelectSpecialOffer(level), Utils.CurrentTime(), 1), null);
+            Assert.True(game.RunUntil(() => Panel.IsShowing<SpecialOfferPanel>(), 10));
+            return Panel.current.transform.Find("Wrapper/Items");
+        };
+        // The cards pack: three chests.
+        Assert.True(show(5).Find("ChestPack").gameObject.activeSelf);
+        Panel.current.Dismiss();
+        game.RunFrames(5);
+        // The tools pack: gems and coins in their own slots, the two tools in the tool slots.
+        var pack = show(1).Find("ToolsPack");
+        Assert.True(pack.gameObject.activeSelf);
+        Assert.Equal("100", pack.Find("Gems/Text").GetComponent<UnityEngine.UI.Text>().text);
+        Assert.True(pack.Find("Coins").gameObject.activeSelf);
+        Assert.True(pack.Find("Tools/1").gameObject.activeSelf);
+        Assert.False(pack.Find("Tools/2").gameObject.activeSelf);
+    }
+
+    [Fact]
     public void FishingCompetitionPublishedAfterATimeWithNoneStarts()
     {
         using var game = LoadedGame.Start();
