@@ -85,12 +85,17 @@ public class PanelTests
         }
     }
 
-    /// <summary>J26, J17: a tap on the roadside shop lists its boxes and an empty one opens the sale creator; a tap on the competitions board shows the running competition's score, and its tabs the leaderboards.</summary>
+    /// <summary>J26, J17: on a new farm, a tap on the roadside shop lists its boxes and an empty one opens the sale creator; a tap on the competitions board shows the running competition's score, and its tabs the leaderboards.</summary>
     [Fact]
     public void RoadsideShopAndFishingCompetitionOpenFromTaps()
     {
-        using (var game = LoadedGame.Start())
+        using (var game = new GameHost(Engine.NewDataPath()))
         {
+            Func<double, string> date = hours => Utils.FormatDate(DateTime.UtcNow.AddHours(hours));
+            game.server.Store.AddFishingEvent("{\"eventType\":\"FishingEvent\",\"startDate\":\"" + date(-1) + "\",\"endDate\":\"" + date(24)
+                + "\",\"bonusType\":\"Bleak,Roach\",\"goals\":[100,200],\"leaderboard\":\"fishing\"}");
+            game.Start();
+            Assert.True(game.RunUntilLoaded(3000));
             MyRoadsideShop shop = GameObject.Find("/Buildings/Market/MyShop").GetComponent<MyRoadsideShop>();
             Assert.True(shop.OnClick(null));
             Assert.True(game.RunUntil(() => Panel.IsShowing<RoadsideShopPanel>(), 60));
@@ -100,15 +105,15 @@ public class PanelTests
             Assert.True(game.RunUntil(() => Panel.IsShowing<SaleCreatorPanel>(), 60));
             DismissAll(game);
 
-            Func<double, string> date = hours => Utils.FormatDate(DateTime.UtcNow.AddHours(hours));
-            game.server.Store.AddFishingEvent("{\"eventType\":\"FishingEvent\",\"startDate\":\"" + date(-1) + "\",\"endDate\":\"" + date(24)
-                + "\",\"bonusType\":\"Bleak,Roach\",\"goals\":[100,200],\"leaderboard\":\"fishing\"}");
+            // The backend starts the competition at post-load.
             GlobalEventController controller = GameController.fishingEventsBoard.eventController;
-            controller.Initialize(() => { });
             Assert.True(game.RunUntil(() => controller.isEventActive, 300));
             GameController.boat.Repair(true);
             Events.Trigger(GameEvent.Type.FISH_CAUGHT, Fish.CreateInstance(typeof(Bleak), 0.5f));
-            game.RunFrames(30);
+            Assert.True(game.RunUntil(() => game.server.Store.GetLeaderboard("fishing", 10).Count > 0, 300));
+            // The catch's experience levels the new farm up: its panels come first.
+            game.RunFrames(90);
+            DismissAll(game);
 
             Assert.True(GameController.fishingEventsBoard.OnClick(null));
             Assert.True(game.RunUntil(() => Panel.IsShowing<FishingEventPanel>(), 60));
