@@ -148,3 +148,34 @@ public class PanelTests
         }
     }
 }
+
+/// <summary>The scenes the host registers hold what the scripts act on (host/Scenes.cs).</summary>
+public class SceneTests
+{
+    /// <summary>J4, J19: the demo farm's scene is placed and started (its field planted, the tractor parked by its workshop); the city's car drives off its spawn.</summary>
+    [Fact]
+    public void DemoSceneIsStartedAndTrafficDrives()
+    {
+        Loader.demoMode = true;
+        try
+        {
+            using (var game = new GameHost(Engine.NewDataPath()))
+            {
+                game.Start();
+                Assert.True(game.RunUntilLoaded(3000));
+                game.RunFrames(30);
+                Decoration workshop = GameController.decorations.Single(d => d is Workshop);
+                Assert.Equal(workshop.transform.position + Vector3.up * .4f + Vector3.forward * .3f, GameController.tractor.transform.position);
+                Assert.False(GameController.buildings.OfType<Field>().Single().productionController.IsIdle());
+                Assert.Contains(GameController.animals, a => a is Chicken);
+
+                WaypointMovementController car = GameObject.Find("/City/Traffic/Car").GetComponent<WaypointMovementController>();
+                Assert.True(game.RunUntil(() => car.currentWaypoint != null && car.currentWaypoint.name.StartsWith("Waypoint"), 300));
+            }
+        }
+        finally
+        {
+            Loader.demoMode = false;
+        }
+    }
+}
