@@ -410,13 +410,20 @@ namespace UnityEngine {
 			}
 		}
 
+		private static readonly Dictionary<Type, FieldInfo[]> _objectFields = new Dictionary<Type, FieldInfo[]>();
+
 		private static object RemapItem(object item, Dictionary<Object, Object> map) {
 			if (item == null || item is Object || !item.GetType().IsClass || !item.GetType().IsSerializable || item is string) {
 				return item;
 			}
+			FieldInfo[] fields;
+			if (!_objectFields.TryGetValue(item.GetType(), out fields)) {
+				fields = Array.FindAll(item.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), f => typeof(Object).IsAssignableFrom(f.FieldType));
+				_objectFields[item.GetType()] = fields;
+			}
 			object clone = null;
-			foreach (FieldInfo field in item.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
-				Object value = typeof(Object).IsAssignableFrom(field.FieldType) ? field.GetValue(item) as Object : null;
+			foreach (FieldInfo field in fields) {
+				Object value = field.GetValue(item) as Object;
 				Object mapped;
 				if (!ReferenceEquals(value, null) && map.TryGetValue(value, out mapped)) {
 					clone = clone ?? MEMBERWISE_CLONE.Invoke(item, null);
