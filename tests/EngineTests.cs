@@ -73,4 +73,32 @@ public class EngineTests
             Assert.True(Storage.GetCount(crop) > stored);
         }
     }
+
+    /// <summary>In a development build, a flurry of taps (two fingers a frame, more than 24 new touches within 0.6 s) opens the developer console.</summary>
+    [Fact]
+    public void FlurryOfTouchesOpensTheConsole()
+    {
+        Headless.DevelopmentBuild = true;
+        try
+        {
+            using (var game = LoadedGame.Start())
+            {
+                var console = GameObject.Find("Canvas/Console").GetComponent<Wenzil.Console.ConsoleUI>();
+                Assert.False(console.isConsoleOpen);
+                for (int frame = 0; frame < 12 && !console.isConsoleOpen; frame++)
+                {
+                    Headless.TouchDown(2 * frame, new Vector2(100f, 600f));
+                    Headless.TouchDown(2 * frame + 1, new Vector2(200f, 600f));
+                    game.RunFrames(1);
+                    Headless.TouchUp(2 * frame);
+                    Headless.TouchUp(2 * frame + 1);
+                }
+                Assert.True(console.isConsoleOpen);
+            }
+        }
+        finally
+        {
+            Headless.DevelopmentBuild = false;
+        }
+    }
 }
