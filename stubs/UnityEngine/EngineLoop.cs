@@ -42,6 +42,13 @@ namespace UnityEngine {
 			get { return _suspended > 0; }
 		}
 
+		internal static int _buildingPrefab;
+
+		/// <summary>A scene or a prefab is being built: listeners added now are its persistent ones.</summary>
+		internal static bool Building {
+			get { return _suspended > 0 || _buildingPrefab > 0; }
+		}
+
 		// ---- registry ----
 
 		internal static void Register(GameObject go) {
@@ -49,6 +56,9 @@ namespace UnityEngine {
 		}
 
 		internal static void OnComponentAdded(Component component) {
+			if ((component is Collider || component is Rigidbody) && !component.gameObject._isAsset) {
+				PhysicsWorld.Add(component);
+			}
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if (behaviour == null || component.gameObject._isAsset) {
 				return;
@@ -242,6 +252,9 @@ namespace UnityEngine {
 
 		private static void Forget(Component component) {
 			component._destroyed = true;
+			if (component is Collider || component is Rigidbody) {
+				PhysicsWorld.Remove(component);
+			}
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if (behaviour != null) {
 				StopCoroutines(behaviour, null);
@@ -326,14 +339,17 @@ namespace UnityEngine {
 
 		/// <summary>
 		/// A copy gets its own lists, dictionaries and arrays (with the original's items), as an instantiated
-		/// object does: a shallow copy would share them with the prefab and every other copy.
+		/// object does: a shallow copy would share them with the prefab and every other copy. Its UnityEvents
+		/// are its own too, with only the persistent listeners.
 		/// </summary>
 		private static void OwnCollections(Component copy) {
 			const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
 			for (Type t = copy.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component) && t != null; t = t.BaseType) {
 				foreach (FieldInfo field in t.GetFields(flags)) {
 					object value = field.GetValue(copy);
-					if (value is Array) {
+					if (value is Events.UnityEventBase) {
+						field.SetValue(copy, ((Events.UnityEventBase)value).CopyPersistent());
+					} else if (value is Array) {
 						field.SetValue(copy, ((Array)value).Clone());
 					} else if (value != null && value.GetType().IsGenericType && Array.IndexOf(OWN_COLLECTIONS, value.GetType().GetGenericTypeDefinition()) >= 0) {
 						field.SetValue(copy, Activator.CreateInstance(value.GetType(), value));
@@ -351,7 +367,12 @@ namespace UnityEngine {
 				}
 				for (Type t = copy.GetType(); t != typeof(MonoBehaviour) && t != typeof(Behaviour) && t != typeof(Component); t = t.BaseType) {
 					foreach (FieldInfo field in t.GetFields(flags)) {
+						Events.UnityEventBase unityEvent = field.GetValue(copy) as Events.UnityEventBase;
+						if (unityEvent != null) {
+							unityEvent.RemapPersistent(map);
+						}
 						if (!typeof(Object).IsAssignableFrom(field.FieldType)) {
+							RemapSerializable(copy, field, map);
 							continue;
 						}
 						Object value = field.GetValue(copy) as Object;
@@ -362,6 +383,54 @@ namespace UnityEngine {
 					}
 				}
 			}
+		}
+
+		private static readonly MethodInfo MEMBERWISE_CLONE = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
+		/// <summary>
+		/// A [Serializable] plain object in the field (or in its list or array) that refers to objects of the copied
+		/// tree is copied, pointing at the copies, as Unity's serialization copies it (an axle's wheels).
+		/// </summary>
+		private static void RemapSerializable(Object copy, FieldInfo field, Dictionary<Object, Object> map) {
+			object value = field.GetValue(copy);
+			System.Collections.IList list = value as System.Collections.IList;
+			if (list != null) {
+				for (int i = 0; i < list.Count; i++) {
+					object item = list[i];
+					object remapped = RemapItem(item, map);
+					if (!ReferenceEquals(remapped, item)) {
+						list[i] = remapped;
+					}
+				}
+			} else if (value != null) {
+				object remapped = RemapItem(value, map);
+				if (!ReferenceEquals(remapped, value)) {
+					field.SetValue(copy, remapped);
+				}
+			}
+		}
+
+		private static readonly Dictionary<Type, FieldInfo[]> _objectFields = new Dictionary<Type, FieldInfo[]>();
+
+		private static object RemapItem(object item, Dictionary<Object, Object> map) {
+			if (item == null || item is Object || !item.GetType().IsClass || !item.GetType().IsSerializable || item is string) {
+				return item;
+			}
+			FieldInfo[] fields;
+			if (!_objectFields.TryGetValue(item.GetType(), out fields)) {
+				fields = Array.FindAll(item.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), f => typeof(Object).IsAssignableFrom(f.FieldType));
+				_objectFields[item.GetType()] = fields;
+			}
+			object clone = null;
+			foreach (FieldInfo field in fields) {
+				Object value = field.GetValue(item) as Object;
+				Object mapped;
+				if (!ReferenceEquals(value, null) && map.TryGetValue(value, out mapped)) {
+					clone = clone ?? MEMBERWISE_CLONE.Invoke(item, null);
+					field.SetValue(clone, mapped);
+				}
+			}
+			return clone ?? item;
 		}
 
 		// ---- coroutines and Invoke ----
@@ -548,8 +617,8 @@ namespace UnityEngine {
 		}
 
 		/// <summary>
-		/// One frame: posted actions, pending async scene loads, Start, FixedUpdate (and coroutines waiting for
-		/// it), Update, coroutines, Invoke, LateUpdate, then destroys; a LoadScene asked during the frame last.
+		/// One frame: touches, posted actions, pending async scene loads, Start, FixedUpdate, the physics step (and
+		/// coroutines waiting for the fixed update), the touches' pointer events, Update, coroutines, Invoke, LateUpdate, then destroys; a LoadScene asked during the frame last.
 		/// </summary>
 		/// <summary>The frame loop's SynchronizationContext: a post runs on the loop, as Unity's main thread context does.</summary>
 		private class LoopContext : System.Threading.SynchronizationContext {
@@ -565,6 +634,7 @@ namespace UnityEngine {
 			System.Threading.SynchronizationContext.SetSynchronizationContext(_context);
 			try {
 				Time.Advance(Headless.FrameTime);
+				Input.BeginFrame();
 				RunPosted();
 				foreach (KeyValuePair<string, AsyncOperation> load in _asyncLoads.ToArray()) {
 					_asyncLoads.Remove(load);
@@ -575,8 +645,10 @@ namespace UnityEngine {
 				RunStarts();
 				if (Time.timeScale > 0f) {
 					Broadcast("FixedUpdate");
+					PhysicsWorld.Step(Time.deltaTime);
 					RunCoroutines(true);
 				}
+				EventSystems.EventSystem.ProcessTouches();
 				Broadcast("Update");
 				RunCoroutines(false);
 				RunInvokes();
@@ -625,9 +697,11 @@ namespace UnityEngine {
 				_posted.Clear();
 			}
 			_scenes.Clear();
+			PhysicsWorld.Reset();
 			_asyncLoads.Clear();
 			_deferredScene = null;
 			_suspended = 0;
+			_buildingPrefab = 0;
 			ActiveScene = new Scene(null, -1);
 			Quitting = false;
 		}
