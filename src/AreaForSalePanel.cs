@@ -1,8 +1,8 @@
 using UnityEngine.UI;
 
 /// <summary>
-/// Offers a piece of land (or another obstacle) for its price; buying it clears the obstacle and
-/// pays out its resource (experience).
+/// Offers a piece of land (or another obstacle) for its price; buying it clears the obstacle, which
+/// pays out its resource (experience). What the player lacks is offered for gems.
 /// </summary>
 public class AreaForSalePanel : Panel {
 	private Obstacle _obstacle;
@@ -28,11 +28,10 @@ public class AreaForSalePanel : Panel {
 	public void Buy() {
 		ProductCount price = _obstacle.GetPrice();
 		if (price.Spend()) {
-			_obstacle.GetResource().CollectAndAnimate();
 			_obstacle.BeginDestroy();
 			Dismiss();
 		} else {
-			UIController.instance.ShowCurrencyShopPanel(price.product);
+			IngredientsManager.TryToUseIngredients(this, new[] { new Ingredient(price) }, Buy, false);
 		}
 	}
 }

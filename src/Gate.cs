@@ -37,8 +37,8 @@ public class Gate : ClickableComponent, SerializableObject {
 	}
 
 	protected override void OnGameLoaded () {
-		// With a current player the gate shows that player's name instead of the farm name.
-		if (GameController.playerManager.currentPlayer != null) {
+		// On another player's farm the gate shows that player's name instead of the farm name.
+		if (!GameController.playerManager.IsCurrentPlayerMe()) {
 			_textMesh.text = GameController.playerManager.currentPlayer.name;
 		} else {
 			_textMesh.text = GameController.farmName;

@@ -126,13 +126,13 @@ public abstract class Obstacle : MapObject
 	}
 
 	/// <summary>
-	/// Pays the reward, frees the map space and hides the obstacle.
+	/// Pays the reward, frees the map space and disposes the obstacle.
 	/// </summary>
 	protected void OnDestroyAnimationEnd()
 	{
 		GetResource().CollectAndAnimate(transform.position);
 		FreeSpaceOnMap();
 		Events.Trigger(GameEvent.Type.OBSTACLE_REMOVED, this);
-		gameObject.SetActive(false);
+		Dispose();
 	}
 }

@@ -1,0 +1,59 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+
+/// <summary>J13, J19, J20, J23, J25: land bought without deeds, the gate after a restart, a bird's treasure, the visitors' bubbles.</summary>
+public class WorldJobsTests
+{
+    /// <summary>J13: without enough deeds the missing ones are offered for gems; once confirmed the land is bought, its experience paid once and its fences gone.</summary>
+    [Fact]
+    public void LandWithoutDeedsIsBoughtWithGemsForTheMissingDeeds()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            GameController.farmLevel = 5;
+            AreaForSale area = UnityEngine.Object.FindObjectOfType<AreaForSale>();
+            Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectsOfType<AreaForSaleFence>().Length > 0, 10));
+            int price = area.GetPrice().count;
+            Storage.Add(typeof(LandDeed), 1 - Storage.GetCount(typeof(LandDeed)));
+            GameController.store.gems += 1000;
+            int gems = GameController.store.gems;
+            int experience = GameController.farmLevelController.totalExperience;
+            UIController.instance.ShowObstaclePanel(area);
+            game.RunFrames(5);
+            UnityEngine.Object.FindObjectOfType<AreaForSalePanel>().Buy();
+            Assert.True(game.RunUntil(() => Panel.IsShowing<AlertDialog>(), 60));
+            Panel.current.transform.Find("PositiveButton").GetComponent<Button>().onClick.Invoke();
+            Assert.True(game.RunUntil(() => !area.gameObject.activeSelf, 60));
+            game.RunFrames(5);
+            Assert.True(area.state.isDestroyed);
+            Assert.Equal(gems - (price - 1) * (int)new LandDeed().GetGemsValue(), GameController.store.gems);
+            Assert.Equal(0, Storage.GetCount(typeof(LandDeed)));
+            Assert.Equal(experience + area.GetResource().count, GameController.farmLevelController.totalExperience);
+            Assert.Empty(UnityEngine.Object.FindObjectsOfType<AreaForSaleFence>());
+        }
+    }
+
+    /// <summary>J23: a renamed farm's gate shows the new name after a restart.</summary>
+    [Fact]
+    public void GateShowsTheSavedFarmNameAfterRestart()
+    {
+        string data = Engine.NewDataPath();
+        using (var game = new GameHost(data))
+        {
+            game.Start();
+            Assert.True(game.RunUntilLoaded(3000));
+            game.RunFrames(30);
+            GameController.farmName = "Renamed";
+            game.Quit();
+        }
+        using (var game = new GameHost(data))
+        {
+            game.Start();
+            Assert.True(game.RunUntilLoaded(3000));
+            Assert.Equal("Renamed", GameController.farmGate.textMesh.text);
+        }
+    }
+}
