@@ -50,6 +50,8 @@ public static partial class PrefabStandIns
             Part(tractor, "Arrow");
             tractor.GetComponent<TractorController>().axleInfos = new List<WheelVehicle.AxleInfo>();
         }, typeof(Rigidbody), typeof(TractorController));
+        Prefab("Prefabs/UI/PromoGuyBubble", p => Part(p, "Bubble/Text", typeof(Text), typeof(TextSpeechAnimator)), typeof(RectTransform));
+        Prefab("Prefabs/UI/VisitorTipBubble", p => Part(p, "Bubble/Text", typeof(Text), typeof(Button)), typeof(RectTransform));
         // One hooked-fish model per row of the Fish sheet.
         string sheet = File.ReadAllText(Path.Combine(Headless.ResourcesPath, "Params", "Fish.json"));
         foreach (string fish in System.Text.Json.Nodes.JsonNode.Parse(sheet).AsObject().Select(p => p.Key))

@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A speech bubble panel that floats over a character in the scene, following the anchor that
 /// GetAnchor picks for the shown object. With ignoreGlobalBehaviour it stays up while the camera
-/// moves, unlike other panels.
+/// moves and beside the other panels, unlike other panels.
 /// </summary>
 public abstract class FloatingBubble : Panel {
 
@@ -22,6 +22,10 @@ public abstract class FloatingBubble : Panel {
 
     protected override bool DismissOnCameraMove() {
         return !ignoreGlobalBehaviour;
+    }
+
+    protected override bool IsBesideOthers() {
+        return ignoreGlobalBehaviour;
     }
 
     private void LateUpdate() {

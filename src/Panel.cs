@@ -97,7 +97,7 @@ public abstract class Panel : View {
 		}
 
 		Panel top = _current;
-		if (top != null && top != this && top != parent && top.IsShowing()) {
+		if (!IsBesideOthers() && top != null && top != this && top != parent && top.IsShowing()) {
 			if (!top.CanReplace(this) || (IsInterruptingPanel() && !IsPriorityPanel())) {
 				_waiting.Add(() => Show(obj, parent, hideParent, dimmed));
 				return this;
@@ -110,7 +110,9 @@ public abstract class Panel : View {
 		_dimmed = dimmed;
 		_showing = true;
 		_hidden = false;
-		_current = this;
+		if (!IsBesideOthers()) {
+			_current = this;
+		}
 
 		if (_hideParent) {
 			parent.SetHidden(true);
@@ -265,6 +267,14 @@ public abstract class Panel : View {
 	/// A panel that the game opens by itself; it waits while another panel is on screen.
 	/// </summary>
 	public virtual bool IsInterruptingPanel() {
+		return false;
+	}
+
+	/// <summary>
+	/// A panel shown beside the others (a bubble over a character): it neither replaces the panel on
+	/// screen nor becomes Panel.current.
+	/// </summary>
+	protected virtual bool IsBesideOthers() {
 		return false;
 	}
 

@@ -24,12 +24,15 @@ public class PromoGuyStand : MapObject {
     }
 
     /// <summary>
-    /// Shows or hides the promo guy by the stand.
+    /// Shows or hides the promo guy by the stand; a present promo guy speaks in his bubble.
     /// </summary>
     public void SetPromoGuyPresent(bool present) {
         Person promoGuy;
         if (GameController.instance.persons.TryGetValue("PromoGuy", out promoGuy)) {
             promoGuy.visitor.gameObject.SetActive(present);
+            if (present) {
+                UIController.instance.ShowPanel<PromoGuyBubble>("Prefabs/UI/PromoGuyBubble", promoGuy.visitor);
+            }
         }
     }
 

@@ -105,6 +105,21 @@ public class Quests : LazyMonoBehaviour, SerializableObject
 		onBeginQuestStart(quest);
 		_quests.Add(quest);
 		onQuestStarted(quest);
+		ShowTip(quest);
+	}
+
+	/// <summary>
+	/// The quest's visitor, once parked, tells who they are in a bubble until a quest is finished;
+	/// a tap on it opens the quest.
+	/// </summary>
+	private void ShowTip(Quest quest)
+	{
+		Person person;
+		if (GameController.instance.persons.TryGetValue(quest.categoryName, out person) && person.visitor.farmEvent == quest)
+		{
+			UIController.instance.CreatePanel<VisitorTipBubble>("Prefabs/UI/VisitorTipBubble", tip =>
+				tip.SetText(person.GetDescription()).SetDismissEvent(GameEvent.Type.QUEST_FINISHED).Show(person.visitor));
+		}
 	}
 
 	private void OnGameEvent(GameEvent ev)

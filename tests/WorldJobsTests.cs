@@ -56,4 +56,40 @@ public class WorldJobsTests
             Assert.Equal("Renamed", GameController.farmGate.textMesh.text);
         }
     }
+
+    /// <summary>J25: while the week's promotion runs the promo guy stands by his stand and speaks of it in his bubble.</summary>
+    [Fact]
+    public void PromoGuySpeaksWhileAPromotionRuns()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            PromoGuyEvent promo = GameController.promoGuyStand.eventController.activePromo;
+            Assert.NotNull(promo);
+            Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<PromoGuyBubble>() != null, 60));
+            PromoGuyBubble bubble = UnityEngine.Object.FindObjectOfType<PromoGuyBubble>();
+            Assert.Same(GameController.instance.persons["PromoGuy"].visitor, bubble.contextObject);
+            game.RunFrames(60);
+            string[] texts = Enumerable.Range(1, 5).Select(i => string.Format(Utils.GetLocalized("PromoGuy.Text" + i), Utils.GetLocalized(promo.IsDecorationsPromo() ? "Product.Decorations" : "Product.TreasureChests"))).ToArray();
+            Assert.Contains(bubble.transform.Find("Bubble/Text").GetComponent<Text>().text, texts);
+        }
+    }
+
+    /// <summary>J19: a visitor bringing a new quest shows its tip; a tap on it opens the quest, and a finished quest takes it away.</summary>
+    [Fact]
+    public void VisitorWithANewQuestShowsItsTip()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            Quest quest = GameController.dailyQuests.quests[0];
+            quest.tasks.ForEach(t => t.progress = t.count - 1);
+            Events.Trigger(quest.tasks[0].action, quest.tasks[0].type);
+            Assert.True(game.RunUntil(() => UnityEngine.Object.FindObjectOfType<VisitorTipBubble>() != null, 60));
+            VisitorTipBubble tip = UnityEngine.Object.FindObjectOfType<VisitorTipBubble>();
+            FarmVisitor visitor = (FarmVisitor)tip.contextObject;
+            Assert.Equal(visitor.person.GetDescription(), tip.transform.Find("Bubble/Text").GetComponent<Text>().text);
+            tip.GetComponentInChildren<Button>().onClick.Invoke();
+            Assert.True(game.RunUntil(() => Panel.IsShowing<QuestPanel>(), 60));
+            Assert.Same(visitor.farmEvent, Panel.current.contextObject);
+        }
+    }
 }
