@@ -1,3 +1,4 @@
+using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -25,9 +26,24 @@ public class WildLifeController : MonoBehaviour
 		}
 	}
 
-	void Start()
+	IEnumerator Start()
 	{
 		_animals.AddRange(FindObjectsOfType<WildAnimal>());
+		// Once the farm is loaded, every bird carries a treasure: a random product of the farm's level.
+		yield return new WaitUntil(() => LazyMonoBehaviour.isGameLoaded);
+		_animals.ForEach(a => a.AttachTreasure(new Reward(new ProductCount(Product.RandomizeProduct(GameController.farmLevel, typeof(Product)), 1))));
+	}
+
+	void Update()
+	{
+		// A wild animal moves only when tapped: it flies off and lets its treasure fall.
+		foreach (WildAnimal animal in _animals)
+		{
+			if (animal.movement.isMoving && animal.bonusItem != null && animal.bonusItem.transform.IsChildOf(animal.transform))
+			{
+				animal.bonusItem.Drop();
+			}
+		}
 	}
 
 	/// <summary>
