@@ -72,6 +72,7 @@ public static partial class PrefabStandIns
             rigidbody.mass = 400f;
             rigidbody.drag = 0.5f;
         }, typeof(Rigidbody), typeof(TractorController));
+        Prefab(Prefabs.OBJECT_WILD_ANIMAL_TREASURE, p => { Part(p, "CasketClosed"); Part(p, "CasketOpened"); }, typeof(Rigidbody), typeof(BoxCollider), typeof(WildAnimalTreasure));
         Prefab("Prefabs/UI/PromoGuyBubble", p => Part(p, "Bubble/Text", typeof(Text), typeof(TextSpeechAnimator)), typeof(RectTransform));
         Prefab("Prefabs/UI/VisitorTipBubble", p => Part(p, "Bubble/Text", typeof(Text), typeof(Button)), typeof(RectTransform));
         // One hooked-fish model per row of the Fish sheet.

@@ -88,6 +88,11 @@ public static class Scenes
         Make("InputModule", typeof(InputModule));
         Make("DynamicResources", typeof(DynamicResources));
         Make("WildLife", typeof(WildLifeController));
+        // A wild bird above the farm, with the point its treasure hangs from.
+        Make("WildLife/Bird/BirdWrapper/ItemSpawnPoint");
+        GameObject bird = Make("WildLife/Bird", typeof(BoxCollider), typeof(WildAnimal));
+        bird.layer = LayerMask.NameToLayer("Animals");
+        bird.transform.position = new Vector3(-10f, 5f, 10f);
         Make("PlayArea", typeof(Map));
         // A piece of land for sale (6 x 6, ringed by fences), as the scene's designer sizes it.
         Make("Areas/Fences");

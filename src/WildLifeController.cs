@@ -39,7 +39,7 @@ public class WildLifeController : MonoBehaviour
 		// A wild animal moves only when tapped: it flies off and lets its treasure fall.
 		foreach (WildAnimal animal in _animals)
 		{
-			if (animal.movement.isMoving && animal.bonusItem != null && animal.bonusItem.transform.IsChildOf(animal.transform))
+			if (animal.movement.isMoving && animal.bonusItem != null && animal.bonusItem.GetComponentInParent<WildAnimal>() == animal)
 			{
 				animal.bonusItem.Drop();
 			}
