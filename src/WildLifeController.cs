@@ -29,9 +29,9 @@ public class WildLifeController : MonoBehaviour
 	IEnumerator Start()
 	{
 		_animals.AddRange(FindObjectsOfType<WildAnimal>());
-		// Once the farm is loaded, every bird carries a treasure: a random product of the farm's level.
+		// Once the farm is loaded, every bird carries a treasure: a random storage product of the farm's level.
 		yield return new WaitUntil(() => LazyMonoBehaviour.isGameLoaded);
-		_animals.ForEach(a => a.AttachTreasure(new Reward(new ProductCount(Product.RandomizeProduct(GameController.farmLevel, typeof(Product)), 1))));
+		_animals.ForEach(a => a.AttachTreasure(new Reward(new ProductCount(Product.RandomizeProduct(GameController.farmLevel, typeof(StorageProduct)), 1))));
 	}
 
 	void Update()
