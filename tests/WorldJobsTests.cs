@@ -92,4 +92,24 @@ public class WorldJobsTests
             Assert.Same(visitor.farmEvent, Panel.current.contextObject);
         }
     }
+
+    /// <summary>J20: a bird carries a treasure; tapped, it flies off and the treasure falls, lands and pays its product.</summary>
+    [Fact]
+    public void TappedBirdDropsItsTreasureWhichIsCollected()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            WildAnimal bird = UnityEngine.Object.FindObjectOfType<WildAnimal>();
+            Assert.True(game.RunUntil(() => bird.bonusItem != null, 30));
+            WildAnimalTreasure treasure = bird.bonusItem;
+            ProductCount item = treasure.reward.items[0];
+            int count = Storage.GetCount(item.type);
+            object collected = null;
+            Events.Register(e => collected = e.GetObject(), GameEvent.Type.BIRD_TREASURE_COLLECTED);
+            Assert.True(bird.OnClick(null));
+            Assert.True(game.RunUntil(() => collected != null, 120));
+            Assert.Same(treasure, collected);
+            Assert.Equal(count + item.count, Storage.GetCount(item.type));
+        }
+    }
 }
