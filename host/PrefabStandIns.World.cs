@@ -84,12 +84,9 @@ public static partial class PrefabStandIns
         {
             Prefab("Prefabs/Toys/" + toy.Name, null, typeof(Rigidbody), typeof(BoxCollider));
         }
-        // A wild bird's treasure: a closed casket that falls and opens where it lands.
-        Prefab(Prefabs.OBJECT_WILD_ANIMAL_TREASURE, p =>
-        {
-            Part(p, "CasketClosed");
-            Part(p, "CasketOpened");
-        }, typeof(Rigidbody), typeof(BoxCollider), typeof(WildAnimalTreasure));
+        Prefab(Prefabs.OBJECT_WILD_ANIMAL_TREASURE, p => { Part(p, "CasketClosed"); Part(p, "CasketOpened"); }, typeof(Rigidbody), typeof(BoxCollider), typeof(WildAnimalTreasure));
+        Prefab("Prefabs/UI/PromoGuyBubble", p => Part(p, "Bubble/Text", typeof(Text), typeof(TextSpeechAnimator)), typeof(RectTransform));
+        Prefab("Prefabs/UI/VisitorTipBubble", p => Part(p, "Bubble/Text", typeof(Text), typeof(Button)), typeof(RectTransform));
         // A field's model: its crops, a 4 x 4 trigger on the Crops layer that the tractor's harrows pass over.
         Prefab("Prefabs/Buildings/Field/FieldLevel1", p =>
         {
