@@ -145,6 +145,8 @@ public static class Scenes
         // City traffic: a car that the traffic controller starts from the spawn onto a loop of road.
         GameObject car = Make("City/Traffic/Car", typeof(Rigidbody), typeof(BoxCollider), typeof(WaypointMovementController));
         car.layer = LayerMask.NameToLayer("Vehicle");
+        // Vehicles, visitors and animals are moved along their way by their controllers, not by gravity.
+        car.GetComponent<Rigidbody>().isKinematic = true;
         Waypoint spawn = Make("City/Traffic/Spawns/Spawn", typeof(Waypoint)).GetComponent<Waypoint>();
         spawn.transform.position = new Vector3(60f, 0f, 0f);
         Waypoint[] road = new[] { new Vector3(60f, 0f, 20f), new Vector3(80f, 0f, 20f), new Vector3(80f, 0f, 0f) }.Select((position, i) =>
@@ -159,7 +161,7 @@ public static class Scenes
             road[i].next.Add(road[(i + 1) % road.Length]);
         }
         // A visitor walking about the city.
-        Make("City/Walkers/Walker", typeof(Rigidbody), typeof(VisitorWalkController));
+        Make("City/Walkers/Walker", typeof(Rigidbody), typeof(VisitorWalkController)).GetComponent<Rigidbody>().isKinematic = true;
         Make("Board/Parking", typeof(FarmVisitorParking));
         Make("Board/Gate/Model", typeof(TextMesh));
         Make("Board/Gate", typeof(Gate));
@@ -191,7 +193,7 @@ public static class Scenes
         Make("UIController", typeof(UIController), typeof(HUDItemAnimator));
     }
 
-    /// <summary>The intro farm: one of each kind the intro starts (a producing animal, a built production building, a fruit tree, a field with its default crop).</summary>
+    /// <summary>The intro farm: one of each kind the intro starts that the game scene lacks (a producing animal, a fruit tree, a field with its default crop; the fisherman is its built production building).</summary>
     private static void BuildIntroScene()
     {
         BuildModeFarm();
@@ -210,7 +212,7 @@ public static class Scenes
         Make("Henhouse", typeof(Henhouse)).transform.position = new Vector3(-12f, 0f, -12f);
         GameObject chicken = Make("Henhouse/Chicken", typeof(Rigidbody), typeof(Chicken));
         chicken.tag = "Animal";
-        Make("SugarMill", typeof(SugarMill)).transform.position = new Vector3(-20f, 0f, -12f);
+        chicken.GetComponent<Rigidbody>().isKinematic = true;
         Make("AppleTree", typeof(AppleTree)).transform.position = new Vector3(-20f, 0f, -4f);
         GameObject field = Make("Field", typeof(Field));
         field.transform.position = new Vector3(-12f, 0f, -4f);
