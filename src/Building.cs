@@ -135,12 +135,12 @@ public abstract class Building : MapObject
 
 	/// <summary>
 	/// A building of a mode's scene joins the state load, not the game init: it starts on the map
-	/// as the game scene's buildings do, unless the state placed it.
+	/// as the game scene's buildings do, unless the state placed it (a pooled copy stays in its pool).
 	/// </summary>
 	protected override void OnStateLoaded()
 	{
 		base.OnStateLoaded();
-		if (!isPlacedOnMap && !IsDisposed())
+		if (!isPlacedOnMap && !IsDisposed() && gameObject.activeInHierarchy)
 		{
 			OnGameInitialized();
 		}

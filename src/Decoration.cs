@@ -35,7 +35,7 @@ public class Decoration : MapObject
 	protected override void OnStateLoaded()
 	{
 		base.OnStateLoaded();
-		if (!isPlacedOnMap && !IsDisposed())
+		if (!isPlacedOnMap && !IsDisposed() && gameObject.activeInHierarchy)
 		{
 			OnBeforeMapPlace();
 		}
