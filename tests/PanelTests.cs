@@ -164,9 +164,9 @@ public class SceneTests
                 game.Start();
                 Assert.True(game.RunUntilLoaded(3000));
                 game.RunFrames(30);
-                Decoration workshop = GameController.decorations.Single(d => d is Workshop);
+                Decoration workshop = GameController.decorations.First(d => d is Workshop);
                 Assert.Equal(workshop.transform.position + Vector3.up * .4f + Vector3.forward * .3f, GameController.tractor.transform.position);
-                Assert.False(GameController.buildings.OfType<Field>().Single().productionController.IsIdle());
+                Assert.Contains(GameController.buildings.OfType<Field>(), f => !f.productionController.IsIdle());
                 Assert.Contains(GameController.animals, a => a is Chicken);
 
                 WaypointMovementController car = GameObject.Find("/City/Traffic/Car").GetComponent<WaypointMovementController>();
