@@ -11,12 +11,14 @@ public static partial class PrefabStandIns
         RegisterWorld();
         RegisterStore();
         RegisterOnline();
+        RegisterShop();
     }
 
     static partial void RegisterFarm();
     static partial void RegisterWorld();
     static partial void RegisterStore();
     static partial void RegisterOnline();
+    static partial void RegisterShop();
 
     /// <summary>Registers the prefab at path: its template gets these components, then build adds the rest.</summary>
     public static void Prefab(string path, Action<GameObject> build, params Type[] components)

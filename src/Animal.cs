@@ -76,9 +76,12 @@ public abstract class Animal : MapObject
 		return base.OnClick(eventData);
 	}
 
+	/// <summary>
+	/// An animal stays where it lives; only a new one from the shop is dragged to its place.
+	/// </summary>
 	public override bool IsMovable()
 	{
-		return false;
+		return isForSale;
 	}
 
 	public bool isAnimatorEnabled

@@ -72,7 +72,10 @@ public class DragObject : Handler, IPointerDownHandler, IPointerClickHandler
 		}
 	}
 
-	protected int trackedPointerId
+	/// <summary>
+	/// The pointer that pressed the item, while it is down.
+	/// </summary>
+	public int trackedPointerId
 	{
 		get { return _trackedPointerId; }
 	}

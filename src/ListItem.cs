@@ -19,6 +19,7 @@ public class ListItem : DragObject
 
 	public Action<ListItem> onClick;
 	public Action<ListItem> onTooltip;
+	public Action<ListItem> onDragStart;
 
 	public ListItem() : base()
 	{
@@ -202,6 +203,11 @@ public class ListItem : DragObject
 			}
 			
 			CancelTooltip();
+
+			if (onDragStart != null)
+			{
+				onDragStart(this);
+			}
 		}
 	}
 
@@ -224,6 +230,7 @@ public class ListItem : DragObject
 		// handlers.
 		onClick = null;
 		onTooltip = null;
+		onDragStart = null;
 		tagObject = null;
 	}
 

@@ -580,16 +580,49 @@ public abstract class MapObject : DraggableComponent, SerializableObject
 	}
 
 	/// <summary>
-	/// The object may be dropped where the sectors under it are free.
+	/// The object may be dropped where it may take its place and, when it is a new object from the
+	/// shop, when the player can pay for it.
 	/// </summary>
 	protected override bool CanDrop()
 	{
-		return base.CanDrop() && GameController.map.IsFree(GetBounds(), this);
+		DropResult result = GetDropResult();
+		// The release decides a purchase; the check after a refused drop (back at the start) does not.
+		if (isForSale && _purchaseResult == null)
+		{
+			_purchaseResult = result;
+		}
+		return base.CanDrop() && result == DropResult.DROPPED;
+	}
+
+	private DropResult GetDropResult()
+	{
+		if (!CanTakePlace())
+		{
+			return DropResult.CANT_DROP;
+		}
+		if (isForSale && !_purchasePrice.CanSpend())
+		{
+			return _purchasePrice.type == typeof(Gems) ? DropResult.NO_GEMS : DropResult.NO_COINS;
+		}
+		return DropResult.DROPPED;
+	}
+
+	/// <summary>
+	/// Whether the object may stand where it hovers: the sectors under it are free.
+	/// </summary>
+	protected virtual bool CanTakePlace()
+	{
+		return GameController.map.IsFree(GetBounds(), this);
 	}
 
 	protected override void OnDragEnd(bool dropped)
 	{
 		base.OnDragEnd(dropped);
+		if (isForSale)
+		{
+			EndPurchase();
+			return;
+		}
 		UpdateReservedSpaceOnMap();
 		if (dropped)
 		{
@@ -611,10 +644,84 @@ public abstract class MapObject : DraggableComponent, SerializableObject
 	}
 
 	/// <summary>
-	/// The drop was refused; the object went back to where the drag began.
+	/// The drop was refused; the object went back to where the drag began. Too few coins or gems
+	/// offer the currency shop.
 	/// </summary>
 	protected virtual void OnDropFailed(DropResult result)
 	{
+		if (result == DropResult.NO_COINS)
+		{
+			UIController.instance.ShowCurrencyShopPanel(Currency.Coins);
+		}
+		else if (result == DropResult.NO_GEMS)
+		{
+			UIController.instance.ShowCurrencyShopPanel(Currency.Gems);
+		}
+	}
+
+	#endregion
+
+	#region Buying
+
+	private ProductCount _purchasePrice;
+	private DropResult? _purchaseResult;
+	private Action<MapObject> _onBought;
+
+	/// <summary>
+	/// True for a new object from the shop while it follows the pointer, before it is bought.
+	/// </summary>
+	public bool isForSale
+	{
+		get { return _purchasePrice != null; }
+	}
+
+	/// <summary>
+	/// Makes this new object from the shop follow the pointer. Dropped where it may take its place
+	/// and paid for, it is bought: the price is charged, it takes its place on the map (OnBought)
+	/// and onBought is called. Any other drop charges nothing and removes it again.
+	/// </summary>
+	public void StartPurchase(ProductCount price, int pointerId, Action<MapObject> onBought)
+	{
+		_purchasePrice = price;
+		_purchaseResult = null;
+		_onBought = onBought;
+		StartDrag(pointerId);
+		if (!isDragging)
+		{
+			_purchasePrice = null;
+			Dispose();
+		}
+	}
+
+	private void EndPurchase()
+	{
+		ProductCount price = _purchasePrice;
+		DropResult result = _purchaseResult ?? DropResult.CANT_DROP;
+		_purchasePrice = null;
+		if (result == DropResult.DROPPED && price.Spend())
+		{
+			OnBought();
+			OnDropSuccessful();
+			UpdateNavigationGraph(GetBounds());
+			if (_onBought != null)
+			{
+				_onBought(this);
+			}
+		}
+		else
+		{
+			OnDropFailed(result);
+			Dispose();
+		}
+		_onBought = null;
+	}
+
+	/// <summary>
+	/// The object was bought where it was dropped: it takes its place on the map.
+	/// </summary>
+	protected virtual void OnBought()
+	{
+		OnBeforeMapPlace();
 	}
 
 	#endregion

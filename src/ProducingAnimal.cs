@@ -117,6 +117,45 @@ public abstract class ProducingAnimal : FarmAnimal
 		}
 	}
 
+	/// <summary>
+	/// A new animal from the shop goes into a built building of its kind with room for it.
+	/// </summary>
+	protected override bool CanTakePlace()
+	{
+		return FindBuildingUnder() != null;
+	}
+
+	private AnimalBuilding FindBuildingUnder()
+	{
+		Vector3 position = hoverPosition;
+		foreach (Building b in GameController.buildings)
+		{
+			AnimalBuilding animalBuilding = b as AnimalBuilding;
+			if (animalBuilding != null && animalBuilding.constructionReady && animalBuilding.CanAssign(GetType())
+				&& animalBuilding.GetBounds().ContainsXZ(position.x, position.z))
+			{
+				return animalBuilding;
+			}
+		}
+		return null;
+	}
+
+	/// <summary>
+	/// A bought animal moves into the building it was dropped on, at a free spot there; it is
+	/// counted on the farm first, so the building sets the shop's next price from the new count.
+	/// </summary>
+	protected override void OnBought()
+	{
+		AnimalBuilding animalBuilding = FindBuildingUnder();
+		Vector3 spot;
+		if (animalBuilding.FindFreeSpot(this, out spot))
+		{
+			transform.position = spot;
+		}
+		base.OnBought();
+		animalBuilding.AssignAnimal(this);
+	}
+
 	public float GetSnapSize()
 	{
 		return Map.SECTOR_SIZE;

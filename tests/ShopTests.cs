@@ -1,0 +1,127 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.EventSystems;
+using Xunit;
+
+/// <summary>Issue 11: the farm shop lists what the sheets price and places what is bought by a drag from its row onto the map.</summary>
+public class ShopTests
+{
+    /// <summary>Opens the shop from the HUD button on the tab of the type (a tap on the tab button) and finds the type's row.</summary>
+    static ListItem OpenRow(GameHost game, Type type, int tab)
+    {
+        if (!Panel.IsShowing<ShopPanel>())
+        {
+            UIController.hud.shopButton.onClick.Invoke();
+            Assert.True(game.RunUntil(() => Panel.IsShowing<ShopPanel>(), 60));
+        }
+        var shop = (ShopPanel)Panel.current;
+        shop.GetComponentInChildren<TabGroup>().GetButton(tab).onClick.Invoke();
+        return Enumerable.Range(0, shop.listContainer.childCount).Select(i => shop.listContainer.GetChild(i).GetComponent<ListItem>())
+            .First(r => r.gameObject.activeSelf && ((Shop.Item)r.tagObject).type == type);
+    }
+
+    /// <summary>The finger presses the row (the UI's press, as the event system sends it to UI), moves out onto the map over the place, follows it while the camera follows the drag, and is lifted.</summary>
+    static void DragTo(GameHost game, ListItem row, Vector3 place)
+    {
+        // The press lands on the shop panel (its middle), so the shop stays open.
+        var corners = new Vector3[4];
+        ((RectTransform)Panel.current.transform).GetWorldCorners(corners);
+        Vector2 press = RectTransformUtility.WorldToScreenPoint(null, (corners[0] + corners[2]) / 2f);
+        Headless.TouchDown(0, press);
+        game.RunFrames(1);
+        ExecuteEvents.Execute(row.gameObject, new PointerEventData(EventSystem.current) { pointerId = 0, position = press, pressPosition = press }, ExecuteEvents.pointerDownHandler);
+        for (int i = 0; i < 40; i++)
+        {
+            Headless.TouchMove(0, Camera.main.WorldToScreenPoint(place));
+            game.RunFrames(1);
+        }
+        Headless.TouchUp(0);
+        game.RunFrames(15);
+    }
+
+    [Fact]
+    public void BuildingAndAnimalAreBoughtFromTheirRowsPlacedAndSaved()
+    {
+        string data;
+        Vector3 place = new Vector3(9f, 0f, 9f);
+        using (var game = LoadedGame.Start())
+        {
+            data = game.dataPath;
+            GameController.farmLevel = 1;
+            GameController.store.coins = 1000;
+            int coins = GameController.store.coins;
+            DragTo(game, OpenRow(game, typeof(Henhouse), 0), place);
+            Henhouse henhouse = GameController.buildings.OfType<Henhouse>().Single();
+            Assert.Equal(coins - 100, GameController.store.coins);
+            Assert.Equal(place.x, henhouse.transform.position.x, 1);
+            Assert.Equal(place.z, henhouse.transform.position.z, 1);
+            Assert.False(GameController.map.IsFree(henhouse.GetBounds(), null));
+            Assert.False(henhouse.constructionReady);
+
+            // Built as a player has it built: rushed for gems, its gift box opened.
+            UIController.instance.ShowPanel<BuildingConstructionPanel>(Prefabs.UI_BUILDING_CONSTRUCTION_PANEL, henhouse);
+            game.RunFrames(5);
+            UnityEngine.Object.FindObjectOfType<RushButton>().Rush();
+            Assert.True(game.RunUntil(() => henhouse._buildingGiftBox != null && henhouse._buildingGiftBox.gameObject.activeSelf, 60));
+            henhouse._buildingGiftBox.OnClick(null);
+            Assert.True(henhouse.constructionReady);
+
+            // The bought chicken counts against the chickens the farm may have.
+            InstancesLimitManager.Add(typeof(Chicken), 1);
+            int used = InstancesLimitManager.GetInstancesUsedFor(typeof(Chicken));
+            coins = GameController.store.coins;
+            DragTo(game, OpenRow(game, typeof(Chicken), 1), henhouse.transform.position);
+            Chicken chicken = Assert.IsType<Chicken>(Assert.Single(henhouse.animals));
+            Assert.Same(henhouse, chicken.building);
+            Assert.Contains(chicken, GameController.animals);
+            Assert.Equal(coins - 50, GameController.store.coins);
+            Assert.Equal(used + 1, InstancesLimitManager.GetInstancesUsedFor(typeof(Chicken)));
+            // A quit while the backend still writes leaves the local save to that write's end: the player waits for it.
+            Assert.True(game.RunUntil(() => !Backend.instance.HasUnsavedState(), 300));
+            game.Quit();
+        }
+        using (var game = new GameHost(data))
+        {
+            game.Start();
+            Assert.True(game.RunUntilLoaded(3000));
+            Henhouse henhouse = GameController.buildings.OfType<Henhouse>().Single();
+            Assert.Equal(place.x, henhouse.transform.position.x, 1);
+            Assert.IsType<Chicken>(Assert.Single(henhouse.animals));
+        }
+    }
+
+    /// <summary>Too few coins (the currency shop is offered), a taken place, a type at its limit: nothing is placed, nothing charged.</summary>
+    [Fact]
+    public void DropWithTooFewCoinsOnATakenPlaceOrPastTheLimitPlacesNothing()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            GameController.farmLevel = 3;
+            Vector3 place = new Vector3(9f, 0f, 9f);
+            GameController.store.coins = 299;
+            DragTo(game, OpenRow(game, typeof(Cowshed), 0), place);
+            Assert.Empty(GameController.buildings.OfType<Cowshed>());
+            Assert.Equal(299, GameController.store.coins);
+            Assert.True(game.RunUntil(() => Panel.IsShowing<CurrencyShopPanel>(), 60));
+            Panel.DismissCurrent(true);
+
+            GameController.store.coins = 1000;
+            DragTo(game, OpenRow(game, typeof(Cowshed), 0), GameController.buildings.OfType<Home>().Single().transform.position);
+            Assert.Empty(GameController.buildings.OfType<Cowshed>());
+            Assert.Equal(1000, GameController.store.coins);
+
+            // One cowshed allowed: once it is bought its row is greyed and no longer leaves the list.
+            InstancesLimitManager.Add(typeof(Cowshed), 1);
+            DragTo(game, OpenRow(game, typeof(Cowshed), 0), place);
+            Assert.Single(GameController.buildings.OfType<Cowshed>());
+            Assert.Equal(700, GameController.store.coins);
+            ListItem row = OpenRow(game, typeof(Cowshed), 0);
+            Assert.False(row.dragEnabled);
+            Assert.NotEqual(Color.white, row.GetCachedComponent<UnityEngine.UI.Image>("Icon").color);
+            DragTo(game, row, place + new Vector3(6f, 0f, 0f));
+            Assert.Single(GameController.buildings.OfType<Cowshed>());
+            Assert.Equal(700, GameController.store.coins);
+        }
+    }
+}
