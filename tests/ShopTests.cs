@@ -67,6 +67,16 @@ public class ShopTests
             henhouse._buildingGiftBox.OnClick(null);
             Assert.True(henhouse.constructionReady);
 
+            // A tap on the built, empty henhouse opens the shop on its animal, brought into view.
+            henhouse.OnClick(null);
+            Assert.True(game.RunUntil(() => Panel.IsShowing<ShopPanel>(), 60));
+            var shop = (ShopPanel)Panel.current;
+            Func<Type> inView = () => ((Shop.Item)shop.listContainer.GetChild(shop.layout.scrollPosition).GetComponent<ListItem>().tagObject).type;
+            Assert.Equal(typeof(Chicken), inView());
+            UIController.instance.ShowShopPanel(typeof(Cow));
+            Assert.Equal(typeof(Cow), inView());
+            shop.Dismiss();
+
             // The bought chicken counts against the chickens the farm may have.
             InstancesLimitManager.Add(typeof(Chicken), 1);
             int used = InstancesLimitManager.GetInstancesUsedFor(typeof(Chicken));
