@@ -56,8 +56,8 @@ namespace UnityEngine {
 		}
 
 		internal static void OnComponentAdded(Component component) {
-			if (component is Collider && !component.gameObject._isAsset) {
-				PhysicsWorld.Add((Collider)component);
+			if ((component is Collider || component is Rigidbody) && !component.gameObject._isAsset) {
+				PhysicsWorld.Add(component);
 			}
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if (behaviour == null || component.gameObject._isAsset) {
@@ -252,8 +252,8 @@ namespace UnityEngine {
 
 		private static void Forget(Component component) {
 			component._destroyed = true;
-			if (component is Collider) {
-				PhysicsWorld.Remove((Collider)component);
+			if (component is Collider || component is Rigidbody) {
+				PhysicsWorld.Remove(component);
 			}
 			MonoBehaviour behaviour = component as MonoBehaviour;
 			if (behaviour != null) {
@@ -410,13 +410,20 @@ namespace UnityEngine {
 			}
 		}
 
+		private static readonly Dictionary<Type, FieldInfo[]> _objectFields = new Dictionary<Type, FieldInfo[]>();
+
 		private static object RemapItem(object item, Dictionary<Object, Object> map) {
 			if (item == null || item is Object || !item.GetType().IsClass || !item.GetType().IsSerializable || item is string) {
 				return item;
 			}
+			FieldInfo[] fields;
+			if (!_objectFields.TryGetValue(item.GetType(), out fields)) {
+				fields = Array.FindAll(item.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic), f => typeof(Object).IsAssignableFrom(f.FieldType));
+				_objectFields[item.GetType()] = fields;
+			}
 			object clone = null;
-			foreach (FieldInfo field in item.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)) {
-				Object value = typeof(Object).IsAssignableFrom(field.FieldType) ? field.GetValue(item) as Object : null;
+			foreach (FieldInfo field in fields) {
+				Object value = field.GetValue(item) as Object;
 				Object mapped;
 				if (!ReferenceEquals(value, null) && map.TryGetValue(value, out mapped)) {
 					clone = clone ?? MEMBERWISE_CLONE.Invoke(item, null);
@@ -610,8 +617,8 @@ namespace UnityEngine {
 		}
 
 		/// <summary>
-		/// One frame: posted actions, pending async scene loads, Start, FixedUpdate (and coroutines waiting for
-		/// it), Update, coroutines, Invoke, LateUpdate, then destroys; a LoadScene asked during the frame last.
+		/// One frame: touches, posted actions, pending async scene loads, Start, FixedUpdate, the physics step (and
+		/// coroutines waiting for the fixed update), the touches' pointer events, Update, coroutines, Invoke, LateUpdate, then destroys; a LoadScene asked during the frame last.
 		/// </summary>
 		/// <summary>The frame loop's SynchronizationContext: a post runs on the loop, as Unity's main thread context does.</summary>
 		private class LoopContext : System.Threading.SynchronizationContext {
@@ -638,6 +645,7 @@ namespace UnityEngine {
 				RunStarts();
 				if (Time.timeScale > 0f) {
 					Broadcast("FixedUpdate");
+					PhysicsWorld.Step(Time.deltaTime);
 					RunCoroutines(true);
 				}
 				EventSystems.EventSystem.ProcessTouches();
