@@ -105,7 +105,7 @@ public class ShopPanel : ListViewPanel {
 		Image icon = row.GetCachedComponent<Image>("Icon");
 		UIController.DisplaySprite(item.type, icon);
 		icon.color = atLimit ? GREYED : Color.white;
-		row.GetCachedComponent<Text>("Name").text = GetName(item.type);
+		row.GetCachedComponent<Text>("Name").text = Utils.GetTypeName(item.type);
 		// A map object's price follows the instances the farm has.
 		row.GetCachedComponent<Text>("Price").text = (isMapObject ? Shop.GetPrice(item.type) : item.price).count.ToString();
 		row.GetCachedComponent<Text>("Lock/Level").text = item.minLevel.ToString();
@@ -117,13 +117,6 @@ public class ShopPanel : ListViewPanel {
 		// Only an unlocked map object within its limit leaves the list for the map.
 		row.dragEnabled = isMapObject && !locked && !atLimit;
 		row.onDragStart = OnRowDragStart;
-	}
-
-	private static string GetName(Type type) {
-		if (typeof(Building).IsAssignableFrom(type)) {
-			return Building.TypeToName(type);
-		}
-		return typeof(Product).IsAssignableFrom(type) ? Product.GetName(type) : MapObject.TypeToName(type);
 	}
 
 	/// <summary>

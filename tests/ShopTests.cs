@@ -101,9 +101,9 @@ public class ShopTests
         }
     }
 
-    /// <summary>Too few coins (the currency shop is offered), a taken place, a type at its limit: nothing is placed, nothing charged.</summary>
+    /// <summary>Too few coins (the currency shop is offered), a taken place, a locked type, a type at its limit: nothing is placed, nothing charged.</summary>
     [Fact]
-    public void DropWithTooFewCoinsOnATakenPlaceOrPastTheLimitPlacesNothing()
+    public void DropWithTooFewCoinsOnATakenPlaceLockedOrPastTheLimitPlacesNothing()
     {
         using (var game = LoadedGame.Start())
         {
@@ -120,6 +120,12 @@ public class ShopTests
             DragTo(game, OpenRow(game, typeof(Cowshed), 0), GameController.buildings.OfType<Home>().Single().transform.position);
             Assert.Empty(GameController.buildings.OfType<Cowshed>());
             Assert.Equal(1000, GameController.store.coins);
+
+            // A row locked below its level (the pigpen's 6) shows its lock and does not leave the list.
+            ListItem locked = OpenRow(game, typeof(Pigpen), 0);
+            Assert.True(locked.transform.Find("Lock").gameObject.activeSelf);
+            DragTo(game, locked, place);
+            Assert.Empty(GameController.buildings.OfType<Pigpen>());
 
             // One cowshed allowed: once it is bought its row is greyed and no longer leaves the list.
             InstancesLimitManager.Add(typeof(Cowshed), 1);
