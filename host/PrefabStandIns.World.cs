@@ -74,6 +74,9 @@ public static partial class PrefabStandIns
             rigidbody.mass = 400f;
             rigidbody.drag = 0.5f;
         }, typeof(Rigidbody), typeof(TractorController));
+        Prefab(Prefabs.OBJECT_WILD_ANIMAL_TREASURE, p => { Part(p, "CasketClosed"); Part(p, "CasketOpened"); }, typeof(Rigidbody), typeof(BoxCollider), typeof(WildAnimalTreasure));
+        Prefab("Prefabs/UI/PromoGuyBubble", p => Part(p, "Bubble/Text", typeof(Text), typeof(TextSpeechAnimator)), typeof(RectTransform));
+        Prefab("Prefabs/UI/VisitorTipBubble", p => Part(p, "Bubble/Text", typeof(Text), typeof(Button)), typeof(RectTransform));
         // A field's model: its crops, a 4 x 4 trigger on the Crops layer that the tractor's harrows pass over.
         Prefab("Prefabs/Buildings/Field/FieldLevel1", p =>
         {
