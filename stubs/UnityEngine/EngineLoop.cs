@@ -682,9 +682,15 @@ namespace UnityEngine {
 
 		/// <summary>Destroys every object (with OnDisable/OnDestroy) and forgets all engine state.</summary>
 		internal static void Reset() {
-			foreach (GameObject go in _objects.ToArray()) {
-				if (!go._destroyed && ReferenceEquals(go._transform._parent, null)) {
-					DestroyNow(go);
+			// Objects made while the others go (a pool's new holder for what is disposed in OnDestroy) go too.
+			bool left = true;
+			for (int pass = 0; left && pass < 16; pass++) {
+				left = false;
+				foreach (GameObject go in _objects.ToArray()) {
+					if (!go._destroyed && ReferenceEquals(go._transform._parent, null)) {
+						DestroyNow(go);
+						left = true;
+					}
 				}
 			}
 			_objects.Clear();
