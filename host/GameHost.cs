@@ -1,6 +1,7 @@
 // The start: sets the engine stand-in's settings, starts the server stand-in, registers the game's scenes and drives the frame loop.
 using System;
 using System.IO;
+using System.Reflection;
 using System.Threading;
 using Server;
 using UnityEngine;
@@ -11,7 +12,12 @@ public sealed class GameHost : IDisposable
     public readonly string dataPath;
     public readonly GameServer server;
 
-    public GameHost(string dataPath)
+    /// <summary>
+    /// A player on the data folder. The server stand-in keeps what it is told in serverPath (default:
+    /// DATA-server, beside the data folder); the device cloud keeps its key-values in cloudPath
+    /// (default: the device has no cloud). Two data folders naming the same folders meet there.
+    /// </summary>
+    public GameHost(string dataPath, string serverPath = null, string cloudPath = null)
     {
         Headless.Reset();
         // As the game does before it reloads: no handler of an earlier game's objects stays registered.
@@ -20,13 +26,23 @@ public sealed class GameHost : IDisposable
         Directory.CreateDirectory(this.dataPath);
         Headless.DataPath = this.dataPath;
         Headless.ResourcesPath = Path.Combine(AppContext.BaseDirectory, "Resources");
-        server = GameServer.Start();
+        VoxelBusters.NativePlugins.CloudServices.StorageFolder = cloudPath == null ? null : Path.GetFullPath(cloudPath);
+        // A new player process: no cloud provider of an earlier game (the game keeps them for the process) is left.
+        ResetCloudProviders();
+        server = GameServer.Start(Path.GetFullPath(serverPath ?? this.dataPath + "-server"));
         foreach (string host in GameServer.Hosts)
         {
             Headless.HostMap[host] = "127.0.0.1:" + server.Port;
         }
         Scenes.Register();
         PrefabStandIns.Register();
+    }
+
+    private static void ResetCloudProviders()
+    {
+        const BindingFlags STATIC = BindingFlags.NonPublic | BindingFlags.Static;
+        ((System.Collections.IList)typeof(CloudSerializationProvider).GetField("_instances", STATIC).GetValue(null)).Clear();
+        typeof(PlayerManager).GetField("onGamingPlatformLogin", STATIC).SetValue(null, (Action<bool>)delegate { });
     }
 
     /// <summary>Loads the first scene, as the player does at launch.</summary>

@@ -7,14 +7,16 @@ public static class Program
 {
     public static int Main(string[] args)
     {
-        string data = null;
+        string data = null, server = null, cloud = null;
         int frames = 3000;
         for (int i = 0; i < args.Length; i++)
         {
             if (args[i] == "--data") data = args[++i];
             else if (args[i] == "--frames") frames = int.Parse(args[++i]);
+            else if (args[i] == "--server") server = args[++i];
+            else if (args[i] == "--cloud") cloud = args[++i];
         }
-        using (var game = new GameHost(data ?? System.IO.Path.Combine(Environment.CurrentDirectory, "data")))
+        using (var game = new GameHost(data ?? System.IO.Path.Combine(Environment.CurrentDirectory, "data"), server, cloud))
         {
             game.Start();
             bool loaded = game.RunUntil(() => { PrintLoaderProgress(); return GameHost.isLoaded; }, frames);

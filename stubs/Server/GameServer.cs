@@ -37,10 +37,11 @@ namespace Server
 
 		private readonly HttpListener _listener;
 
-		private GameServer(HttpListener listener, int port)
+		private GameServer(HttpListener listener, int port, ServerStore store)
 		{
 			_listener = listener;
 			Port = port;
+			Store = store;
 		}
 
 		/// <summary>The host names the scripts call that this server answers.</summary>
@@ -55,11 +56,12 @@ namespace Server
 		public TimeSpan ClockOffset { get; set; }
 
 		/// <summary>What the servers keep; a host or test may also publish params, events, a sale or codes here.</summary>
-		public ServerStore Store { get; } = new ServerStore();
+		public ServerStore Store { get; }
 
-		/// <summary>Starts a server on a free port of 127.0.0.1.</summary>
-		public static GameServer Start()
+		/// <summary>Starts a server on a free port of 127.0.0.1; with a folder, what it keeps is kept in that folder's file.</summary>
+		public static GameServer Start(string folder = null)
 		{
+			var store = new ServerStore(folder);
 			for (int attempt = 0; ; attempt++) {
 				int port = FreePort();
 				var listener = new HttpListener();
@@ -71,7 +73,7 @@ namespace Server
 					listener.Close();
 					continue;
 				}
-				var server = new GameServer(listener, port);
+				var server = new GameServer(listener, port, store);
 				Task.Run(server.AcceptLoop);
 				return server;
 			}

@@ -1,7 +1,8 @@
-// Stand-in of the game's servers: what they keep (players, sessions, relationships, likes, scores, roadside shops, saved states, sale, events, logins, messages), in memory.
+// Stand-in of the game's servers: what they keep (players, sessions, relationships, likes, scores, roadside shops, saved states, sale, events, logins, messages), in memory and in a file in the server's folder.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
+using System.IO;
 using System.Linq;
 using System.Security.Cryptography;
 using System.Text;
@@ -12,7 +13,8 @@ namespace Server
 {
 	/// <summary>
 	/// Everything the servers remember, behind one lock. Every answer is made from what earlier
-	/// calls stored or from the request itself.
+	/// calls stored or from the request itself. With a folder, all but the messaging subscriptions
+	/// (live connections) is kept in its file: read at start, written on each change.
 	/// </summary>
 	public sealed class ServerStore
 	{
@@ -43,6 +45,15 @@ namespace Server
 
 		/// <summary>Fields of a player that only the server changes.</summary>
 		private static readonly string[] SERVER_OWNED = { "id", "likes", "banned", "modified", "roadsideShopId" };
+
+		/// <summary>The file in the server's folder that keeps what the servers were told.</summary>
+		private const string FILE_NAME = "server.json";
+
+		/// <summary>
+		/// Hashes of the genuine package's signing certificates. None is known here (no key data), so
+		/// every session counts as a modified install.
+		/// </summary>
+		private static readonly string[] GENUINE_SIGNATURES = { };
 
 		/// <summary>Fields a new session brings; the rest of a known player stays as stored.</summary>
 		private static readonly string[] SESSION_FIELDS = { "localId", "platform", "localTimeOffset", "networkTimeOffset", "version", "signatures" };
@@ -105,6 +116,24 @@ namespace Server
 		private long _paramsTimestamp;
 		private long _nextId = 1;
 		private bool _closed;
+		private readonly string _file;
+
+		/// <summary>A store kept in memory only.</summary>
+		public ServerStore() : this(null)
+		{
+		}
+
+		/// <summary>A store kept in the folder's file (the folder is made if missing); null keeps it in memory only.</summary>
+		public ServerStore(string folder)
+		{
+			if (folder != null) {
+				Directory.CreateDirectory(folder);
+				_file = Path.Combine(folder, FILE_NAME);
+				if (File.Exists(_file)) {
+					Load(JsonNode.Parse(File.ReadAllText(_file)).AsObject());
+				}
+			}
+		}
 
 		#region Set by the host or a test (what the game's operators would publish)
 
@@ -114,31 +143,44 @@ namespace Server
 			lock (_lock) {
 				_params = json;
 				_paramsTimestamp = DateTimeOffset.UtcNow.ToUnixTimeMilliseconds();
+				Changed();
 			}
 		}
 
 		/// <summary>A global event (GlobalEventInfo JSON) for getCurrentEvent.</summary>
 		public void AddGlobalEvent(string json)
 		{
-			lock (_lock) _events.Add(JsonNode.Parse(json).AsObject());
+			lock (_lock) {
+				_events.Add(JsonNode.Parse(json).AsObject());
+				Changed();
+			}
 		}
 
 		/// <summary>A fishing competition (GlobalEventInfo JSON) for getFishingEvent.</summary>
 		public void AddFishingEvent(string json)
 		{
-			lock (_lock) _fishingEvents.Add(JsonNode.Parse(json).AsObject());
+			lock (_lock) {
+				_fishingEvents.Add(JsonNode.Parse(json).AsObject());
+				Changed();
+			}
 		}
 
 		/// <summary>A sale (IAPSaleInfo JSON) for getCurrentSale.</summary>
 		public void AddSale(string json)
 		{
-			lock (_lock) _sales.Add(JsonNode.Parse(json).AsObject());
+			lock (_lock) {
+				_sales.Add(JsonNode.Parse(json).AsObject());
+				Changed();
+			}
 		}
 
 		/// <summary>A code redeemCode turns into the item id, once per player.</summary>
 		public void AddRedeemCode(string code, string itemId)
 		{
-			lock (_lock) _codes[code] = itemId;
+			lock (_lock) {
+				_codes[code] = itemId;
+				Changed();
+			}
 		}
 
 		#endregion
@@ -180,6 +222,9 @@ namespace Server
 					});
 				}
 				_sessions[id] = localId;
+				// The tamper check: a session without a genuine package signature is a modified install.
+				stored["modified"] = !Strings(stored["signatures"]).Any(GENUINE_SIGNATURES.Contains);
+				Changed();
 				return Clone(stored);
 			}
 		}
@@ -200,6 +245,7 @@ namespace Server
 				if (stats != null) {
 					_stats[id] = Clone(stats);
 				}
+				Changed();
 				return Clone(stored);
 			}
 		}
@@ -271,6 +317,7 @@ namespace Server
 					["isPublic"] = false,
 					["player"] = Clone(player)
 				});
+				Changed();
 				return true;
 			}
 		}
@@ -291,6 +338,7 @@ namespace Server
 		{
 			lock (_lock) {
 				_reports.Add(Clone(request));
+				Changed();
 				return true;
 			}
 		}
@@ -305,6 +353,7 @@ namespace Server
 		{
 			lock (_lock) {
 				_errors.Add(Clone(report));
+				Changed();
 				return true;
 			}
 		}
@@ -317,6 +366,7 @@ namespace Server
 				if (code == null || !_codes.TryGetValue(code, out itemId) || !_redeemed.Add(playerId + "\n" + code)) {
 					return null;
 				}
+				Changed();
 				return itemId;
 			}
 		}
@@ -360,6 +410,7 @@ namespace Server
 					r.date = DateTime.UtcNow;
 					Notify(r, relatedId);
 				}
+				Changed();
 				return View(r, playerId);
 			}
 		}
@@ -373,6 +424,7 @@ namespace Server
 					r.date = DateTime.UtcNow;
 					Notify(r, r.from);
 				}
+				Changed();
 				return View(r, playerId);
 			}
 		}
@@ -381,6 +433,7 @@ namespace Server
 		{
 			lock (_lock) {
 				_relations.Remove(Find(playerId, id));
+				Changed();
 				return true;
 			}
 		}
@@ -444,6 +497,7 @@ namespace Server
 				if (!scores.TryGetValue(playerId, out stored) || (long)stored["score"] <= score) {
 					scores[playerId] = new JsonObject { ["score"] = score, ["detailedScore"] = Clone(detailedScore) };
 				}
+				Changed();
 				return true;
 			}
 		}
@@ -562,6 +616,7 @@ namespace Server
 				item["timedOut"] = false;
 				shop.items.Add(item);
 				shop.lastSale = DateTime.UtcNow;
+				Changed();
 				return Clone(item);
 			}
 		}
@@ -575,7 +630,9 @@ namespace Server
 				if (item == null || Bool(item, "isSold")) {
 					return false;
 				}
-				return shop.items.Remove(item);
+				bool removed = shop.items.Remove(item);
+				Changed();
+				return removed;
 			}
 		}
 
@@ -634,6 +691,7 @@ namespace Server
 					return false;
 				}
 				shop.size = size;
+				Changed();
 				return true;
 			}
 		}
@@ -653,6 +711,7 @@ namespace Server
 					return false;
 				}
 				item["isSold"] = true;
+				Changed();
 				return true;
 			}
 		}
@@ -671,6 +730,7 @@ namespace Server
 				if (player != null) {
 					player["roadsideShopId"] = shop.id.ToString(CultureInfo.InvariantCulture);
 				}
+				Changed();
 			}
 			return shop;
 		}
@@ -709,6 +769,7 @@ namespace Server
 				var stored = NewPlayer(id);
 				CopyClientFields(player, stored);
 				_players[id] = stored;
+				Changed();
 			}
 			return player;
 		}
@@ -722,6 +783,7 @@ namespace Server
 		{
 			lock (_lock) {
 				_blobs[playerId] = data;
+				Changed();
 				return playerId + "-" + (_nextId++).ToString(CultureInfo.InvariantCulture);
 			}
 		}
@@ -741,6 +803,7 @@ namespace Server
 				long checksum = Checksum(data);
 				_cloud[playerId] = data;
 				_cloudChecksums[playerId] = checksum;
+				Changed();
 				return checksum;
 			}
 		}
@@ -797,6 +860,7 @@ namespace Server
 				};
 				user.hash = Hash(password, user.salt);
 				_users[username] = user;
+				Changed();
 				return AuthAccepted(user, "registered");
 			}
 		}
@@ -911,13 +975,16 @@ namespace Server
 			}
 		}
 
-		/// <summary>Puts a backend event on the player's topic (bf-{playerId}), one copy per subscription.</summary>
+		/// <summary>
+		/// Puts a backend event on the player's topics (Pub/Sub's bf-{playerId}, the messaging topic
+		/// {app id}-{playerId}), one copy per subscription.
+		/// </summary>
 		private void Publish(string playerId, JsonObject backendEvent)
 		{
-			string suffix = "/topics/bf-" + playerId;
+			string suffix = "-" + playerId;
 			string data = Convert.ToBase64String(Encoding.UTF8.GetBytes(backendEvent.ToJsonString()));
 			string time = DateTime.UtcNow.ToString(DATE_FORMAT, CultureInfo.InvariantCulture);
-			foreach (var sub in _subscriptions.Values.Where(s => s.topic != null && s.topic.EndsWith(suffix, StringComparison.Ordinal))) {
+			foreach (var sub in _subscriptions.Values.Where(s => s.topic != null && s.topic.Contains("/topics/") && s.topic.EndsWith(suffix, StringComparison.Ordinal))) {
 				string id = (_nextId++).ToString(CultureInfo.InvariantCulture);
 				sub.pending.Enqueue(new JsonObject {
 					["ackId"] = "ack-" + id,
@@ -925,6 +992,116 @@ namespace Server
 				});
 			}
 			Monitor.PulseAll(_lock);
+		}
+
+		#endregion
+
+		#region Kept in a file
+
+		/// <summary>Writes what the servers keep (not the subscriptions) to the file, through a temporary file.</summary>
+		private void Changed()
+		{
+			if (_file == null) {
+				return;
+			}
+			var state = new JsonObject {
+				["players"] = Map(_players, p => Clone(p)),
+				["stats"] = Map(_stats, p => Clone(p)),
+				["sessions"] = Map(_sessions, s => s),
+				["relations"] = List(_relations.Select(r => new JsonObject {
+					["id"] = r.id, ["from"] = r.from, ["to"] = r.to, ["type"] = r.type, ["accepted"] = r.accepted, ["date"] = r.date
+				})),
+				["boards"] = Map(_boards, b => Map(b, p => Clone(p))),
+				["shops"] = Map(_shops, s => new JsonObject {
+					["id"] = s.id, ["size"] = s.size, ["lastSale"] = s.lastSale, ["items"] = List(s.items.Select(Clone))
+				}),
+				["blobs"] = Map(_blobs, b => Convert.ToBase64String(b)),
+				["cloud"] = Map(_cloud, b => Convert.ToBase64String(b)),
+				["cloudChecksums"] = Map(_cloudChecksums, c => c),
+				["events"] = List(_events.Select(Clone)),
+				["fishingEvents"] = List(_fishingEvents.Select(Clone)),
+				["sales"] = List(_sales.Select(Clone)),
+				["codes"] = Map(_codes, c => c),
+				["redeemed"] = List(_redeemed.Select(r => JsonValue.Create(r))),
+				["reports"] = List(_reports.Select(Clone)),
+				["errors"] = List(_errors.Select(Clone)),
+				["users"] = Map(_users, u => new JsonObject {
+					["userid"] = u.userid, ["username"] = u.username, ["email"] = u.email,
+					["salt"] = Convert.ToBase64String(u.salt), ["hash"] = Convert.ToBase64String(u.hash)
+				}),
+				["params"] = _params,
+				["paramsTimestamp"] = _paramsTimestamp,
+				["nextId"] = _nextId
+			};
+			string temporary = _file + ".tmp";
+			File.WriteAllText(temporary, state.ToJsonString());
+			File.Move(temporary, _file, true);
+		}
+
+		/// <summary>Takes back what Changed wrote.</summary>
+		private void Load(JsonObject state)
+		{
+			foreach (var p in Entries(state, "players")) _players[p.Key] = Clone(p.Value.AsObject());
+			foreach (var p in Entries(state, "stats")) _stats[p.Key] = Clone(p.Value.AsObject());
+			foreach (var p in Entries(state, "sessions")) _sessions[p.Key] = (string)p.Value;
+			foreach (JsonObject r in Items(state, "relations")) {
+				_relations.Add(new Relation {
+					id = (long)r["id"], from = (string)r["from"], to = (string)r["to"], type = (int)r["type"],
+					accepted = (bool)r["accepted"], date = r["date"].GetValue<DateTime>()
+				});
+			}
+			foreach (var b in Entries(state, "boards")) {
+				_boards[b.Key] = Entries(b.Value.AsObject()).ToDictionary(p => p.Key, p => Clone(p.Value.AsObject()));
+			}
+			foreach (var s in Entries(state, "shops")) {
+				var shop = new Shop { id = (long)s.Value["id"], size = (int)s.Value["size"], lastSale = s.Value["lastSale"].GetValue<DateTime>() };
+				shop.items.AddRange(Items(s.Value.AsObject(), "items").Select(i => Clone(i.AsObject())));
+				_shops[s.Key] = shop;
+			}
+			foreach (var b in Entries(state, "blobs")) _blobs[b.Key] = Convert.FromBase64String((string)b.Value);
+			foreach (var b in Entries(state, "cloud")) _cloud[b.Key] = Convert.FromBase64String((string)b.Value);
+			foreach (var c in Entries(state, "cloudChecksums")) _cloudChecksums[c.Key] = (long)c.Value;
+			_events.AddRange(Items(state, "events").Select(e => Clone(e.AsObject())));
+			_fishingEvents.AddRange(Items(state, "fishingEvents").Select(e => Clone(e.AsObject())));
+			_sales.AddRange(Items(state, "sales").Select(e => Clone(e.AsObject())));
+			foreach (var c in Entries(state, "codes")) _codes[c.Key] = (string)c.Value;
+			_redeemed.UnionWith(Strings(state["redeemed"]));
+			_reports.AddRange(Items(state, "reports").Select(e => Clone(e.AsObject())));
+			_errors.AddRange(Items(state, "errors").Select(e => Clone(e.AsObject())));
+			foreach (var u in Entries(state, "users")) {
+				_users[u.Key] = new User {
+					userid = Str(u.Value.AsObject(), "userid"), username = Str(u.Value.AsObject(), "username"), email = Str(u.Value.AsObject(), "email"),
+					salt = Convert.FromBase64String(Str(u.Value.AsObject(), "salt")), hash = Convert.FromBase64String(Str(u.Value.AsObject(), "hash"))
+				};
+			}
+			_params = Str(state, "params");
+			_paramsTimestamp = Long(state, "paramsTimestamp");
+			_nextId = Math.Max(1, Long(state, "nextId"));
+		}
+
+		private static JsonObject Map<T>(IEnumerable<KeyValuePair<string, T>> entries, Func<T, JsonNode> value)
+		{
+			var map = new JsonObject();
+			foreach (var entry in entries) {
+				map[entry.Key] = value(entry.Value);
+			}
+			return map;
+		}
+
+		private static JsonArray List(IEnumerable<JsonNode> items)
+		{
+			return new JsonArray(items.ToArray());
+		}
+
+		private static IEnumerable<KeyValuePair<string, JsonNode>> Entries(JsonObject o, string key = null)
+		{
+			JsonObject map = key == null ? o : o[key] as JsonObject;
+			return map == null ? Enumerable.Empty<KeyValuePair<string, JsonNode>>() : map.ToList();
+		}
+
+		private static IEnumerable<JsonNode> Items(JsonObject o, string key)
+		{
+			return o[key] is JsonArray array ? array.Where(n => n != null).ToList() : new List<JsonNode>();
 		}
 
 		#endregion

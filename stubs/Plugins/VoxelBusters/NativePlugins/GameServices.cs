@@ -1,9 +1,9 @@
-// Stand-in of the VoxelBusters NativePlugins game services (Game Center / Play Games): no service on this device, the local user is never signed in.
+// Stand-in of the VoxelBusters NativePlugins game services (Game Center / Play Games): a local player signs in; no leaderboard service is behind it.
 namespace VoxelBusters.NativePlugins
 {
 	/// <summary>
-	/// Leaderboards, scores and player profiles of the platform's game service. Everything needs a
-	/// signed-in local user; without one the calls complete with an error and no data.
+	/// Leaderboards, scores and player profiles of the platform's game service. The local user signs
+	/// in, but no service keeps scores or profiles here: the calls complete with an error and no data.
 	/// </summary>
 	public class GameServices
 	{

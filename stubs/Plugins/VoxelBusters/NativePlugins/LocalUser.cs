@@ -1,8 +1,13 @@
-// Stand-in of the VoxelBusters NativePlugins game services: the device's own player, whose sign-in always fails here (not signed in).
+// Stand-in of the VoxelBusters NativePlugins game services: the device's own player, signed in as a local player.
 namespace VoxelBusters.NativePlugins
 {
 	public class LocalUser : User
 	{
+		/// <summary>The local player's identifier and name on this device.</summary>
+		public const string LOCAL_PLAYER_ID = "local-player";
+
+		public const string LOCAL_PLAYER_ALIAS = "Local Player";
+
 		public delegate void AuthenticationCompletion(bool success, string error);
 
 		public delegate void SignOutCompletion(bool success, string error);
@@ -17,17 +22,14 @@ namespace VoxelBusters.NativePlugins
 			get { return _isAuthenticated; }
 		}
 
-		/// <summary>
-		/// There is no platform game service on this device, so the sign-in fails and the user stays
-		/// signed out (no identifier).
-		/// </summary>
+		/// <summary>Signs in the device's local player at once.</summary>
 		public void Authenticate(AuthenticationCompletion onCompletion)
 		{
-			_isAuthenticated = false;
-			Identifier = null;
-			Alias = null;
+			_isAuthenticated = true;
+			Identifier = LOCAL_PLAYER_ID;
+			Alias = LOCAL_PLAYER_ALIAS;
 			if (onCompletion != null) {
-				onCompletion(false, GameServices.NOT_AVAILABLE);
+				onCompletion(true, null);
 			}
 		}
 
