@@ -36,9 +36,6 @@ public class CloudSaveTests
     [Fact]
     public void ConflictChoiceKeepsLocalOrTakesTheCloudCopy()
     {
-        // The provider lives for the process and keeps earlier tests' farms: this game starts with a new one.
-        ((System.Collections.IList)typeof(CloudSerializationProvider).GetField("_instances",
-            System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Static).GetValue(null)).Clear();
         using var game = LoadedGame.Start();
         var provider = CloudSerializationProvider.instances[0];
         int coins = GameController.store.coins += 7;

@@ -1,9 +1,7 @@
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Text;
 using System.Text.Json.Nodes;
-using Firebase.Messaging;
 using UnityEngine.UI;
 using Xunit;
 
@@ -54,14 +52,6 @@ public class OnlineTests
         Assert.True(game.RunUntil(() => (string)ServerPlayer(game, me.playerId)["webPlayId"] == me.webPlayId, 600));
     }
 
-    /// <summary>A message as Firebase hands it to the game's messaging client.</summary>
-    static void Push(string eventName, string recipient, string field, string json)
-    {
-        var data = new Dictionary<string, string> { ["eventName"] = eventName, ["recipient"] = recipient, [field] = json };
-        var deliver = (EventHandler<MessageReceivedEventArgs>)typeof(FirebaseMessaging).GetField("MessageReceived", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
-        deliver(null, new MessageReceivedEventArgs(new FirebaseMessage("1", "data", data, null, null)));
-    }
-
     [Fact]
     public void FollowSendFriendRequestAndUnfollow()
     {
@@ -89,9 +79,9 @@ public class OnlineTests
         var social = GameController.socialListsManager;
         string me = GameController.playerManager.playerId, id = AddPlayer(game, "Neighbour");
         Assert.True(game.RunUntil(() => CloudMessagingClient.instance.IsSubscribed(me), 300));
+        // The server publishes the request on the player's topic; messaging hands it to the game.
         game.server.Store.AddRelationship(id, me, PlayerRelationship.TYPE_FRIEND);
-        Push("RELATIONSHIP_CHANGED", me, "relationship", game.server.Store.GetRelationships(me, null)[0].ToJsonString());
-        Assert.Equal(1, social.newIncomingFriendRequestCount);
+        Assert.True(game.RunUntil(() => social.newIncomingFriendRequestCount == 1, 300));
         PlayerRelationship request = null;
         social.GetInGameFriends(list => request = list.Find(r => r.IsReceived()), true);
         Assert.True(game.RunUntil(() => request != null, 300));
@@ -171,8 +161,8 @@ public class OnlineTests
         int rank = 0;
         Backend.instance.GetRank("cup", 30, r => rank = r);
         Assert.True(game.RunUntil(() => rank == 2, 300));
-        Push("PLAYER_LIKED", me, "player", ServerPlayer(game, me).ToJsonString());
-        Assert.Equal(1, GameController.likesController.likesToClaim);
+        game.server.Store.Like(me);
+        Assert.True(game.RunUntil(() => GameController.likesController.likesToClaim == 1, 300));
     }
 
     [Fact]

@@ -51,8 +51,9 @@ namespace Firebase.Messaging
 		}
 
 		/// <summary>
-		/// Subscribes this device to the topic: the server's messages for it are pulled until it is
-		/// unsubscribed. Subscribing again starts the delivery anew (on the server the host map names now).
+		/// Subscribes this device to the topic: the subscription is made on the server before this
+		/// returns, then the server's messages for it are pulled until it is unsubscribed. Subscribing
+		/// again starts the delivery anew (on the server the host map names now).
 		/// </summary>
 		public static System.Threading.Tasks.Task SubscribeAsync(string topic)
 		{
@@ -67,7 +68,11 @@ namespace Firebase.Messaging
 			}
 			string server;
 			if (Headless.HostMap.TryGetValue(PUBSUB_HOST, out server)) {
-				System.Threading.Tasks.Task.Run(() => Deliver(topic, "http://" + server + "/v1/" + SubscriptionName(topic), stop.Token));
+				string url = "http://" + server + "/v1/" + SubscriptionName(topic);
+				System.Threading.Tasks.Task<bool> created = System.Threading.Tasks.Task.Run(() => Create(topic, url, stop.Token));
+				if (created.Wait(TimeSpan.FromSeconds(5)) && created.Result) {
+					System.Threading.Tasks.Task.Run(() => Deliver(topic, url, stop.Token));
+				}
 			}
 			return System.Threading.Tasks.Task.FromResult(true);
 		}
@@ -96,18 +101,25 @@ namespace Firebase.Messaging
 			return SUBSCRIPTIONS + "fcm-" + TOKEN + "-" + name.Replace('/', '_').Replace(':', '_');
 		}
 
+		/// <summary>Makes the subscription on the server (one that exists already will do).</summary>
+		private static async System.Threading.Tasks.Task<bool> Create(string topic, string url, CancellationToken stop)
+		{
+			try {
+				using (var created = await Send(HttpMethod.Put, url, new JObject { ["topic"] = topic }, stop).ConfigureAwait(false)) {
+					return created.IsSuccessStatusCode || (int)created.StatusCode == 409;
+				}
+			} catch (Exception e) when (e is HttpRequestException || e is OperationCanceledException) {
+				return false;
+			}
+		}
+
 		/// <summary>
-		/// Makes the subscription, then pulls (the server holds a pull until a message comes) and hands
-		/// each message on, until stopped or the server is gone.
+		/// Pulls (the server holds a pull until a message comes) and hands each message on, until
+		/// stopped or the server is gone.
 		/// </summary>
 		private static async System.Threading.Tasks.Task Deliver(string topic, string url, CancellationToken stop)
 		{
 			try {
-				using (var created = await Send(HttpMethod.Put, url, new JObject { ["topic"] = topic }, stop).ConfigureAwait(false)) {
-					if (!created.IsSuccessStatusCode && (int)created.StatusCode != 409) {
-						return;
-					}
-				}
 				while (!stop.IsCancellationRequested) {
 					JObject pulled;
 					using (var reply = await Send(HttpMethod.Post, url + ":pull", new JObject { ["maxMessages"] = 10 }, stop).ConfigureAwait(false)) {
