@@ -1,11 +1,11 @@
-// Stand-in of the Firebase SDK app: the in-process stand-ins need no device dependencies, so they are always available.
+// Stand-in of the Firebase SDK app: the stand-ins need no device dependencies, so they are always available.
 
 namespace Firebase
 {
 	public static class FirebaseApp
 	{
 		/// <summary>
-		/// The stand-ins (analytics recorded in the process, messaging without a device token) need
+		/// The stand-ins (analytics recorded in the process, messaging from the server stand-in) need
 		/// nothing from the device.
 		/// </summary>
 		public static DependencyStatus CheckDependencies()
