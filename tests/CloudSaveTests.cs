@@ -25,9 +25,8 @@ public class CloudSaveTests
     }
 
     /// <summary>The conflict panel is shown; the player taps one save, then Confirm.</summary>
-    static void Choose(GameHost game, CloudSerializationProvider provider, string save)
+    static void Choose(GameHost game, string save)
     {
-        UIController.instance.ShowCloudStateConflictPanel(provider);
         Assert.True(game.RunUntil(() => Panel.current is CloudSaveConflictPanel, 60));
         Panel.current.transform.Find("Wrapper/Content/" + save).GetComponent<Button>().onClick.Invoke();
         Panel.current.transform.Find("Wrapper/ConfirmButton").GetComponent<Button>().onClick.Invoke();
@@ -36,18 +35,20 @@ public class CloudSaveTests
     [Fact]
     public void ConflictChoiceKeepsLocalOrTakesTheCloudCopy()
     {
-        using var game = LoadedGame.Start();
+        using var game = LoadedGame.Start(Engine.NewDataPath());
         var provider = CloudSerializationProvider.instances[0];
         int coins = GameController.store.coins += 7;
+        // The intro's farm (level 0) is in the device's cloud too, so the game asks which to keep.
         // Keeping the local save puts the provider in sync: the next save is the cloud copy.
-        Choose(game, provider, "LocalStateButton");
+        Choose(game, "LocalStateButton");
         Assert.True(provider.isSynced);
         GameController.serializer.SaveStateSync();
         Assert.Equal(GameController.farmName, provider.cloudStateMetadata.farmName);
         // The local save is lost and the farm changed since: the cloud copy brings the saved farm back.
         GameController.store.coins += 50;
         System.IO.File.Delete(GameSerializer.DefaultSaveData().controllersDataPath);
-        Choose(game, provider, "CloudStateButton");
+        UIController.instance.ShowCloudStateConflictPanel(provider);
+        Choose(game, "CloudStateButton");
         Assert.True(game.RunUntil(() => GameHost.isLoaded && GameController.store.coins == coins, 600));
         Assert.True(System.IO.File.Exists(GameSerializer.DefaultSaveData().controllersDataPath));
     }

@@ -22,20 +22,23 @@ public static class Engine
     }
 }
 
-/// <summary>The game started through the host on a saved farm: the intro is played once, saved, and the save loaded.</summary>
+/// <summary>
+/// The game started through the host on a saved farm: the intro is played once, saved, and the save
+/// loaded; with a cloud folder, the device has that cloud.
+/// </summary>
 public static class LoadedGame
 {
-    public static GameHost Start()
+    public static GameHost Start(string cloud = null)
     {
         string data = Engine.NewDataPath();
-        using (var intro = new GameHost(data))
+        using (var intro = new GameHost(data, null, cloud))
         {
             intro.Start();
             Assert.True(intro.RunUntilLoaded(3000));
             intro.RunFrames(30);
             intro.Quit();
         }
-        var game = new GameHost(data);
+        var game = new GameHost(data, null, cloud);
         game.Start();
         Assert.True(game.RunUntilLoaded(3000));
         return game;
