@@ -29,6 +29,8 @@ public class OnlineTests
         Assert.True(BackendManager.IsBackendAvailable);
         Assert.True(Backend.instance.usingPrimaryDomain);
         Assert.Equal(me.localId, (string)ServerPlayer(game, me.playerId)["localId"]);
+        // The device gives no genuine package signature: the session is marked modified.
+        Assert.Equal(PlayerStateMarker.State.ModifiedSignature, PlayerStateMarker.ResolveState(me.player, null));
         GameController.instance.RenameFarm("  Sunny Acres ");
         Assert.True(game.RunUntil(() => (string)ServerPlayer(game, me.playerId)["name"] == "Sunny Acres", 300));
     }
