@@ -40,21 +40,67 @@ public static partial class PrefabStandIns
             Part(p, "Content/GiftWrapper/Icon", typeof(Image), typeof(Button));
             p.AddComponent<ChristmasGiftTreePanel>();
         }, typeof(RectTransform));
+        // The tractor: a 2 x 1.5 x 3 body on four wheels (rear axle driven, front one steering), harrows behind; parked, its body is kinematic.
         Prefab("Prefabs/Vehicles/Tractor", tractor =>
         {
             tractor.tag = "Player";
-            Part(tractor, "Body", typeof(MeshRenderer));
-            Part(tractor, "Harrows");
+            BoxCollider body = Part(tractor, "Body", typeof(MeshRenderer), typeof(BoxCollider)).GetComponent<BoxCollider>();
+            body.center = new Vector3(0f, 0.75f, 0f);
+            body.size = new Vector3(2f, 1.5f, 3f);
+            BoxCollider harrows = Part(tractor, "Harrows", typeof(BoxCollider)).GetComponent<BoxCollider>();
+            harrows.transform.localPosition = new Vector3(0f, 0.25f, -2.25f);
+            harrows.size = new Vector3(2.4f, 0.5f, 1f);
+            harrows.isTrigger = true;
             Part(tractor, "Cargo/DeliveryBoxes/Boxes");
             Part(tractor, "Cargo/DeliveryReward/Particles", typeof(ParticleSystem));
             Part(tractor, "Arrow");
-            tractor.GetComponent<TractorController>().axleInfos = new List<WheelVehicle.AxleInfo>();
+            var axles = new List<WheelVehicle.AxleInfo>();
+            foreach (float z in new[] { 1f, -1f })
+            {
+                var axle = new WheelVehicle.AxleInfo { steering = z > 0f, motor = z < 0f };
+                axle.leftWheel = Wheel(tractor, (z > 0f ? "Front" : "Rear") + "LeftWheel", new Vector3(-1f, 0.5f, z));
+                axle.rightWheel = Wheel(tractor, (z > 0f ? "Front" : "Rear") + "RightWheel", new Vector3(1f, 0.5f, z));
+                axle.leftParticle = axle.leftWheel.transform.Find("Dust").GetComponent<ParticleSystem>();
+                axle.rightParticle = axle.rightWheel.transform.Find("Dust").GetComponent<ParticleSystem>();
+                axles.Add(axle);
+            }
+            tractor.GetComponent<TractorController>().axleInfos = axles;
+            foreach (Transform part in tractor.GetComponentsInChildren<Transform>(true))
+            {
+                part.gameObject.layer = LayerMask.NameToLayer("Vehicle");
+            }
+            Rigidbody rigidbody = tractor.GetComponent<Rigidbody>();
+            rigidbody.isKinematic = true;
+            rigidbody.mass = 400f;
+            rigidbody.drag = 0.5f;
         }, typeof(Rigidbody), typeof(TractorController));
+        Prefab(Prefabs.OBJECT_WILD_ANIMAL_TREASURE, p => { Part(p, "CasketClosed"); Part(p, "CasketOpened"); }, typeof(Rigidbody), typeof(BoxCollider), typeof(WildAnimalTreasure));
+        Prefab("Prefabs/UI/PromoGuyBubble", p => Part(p, "Bubble/Text", typeof(Text), typeof(TextSpeechAnimator)), typeof(RectTransform));
+        Prefab("Prefabs/UI/VisitorTipBubble", p => Part(p, "Bubble/Text", typeof(Text), typeof(Button)), typeof(RectTransform));
+        // A field's model: its crops, a 4 x 4 trigger on the Crops layer that the tractor's harrows pass over.
+        Prefab("Prefabs/Buildings/Field/FieldLevel1", p =>
+        {
+            GameObject crops = Part(p, "Crops", typeof(BoxCollider));
+            crops.layer = LayerMask.NameToLayer("Crops");
+            crops.GetComponent<BoxCollider>().center = new Vector3(0f, 0.25f, 0f);
+            crops.GetComponent<BoxCollider>().size = new Vector3(4f, 0.5f, 4f);
+            crops.GetComponent<BoxCollider>().isTrigger = true;
+        });
         // One hooked-fish model per row of the Fish sheet.
         string sheet = File.ReadAllText(Path.Combine(Headless.ResourcesPath, "Params", "Fish.json"));
         foreach (string fish in System.Text.Json.Nodes.JsonNode.Parse(sheet).AsObject().Select(p => p.Key))
         {
             Prefab("Prefabs/Buildings/Fisherman/" + fish, null, typeof(FishComponent), typeof(FishMovementController));
         }
+    }
+
+    /// <summary>A wheel collider at a local position, with its visual wheel as first child and its dust.</summary>
+    static WheelCollider Wheel(GameObject vehicle, string name, Vector3 position)
+    {
+        GameObject wheel = Part(vehicle, name, typeof(WheelCollider));
+        wheel.transform.localPosition = position;
+        Part(wheel, "Model");
+        Part(wheel, "Dust", typeof(ParticleSystem));
+        return wheel.GetComponent<WheelCollider>();
     }
 }
