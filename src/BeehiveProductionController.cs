@@ -56,9 +56,9 @@ public class BeehiveProductionController : BuildingProductionController {
 	}
 
 	/// <summary>
-	/// Catches up on time spent offline. Each bee first delivers the load it was carrying, then
-	/// completes one gather per work cycle until the elapsed time is used up, production stops, or
-	/// no nectar source is left.
+	/// Catches up on time spent offline. Each bee first delivers the load it was carrying while the
+	/// batch is not done, then completes one gather per work cycle until the elapsed time is used
+	/// up, production stops, or no nectar source is left.
 	/// </summary>
 	public void RestoreProductionStates() {
 		double timeDelta = Utils.CurrentTimeSeconds() - _lastProgressTime;
@@ -72,7 +72,7 @@ public class BeehiveProductionController : BuildingProductionController {
 			double carryTime = timeDelta;
 			NectarSource nearestNectarSource = bee.GetNearestNectarSource();
 			if (nearestNectarSource != null) {
-				if (bee.IsCarrying()) {
+				if (bee.IsCarrying() && IsInProduction()) {
 					nearestNectarSource.Take(bee.productivity);
 					_beehive.Collect(bee.productivity);
 				}

@@ -134,8 +134,6 @@ public abstract class CollectibleProduct : Product, CollectibleItem
             {
                 Storage.collectibles.AddMetadata(this.GetType(), Storage.Metadata.WAITING_FOR_REVEAL);
             }
-            // The event always reports a count of 1, whatever the amount collected.
-            Events.Trigger(GameEvent.Type.PRODUCT_COLLECTED, new ProductCount(this, 1));
             // Checked after Storage.Add so that the copy just added counts toward the target.
             if (IsUnlocked())
             {

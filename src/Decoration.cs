@@ -19,9 +19,17 @@ public class Decoration : MapObject
 		{
 			return true;
 		}
+		ShowInfoPanel();
+		return true;
+	}
+
+	/// <summary>
+	/// A tap on the decoration opens its panel.
+	/// </summary>
+	protected virtual void ShowInfoPanel()
+	{
 		UIController.instance.ShowDecorationInfoPanel(this, null);
 		OnFocusGained();
-		return true;
 	}
 
 	public override bool IsMovable()

@@ -12,6 +12,8 @@ public class FishingBoat : MonoBehaviour {
 
     private void Awake() {
         _controller = Utils.GetOrAddComponent<FishingController>(gameObject);
+        // A catch shows the fish caught panel; closing it claims the fish and its reward.
+        _controller.onFishCaught += (fish, model) => UIController.instance.ShowFishCaughtPanel(fish, p => _controller.ClaimFish());
         _rod = GetComponentInChildren<FishingRodComponent>();
         if (_rod == null) {
             _rod = gameObject.AddComponent<FishingRodComponent>();

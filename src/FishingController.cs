@@ -297,6 +297,15 @@ public class FishingController : LazyMonoBehaviour
         return Mathf.Min(5, Mathf.FloorToInt(overallAccuracy * 5) + 1);
     }
 
+    /// <summary>
+    /// The player closed the fish caught panel: the reward is collected and the fish claimed.
+    /// </summary>
+    public void ClaimFish()
+    {
+        _reward.Collect();
+        onFishClaimed(_fish);
+    }
+
     public void Reset()
     {
         _state = State.Idle;

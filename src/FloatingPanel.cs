@@ -92,10 +92,25 @@ public abstract class FloatingPanel : Panel {
 	protected override void OnDismiss() {
 		base.OnDismiss();
 		InputModule.onInputStart -= OnInputStart;
-		_currentCategory = 0;
 		_focusedObject = null;
-		_draggedItem = null;
 		_inFrame = false;
+		// A drag that began while the panel showed is followed to its end (Update stops now).
+		if (_draggedItem != null) {
+			InputModule.onInputEnd += OnDraggedInputEnd;
+			return;
+		}
+		_currentCategory = 0;
+	}
+
+	private void OnDraggedInputEnd(int pointerId, bool canceled) {
+		if (_draggedItem.dragging) {
+			return;
+		}
+		InputModule.onInputEnd -= OnDraggedInputEnd;
+		DragObject item = _draggedItem;
+		_draggedItem = null;
+		OnDragEnd(item);
+		_currentCategory = 0;
 	}
 
 	private void OnInputStart(int pointerId) {

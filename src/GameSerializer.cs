@@ -858,7 +858,8 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 
 	private IEnumerator SaveObjects<T>(ES2Writer writer, ICollection<T> objects) where T : SerializableObject
 	{
-		return SaveObjects(writer, objects, objects.Count);
+		// A copy: the live set may change (a building placed) while the save runs across frames.
+		return SaveObjects(writer, new List<T>(objects), objects.Count);
 	}
 
 	private IEnumerator SaveObjects<T>(ES2Writer writer, params T[] objects) where T : SerializableObject

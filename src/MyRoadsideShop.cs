@@ -98,10 +98,11 @@ public class MyRoadsideShop : RoadsideShop {
     }
 
     /// <summary>
-    /// Pays for one more box and adds it before the extender.
+    /// Adds one more box before the extender for the price the rush button spent, and confirms
+    /// that price (held by the product bank) once the backend has the upgrade.
     /// </summary>
     public void BuyAnotherShoppingBox(ProductCount price) {
-        if (size >= MAX_SIZE || !price.Spend()) {
+        if (size >= MAX_SIZE) {
             return;
         }
         _info.size++;
@@ -109,7 +110,11 @@ public class MyRoadsideShop : RoadsideShop {
         _boxes.Add(new ShopBox());
         AddExtender();
         Events.Trigger(GameEvent.Type.ROADSHOP_SHOP_UPGRADED, this);
-        Backend.instance.UpgradeShop(_info, ok => { });
+        Backend.instance.UpgradeShop(_info, ok => {
+            if (ok && price is ConfirmableProductCount) {
+                ((ConfirmableProductCount)price).Confirm();
+            }
+        });
     }
 
     /// <summary>

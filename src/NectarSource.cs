@@ -55,14 +55,9 @@ public class NectarSource : Decoration
 		get { return _capacity; }
 	}
 
-	public override bool OnClick(PointerEventData eventData)
+	protected override void ShowInfoPanel()
 	{
-		if (base.OnClick(eventData))
-		{
-			return true;
-		}
 		UIController.instance.ShowNectarSourceInfoPanel(this, p => OnFocusGained());
-		return true;
 	}
 
 	public override void OnBeforeMapPlace()

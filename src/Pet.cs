@@ -73,11 +73,11 @@ public class Pet : FarmAnimal
 	}
 
 	/// <summary>
-	/// Foods a pet eats: pet consumables that are food but neither medicine nor energizer.
+	/// Foods a pet eats: the silo's foods (fruits, carrots, corn), neither medicine nor energizer.
 	/// </summary>
 	public IEnumerable<Product> GetFoodProducts()
 	{
-		return Product.GetProducts<Product>(p => p is PetConsumable && p is Food && !(p is Medicine) && !(p is Energizer));
+		return Product.GetProducts<Product>(p => p is SiloProduct && p is Food && !(p is Medicine) && !(p is Energizer));
 	}
 
 	public IEnumerable<Product> GetMedicines()

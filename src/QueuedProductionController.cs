@@ -23,10 +23,12 @@ public class QueuedProductionController : BuildingProductionController
 	}
 
 	/// <summary>
-	/// Starts the recipe at once when idle, otherwise puts it at the end of the queue.
+	/// Takes the recipe's ingredients, then starts it at once when idle, otherwise puts it at the
+	/// end of the queue.
 	/// </summary>
 	public void Enqueue(Recipe recipe)
 	{
+		RecipesManager.RemoveIngredientsFromStorage(recipe.ingredients);
 		if (IsIdle())
 		{
 			StartProduction(recipe);
@@ -58,6 +60,25 @@ public class QueuedProductionController : BuildingProductionController
 	public int productionTimeForWholeQueue
 	{
 		get { return GetSecondsLeft() + _queue.Sum(r => r.productionTime); }
+	}
+
+	/// <summary>
+	/// Catch-up after an absence: each finished recipe takes the next from the queue, and
+	/// production stops when the queue is empty; the time left advances the recipe in progress.
+	/// </summary>
+	protected override void RestoreProductionState()
+	{
+		double away = Math.Max(0.0, Utils.CurrentTimeSeconds() - _lastProgressTime);
+		while (IsInProduction() && CanProduce() && away >= (1f - _productionProgress) * productionTime)
+		{
+			away -= (1f - _productionProgress) * productionTime;
+			_productionProgress = 1f;
+			OnProductionFinished();
+		}
+		if (IsInProduction() && CanProduce())
+		{
+			_productionProgress += (float)away / productionTime;
+		}
 	}
 
 	public override void OnReset()

@@ -66,6 +66,11 @@ public abstract class StorageBuilding : Building
 		return typeof(StorageBuildingUpgradePanel);
 	}
 
+	public override string GetPanelPrefab()
+	{
+		return Prefabs.UI_STORAGE_BUILDING_UPGRADE_PANEL;
+	}
+
 	public override bool IsMovable()
 	{
 		return false;

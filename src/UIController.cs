@@ -1274,8 +1274,13 @@ public class UIController : LazyMonoBehaviour, BackendObserver {
 		});
 	}
 
-	public void ShowFishCaughtPanel(Fish fish) {
-		ShowPanel<FishCaughtPanel>(Prefabs.UI_FISH_CAUGHT_PANEL, fish, null, dimmed: true, hideParent: true);
+	public void ShowFishCaughtPanel(Fish fish, Action<Panel> dismissListener = null) {
+		CreatePanel<FishCaughtPanel>(Prefabs.UI_FISH_CAUGHT_PANEL, p => {
+			if (dismissListener != null) {
+				p.AddDismissListener(dismissListener);
+			}
+			p.Show(fish, null, true, true);
+		});
 	}
 
 	public void ShowNetFishingFinishedPanel(FishingNet net) {

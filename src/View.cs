@@ -86,12 +86,14 @@ public abstract class View : MonoBehaviour {
 
 	private IEnumerator UpdateRoutine() {
 		WaitForSeconds wait = new WaitForSeconds(UPDATE_INTERVAL);
+		// The first refresh comes on the next frame, once Show has applied the object.
+		yield return null;
 		while (true) {
-			yield return wait;
 			// Nothing is shown before the first ApplyObject, so there is nothing to refresh.
 			if (_applied && UpdateSelf()) {
 				LazyUpdate();
 			}
+			yield return wait;
 		}
 	}
 
