@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J6, J7, J14: the product catalogue and bank, recipes with missing ingredients bought for gems, storage upgrades.</summary>
+/// <summary>J6, J7, J14: the product catalogue and bank, recipes with missing ingredients bought for gems, storage upgrades from a tap on the silo.</summary>
 public class FarmTests
 {
     static T Shown<T>(GameHost game) where T : Panel
@@ -69,7 +69,7 @@ public class FarmTests
             new StorageUpgradeAnalyzer().Calculate((type, count) => demand[type] = count);
             Assert.Equal(ingredients.Select(i => i.count), ingredients.Select(i => demand[i.type]));
             Storage.Add(ingredients[2].type, ingredients[2].count);
-            UIController.instance.ShowStorageBuildingUpgradePanel(silo, null);
+            silo.OnClick(null);
             var panel = Shown<StorageBuildingUpgradePanel>(game);
             int gems = GameController.store.gems;
             panel.transform.Find("Wrapper/Content").GetChild(0).GetComponentInChildren<RushButton>(true).Rush();

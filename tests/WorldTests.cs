@@ -181,7 +181,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>J16: a lure is thrown from the boat, a fish bites after six seconds and is fought until caught (a few throws at most).</summary>
+    /// <summary>J16: a lure is thrown from the boat, a fish bites after six seconds and is fought until caught (a few throws at most); closing the fish caught panel pays the reward.</summary>
     [Fact]
     public void FishBitesAndIsCaught()
     {
@@ -208,6 +208,13 @@ public class WorldTests
             Assert.NotNull(caught);
             Assert.Equal(caught.mass, FishingRegistry.instance.GetBestMass(caught.GetType()));
             Assert.True(boat.controller.reward.Count<Experience>() >= caught.GetExperience());
+            Fish claimed = null;
+            boat.controller.onFishClaimed += fish => claimed = fish;
+            Assert.True(game.RunUntil(() => Panel.IsShowing<FishCaughtPanel>(), 60));
+            int exp = GameController.farmLevelController.totalExperience;
+            Panel.current.transform.Find("OkButton").GetComponent<Button>().onClick.Invoke();
+            Assert.Same(caught, claimed);
+            Assert.Equal(exp + boat.controller.reward.Count<Experience>(), GameController.farmLevelController.totalExperience);
         }
     }
 
