@@ -21,7 +21,7 @@ public class FarmAnimalTests
     }
 
     /// <summary>A building created as a saved map creates it, built at once, its gift box opened, with its animals.</summary>
-    static T Place<T>(GameHost game, params Type[] animals) where T : AnimalBuilding
+    internal static T Place<T>(GameHost game, params Type[] animals) where T : AnimalBuilding
     {
         var building = (T)ES2UserTypeSupport.CreateComponent(typeof(T));
         building.OnBeforeMapPlace();

@@ -43,4 +43,91 @@ public class FarmJobsTests
             TimeSync.DEBUG_OFFSET = 0;
         }
     }
+
+    /// <summary>J32, J15, J2: a stall box is paid once and its held price kept at the next save; a card is counted once; a building placed while the farm saves is saved with it.</summary>
+    [Fact]
+    public void StallBoxCardAndSaveAreCountedOnce()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            MyRoadsideShop shop = GameController.roadsideShop;
+            int size = shop.size, gems = GameController.store.gems, boxPrice = shop.GetNextShoppingBoxPrice();
+            // The stall's expand button: the rush button spends a held price, then the shop buys.
+            var price = new ConfirmableProductCount(typeof(Gems), boxPrice);
+            Assert.True(price.Spend());
+            shop.BuyAnotherShoppingBox(price);
+            Assert.Equal(size + 1, shop.size);
+            Assert.Equal(gems - boxPrice, GameController.store.gems);
+            var me = new System.Text.Json.Nodes.JsonObject { ["id"] = GameController.playerManager.playerId };
+            Assert.True(game.RunUntil(() => (int?)game.server.Store.GetShop(me)?["size"] == size + 1, 300));
+            game.RunFrames(10);
+            TimeSync.DEBUG_OFFSET = -2;
+            try { GameSerializer.instance.SaveStateSync(); } finally { TimeSync.DEBUG_OFFSET = 0; }
+            Assert.Equal(gems - boxPrice, GameController.store.gems);
+
+            int counted = 0;
+            Events.Register(e => counted += e.GetObject<ProductCount>().type == typeof(PirateHat) ? 1 : 0, GameEvent.Type.PRODUCT_COLLECTED);
+            Assert.True(new PirateHat().Collect(1));
+            Assert.Equal(1, counted);
+
+            bool saved = false;
+            Events.Register(e => saved = true, GameEvent.Type.GAME_STATE_SAVED);
+            GameSerializer.instance.SaveGameState();
+            Assert.True(game.RunUntil(() =>
+            {
+                ((Building)ES2UserTypeSupport.CreateComponent(typeof(Well))).OnBeforeMapPlace();
+                return saved;
+            }, 300));
+        }
+    }
+
+    /// <summary>J10: a flower bed's tap opens its nectar panel; after the batch is done, the catch-up takes no nectar from a bee still carrying some.</summary>
+    [Fact]
+    public void FlowerBedShowsNectarAndCatchUpStopsAtTheBatch()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            GameController.farmLevel = 10;
+            NectarSource[] flowers = Enumerable.Range(0, 2).Select(i =>
+            {
+                var bed = (NectarSource)ES2UserTypeSupport.CreateComponent(typeof(NectarSource));
+                bed.transform.position = new Vector3(2f + i, 0f, 0f);
+                bed.OnBeforeMapPlace();
+                return bed;
+            }).ToArray();
+            flowers[0].OnClick(null);
+            Assert.True(game.RunUntil(() => Panel.IsShowing<NectarSourceInfoPanel>(), 60));
+            Panel.DismissCurrent(true);
+
+            var hive = FarmAnimalTests.Place<Beehive>(game, Enumerable.Repeat(typeof(Bee), 5).ToArray());
+            BeehiveProductionController production = hive.productionController;
+            Assert.True(game.RunUntil(() => hive.IsProductSpawned() && hive.animals.Any(b => ((Bee)b).IsCarrying()), 900));
+            int nectar = flowers.Sum(f => f.nectar);
+            production.RestoreProductionStates();
+            Assert.Equal(production.steps, production.counter);
+            Assert.Equal(nectar, flowers.Sum(f => f.nectar));
+        }
+    }
+
+    /// <summary>J9: a building panel shown again for another building refreshes its actions at once: the feed swipe is offered for the hungry cows.</summary>
+    [Fact]
+    public void ReusedBuildingPanelRefreshesAtOnce()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            var fed = FarmAnimalTests.Place<Cowshed>(game, typeof(Cow));
+            ((Cow)fed.animals.Single()).Eat();
+            var hungry = FarmAnimalTests.Place<Cowshed>(game, typeof(Cow));
+            UIController.instance.ShowBuildingInfoPanel(fed, p => { });
+            Assert.True(game.RunUntil(() => Panel.IsShowing<AnimalBuildingInfoPanel>(), 60));
+            game.RunFrames(35);
+            ListItem feed = Panel.current.transform.Find("Actions/Content").GetChild(0).GetComponent<ListItem>();
+            Assert.False(feed.dragEnabled);
+            Panel.DismissCurrent(true);
+            UIController.instance.ShowBuildingInfoPanel(hungry, p => { });
+            Assert.True(game.RunUntil(() => Panel.IsShowing<AnimalBuildingInfoPanel>(), 60));
+            game.RunFrames(2);
+            Assert.True(Panel.current.transform.Find("Actions/Content").GetChild(0).GetComponent<ListItem>().dragEnabled);
+        }
+    }
 }
