@@ -48,6 +48,7 @@ public class Quests : LazyMonoBehaviour, SerializableObject
 	{
 		GameSerializer.RegisterController(this);
 		Events.Register(OnGameEvent, QUEST_ACTIONS);
+		Events.Register(OnPetChosen, GameEvent.Type.PET_CHOSEN);
 		base.Awake();
 	}
 
@@ -55,6 +56,16 @@ public class Quests : LazyMonoBehaviour, SerializableObject
 	{
 		base.OnDestroy();
 		Events.Unregister(OnGameEvent, QUEST_ACTIONS);
+		Events.Unregister(OnPetChosen, GameEvent.Type.PET_CHOSEN);
+	}
+
+	/// <summary>
+	/// The pet chosen for the pet quest comes to the farm, and the quest counts the choice.
+	/// </summary>
+	private void OnPetChosen(GameEvent ev)
+	{
+		((Pet)ES2UserTypeSupport.CreateComponent(ev.GetObject<Type>())).OnBeforeMapPlace();
+		OnGameEvent(ev);
 	}
 
 	protected override void OnStateLoaded()

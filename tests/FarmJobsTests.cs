@@ -130,4 +130,46 @@ public class FarmJobsTests
             Assert.True(Panel.current.transform.Find("Actions/Content").GetChild(0).GetComponent<ListItem>().dragEnabled);
         }
     }
+
+    /// <summary>J11: choosing a pet brings it to the farm; its feed tab lists the silo's foods; a toy dragged out of its panel (which closes) is thrown when the finger lifts.</summary>
+    [Fact]
+    public void ChosenPetEatsSiloFoodsAndChasesADraggedToy()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            GameController.farmLevel = 10;
+            var quest = new Quest("Grandpa", new System.Collections.Generic.List<Task> { new Task(GameEvent.Type.PET_CHOSEN, null, 1) }, new Reward(), true, false);
+            UIController.instance.ShowQuestPanel(quest);
+            Assert.True(game.RunUntil(() => Panel.IsShowing<PetSelectionPanel>(), 60));
+            Panel.current.transform.Find("Pets/Pet").GetComponent<Button>().onClick.Invoke();
+            Pet pet = GameController.pets.Single();
+
+            UIController.instance.ShowAnimalInfoPanel(pet, null);
+            Assert.True(game.RunUntil(() => Panel.IsShowing<PetInfoPanel>(), 60));
+            var panel = (PetInfoPanel)Panel.current;
+            Func<ListItem[]> rows = () =>
+            {
+                Transform list = panel.transform.Find("Actions/Content");
+                return Enumerable.Range(0, list.childCount).Select(i => list.GetChild(i)).Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<ListItem>()).ToArray();
+            };
+            Func<object[]> actions = () => rows().Select(i => i.tagObject).ToArray();
+            panel.OnFeedClick();
+            Assert.Contains(new Apple(), actions());
+            Assert.Contains(new Carrot(), actions());
+            Assert.DoesNotContain(new CowFeed(), actions());
+            Assert.DoesNotContain(new HealthPill(), actions());
+
+            Storage.Add(typeof(Stick), 1);
+            panel.OnToysClick();
+            ListItem toy = rows().First(i => i.tagObject is Stick);
+            var finger = new Vector2(600f, 100f);
+            toy.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pointerId = 0, position = finger });
+            Headless.TouchDown(0, finger);
+            game.RunFrames(2);
+            Headless.TouchMove(0, finger + new Vector2(0f, 200f));
+            Assert.True(game.RunUntil(() => !Panel.IsShowing<PetInfoPanel>(), 10));
+            Headless.TouchUp(0);
+            Assert.True(game.RunUntil(() => pet.toyController != null, 10));
+        }
+    }
 }
