@@ -67,7 +67,8 @@ public class Shop
 		foreach (string name in GameController.parameters.GetSheet(SHEET).Keys)
 		{
 			Type type = Type.GetType(name);
-			if (type == null || type.IsAbstract || !typeof(MapObject).IsAssignableFrom(type))
+			// A row without a PRICE is not for sale (the farm's own buildings, the wild birds, the stalls...).
+			if (type == null || type.IsAbstract || !typeof(MapObject).IsAssignableFrom(type) || !GameController.parameters.HasParam(SHEET, name, Params.PRICE))
 			{
 				continue;
 			}

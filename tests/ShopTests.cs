@@ -10,6 +10,12 @@ public class ShopTests
     /// <summary>Opens the shop from the HUD button on the tab of the type (a tap on the tab button) and finds the type's row.</summary>
     static ListItem OpenRow(GameHost game, Type type, int tab)
     {
+        return Rows(game, tab).First(r => ((Shop.Item)r.tagObject).type == type);
+    }
+
+    /// <summary>Opens the shop from the HUD button on a tab (a tap on the tab button): its rows.</summary>
+    static ListItem[] Rows(GameHost game, int tab)
+    {
         if (!Panel.IsShowing<ShopPanel>())
         {
             UIController.hud.shopButton.onClick.Invoke();
@@ -18,7 +24,7 @@ public class ShopTests
         var shop = (ShopPanel)Panel.current;
         shop.GetComponentInChildren<TabGroup>().GetButton(tab).onClick.Invoke();
         return Enumerable.Range(0, shop.listContainer.childCount).Select(i => shop.listContainer.GetChild(i).GetComponent<ListItem>())
-            .First(r => r.gameObject.activeSelf && ((Shop.Item)r.tagObject).type == type);
+            .Where(r => r.gameObject.activeSelf).ToArray();
     }
 
     /// <summary>The finger presses the row (the UI's press, as the event system sends it to UI), moves out onto the map over the place, follows it while the camera follows the drag, and is lifted.</summary>
@@ -109,6 +115,10 @@ public class ShopTests
         {
             GameController.farmLevel = 3;
             Vector3 place = new Vector3(9f, 0f, 9f);
+            // The farm's home and the wild bird are not for sale: no row (a cowshed has one).
+            Type[] buildings = Rows(game, 0).Select(r => ((Shop.Item)r.tagObject).type).ToArray();
+            Assert.True(buildings.Contains(typeof(Cowshed)) && !buildings.Contains(typeof(Home)));
+            Assert.DoesNotContain(typeof(WildAnimal), Rows(game, 1).Select(r => ((Shop.Item)r.tagObject).type));
             GameController.store.coins = 299;
             DragTo(game, OpenRow(game, typeof(Cowshed), 0), place);
             Assert.Empty(GameController.buildings.OfType<Cowshed>());
