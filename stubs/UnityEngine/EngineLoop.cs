@@ -682,9 +682,12 @@ namespace UnityEngine {
 
 		/// <summary>Destroys every object (with OnDisable/OnDestroy) and forgets all engine state.</summary>
 		internal static void Reset() {
-			foreach (GameObject go in _objects.ToArray()) {
-				if (!go._destroyed && ReferenceEquals(go._transform._parent, null)) {
-					DestroyNow(go);
+			// OnDisable/OnDestroy may move live objects under a root made meanwhile (a pool's new holder): those go too.
+			for (int pass = 0; pass < 16 && _objects.Exists(go => !go._destroyed); pass++) {
+				foreach (GameObject go in _objects.ToArray()) {
+					if (!go._destroyed && ReferenceEquals(go._transform._parent, null)) {
+						DestroyNow(go);
+					}
 				}
 			}
 			_objects.Clear();
