@@ -82,9 +82,8 @@ namespace Server
 		public void Dispose()
 		{
 			Store.Close();
-			if (_listener.IsListening) {
-				_listener.Stop();
-			}
+			// Close alone: after Stop, Close unbinds the port again by binding it anew, and a request of the
+			// game arriving then made .NET's listener throw (ArgumentNullException in ProcessAccept).
 			_listener.Close();
 		}
 
