@@ -682,14 +682,11 @@ namespace UnityEngine {
 
 		/// <summary>Destroys every object (with OnDisable/OnDestroy) and forgets all engine state.</summary>
 		internal static void Reset() {
-			// Objects made while the others go (a pool's new holder for what is disposed in OnDestroy) go too.
-			bool left = true;
-			for (int pass = 0; left && pass < 16; pass++) {
-				left = false;
+			// OnDisable/OnDestroy may move live objects under a root made meanwhile (a pool's new holder): those go too.
+			for (int pass = 0; pass < 16 && _objects.Exists(go => !go._destroyed); pass++) {
 				foreach (GameObject go in _objects.ToArray()) {
 					if (!go._destroyed && ReferenceEquals(go._transform._parent, null)) {
 						DestroyNow(go);
-						left = true;
 					}
 				}
 			}
