@@ -88,7 +88,7 @@ public class FarmAnimalTests
                 game.RunFrames(5);
                 Assert.True(first.IsProductReady());
                 Assert.True(((Cow)cowshed.animals[1]).productionController.IsInProduction());
-                game.Quit();
+                game.QuitSaved();
             }
             using (var game = new GameHost(data))
             {
@@ -134,7 +134,7 @@ public class FarmAnimalTests
             {
                 data = game.dataPath;
                 ((Pet)ES2UserTypeSupport.CreateComponent(typeof(Pet))).OnBeforeMapPlace();
-                game.Quit();
+                game.QuitSaved();
             }
             TimeSync.DEBUG_OFFSET = -12 * 3600;
             using (var game = new GameHost(data))

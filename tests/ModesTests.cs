@@ -73,7 +73,7 @@ public class ModesTests
             UIController.hud.farmInfoButton.onClick.Invoke();
             game.RunFrames(5);
             Assert.Contains("Coins collected: " + coins, Object.FindObjectOfType<GameStatsView>().transform.Find("Text").GetComponent<Text>().text);
-            game.Quit();
+            game.QuitSaved();
         }
         using (var game = new GameHost(data))
         {

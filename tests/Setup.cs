@@ -36,11 +36,21 @@ public static class LoadedGame
             intro.Start();
             Assert.True(intro.RunUntilLoaded(3000));
             intro.RunFrames(30);
-            intro.Quit();
+            intro.QuitSaved();
         }
         var game = new GameHost(data, null, cloud);
         game.Start();
         Assert.True(game.RunUntilLoaded(3000));
         return game;
+    }
+}
+
+public static class GameHostExtensions
+{
+    /// <summary>The player quits once the backend holds no unsaved write: the game saves nothing locally on quit while one is pending.</summary>
+    public static void QuitSaved(this GameHost game)
+    {
+        Assert.True(game.RunUntil(() => !Backend.instance.HasUnsavedState(), 300));
+        game.Quit();
     }
 }

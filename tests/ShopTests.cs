@@ -93,9 +93,7 @@ public class ShopTests
             Assert.Contains(chicken, GameController.animals);
             Assert.Equal(coins - 50, GameController.store.coins);
             Assert.Equal(used + 1, InstancesLimitManager.GetInstancesUsedFor(typeof(Chicken)));
-            // A quit while the backend still writes leaves the local save to that write's end: the player waits for it.
-            Assert.True(game.RunUntil(() => !Backend.instance.HasUnsavedState(), 300));
-            game.Quit();
+            game.QuitSaved();
         }
         using (var game = new GameHost(data))
         {

@@ -22,7 +22,7 @@ public class StartTests
             name = GameController.farmName;
             level = GameController.farmLevel;
             coins = GameController.store.coins;
-            game.Quit();
+            game.QuitSaved();
         }
         Assert.True(File.Exists(GameSerializer.DefaultSaveData().metaDataPath));
         using (var game = new GameHost(data))
@@ -47,7 +47,7 @@ public class StartTests
             var flowers = (Decoration)ES2UserTypeSupport.CreateComponent(typeof(NectarSource));
             flowers.OnBeforeMapPlace();
             game.RunFrames(5);
-            game.Quit();
+            game.QuitSaved();
         }
         for (int run = 0; run < 2; run++)
         {
@@ -56,7 +56,7 @@ public class StartTests
                 game.Start();
                 Assert.True(game.RunUntilLoaded(3000));
                 Assert.Contains(GameController.decorations, d => d is NectarSource);
-                game.Quit();
+                game.QuitSaved();
             }
         }
     }

@@ -20,9 +20,7 @@ public class TwoPlayerTests
             first = GameController.playerManager.playerId;
             GameController.instance.RenameFarm("First Farm");
             Assert.True(game.RunUntil(() => (string)game.server.Store.FindPlayer(new JsonObject { ["propertyName"] = "id", ["array"] = new JsonArray(first) })["name"] == "First Farm", 300));
-            // Quitting saves the farm, to the cloud too, once the backend has what it was sent.
-            Assert.True(game.RunUntil(() => !Backend.instance.HasUnsavedState(), 300));
-            game.Quit();
+            game.QuitSaved();
         }
         using (var game = new GameHost(Engine.NewDataPath(), server, cloud))
         {

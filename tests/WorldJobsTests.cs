@@ -47,7 +47,7 @@ public class WorldJobsTests
             Assert.True(game.RunUntilLoaded(3000));
             game.RunFrames(30);
             GameController.farmName = "Renamed";
-            game.Quit();
+            game.QuitSaved();
         }
         using (var game = new GameHost(data))
         {
