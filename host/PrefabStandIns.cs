@@ -12,6 +12,7 @@ public static partial class PrefabStandIns
         RegisterStore();
         RegisterOnline();
         RegisterSocial();
+        RegisterShop();
     }
 
     static partial void RegisterFarm();
@@ -19,6 +20,7 @@ public static partial class PrefabStandIns
     static partial void RegisterStore();
     static partial void RegisterOnline();
     static partial void RegisterSocial();
+    static partial void RegisterShop();
 
     /// <summary>Registers the prefab at path: its template gets these components, then build adds the rest.</summary>
     public static void Prefab(string path, Action<GameObject> build, params Type[] components)

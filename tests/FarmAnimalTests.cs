@@ -21,7 +21,7 @@ public class FarmAnimalTests
     }
 
     /// <summary>A building created as a saved map creates it, built at once, its gift box opened, with its animals.</summary>
-    static T Place<T>(GameHost game, params Type[] animals) where T : AnimalBuilding
+    internal static T Place<T>(GameHost game, params Type[] animals) where T : AnimalBuilding
     {
         var building = (T)ES2UserTypeSupport.CreateComponent(typeof(T));
         building.OnBeforeMapPlace();
@@ -88,7 +88,7 @@ public class FarmAnimalTests
                 game.RunFrames(5);
                 Assert.True(first.IsProductReady());
                 Assert.True(((Cow)cowshed.animals[1]).productionController.IsInProduction());
-                game.Quit();
+                game.QuitSaved();
             }
             using (var game = new GameHost(data))
             {
@@ -134,7 +134,7 @@ public class FarmAnimalTests
             {
                 data = game.dataPath;
                 ((Pet)ES2UserTypeSupport.CreateComponent(typeof(Pet))).OnBeforeMapPlace();
-                game.Quit();
+                game.QuitSaved();
             }
             TimeSync.DEBUG_OFFSET = -12 * 3600;
             using (var game = new GameHost(data))
