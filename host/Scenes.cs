@@ -182,7 +182,7 @@ public static class Scenes
         Make("Canvas/TractorInputPanel/InfoButton", typeof(Button));
         Make("Canvas/TractorInputPanel/SteeringWheel", typeof(SteeringWheel));
         Make("Canvas/TractorInputPanel/RewardCondition/PenaltyIndicator", typeof(ProgressBar));
-        Make("Canvas/FishingInputPanel", typeof(RectTransform));
+        Make("Canvas/FishingInputPanel", typeof(RectTransform), typeof(TouchInputButton));
         Make("Canvas/IntroImage", typeof(RectTransform), typeof(IntroImageFadeInOutEffect)).SetActive(false);
         Make("Canvas3D", typeof(RectTransform), typeof(Canvas));
         Make("Canvas3D/HUD/FarmLevelIndicator", typeof(FarmLevelController));

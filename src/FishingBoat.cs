@@ -13,7 +13,11 @@ public class FishingBoat : MonoBehaviour {
     private void Awake() {
         _controller = Utils.GetOrAddComponent<FishingController>(gameObject);
         // A catch shows the fish caught panel; closing it claims the fish and its reward.
-        _controller.onFishCaught += (fish, model) => UIController.instance.ShowFishCaughtPanel(fish, p => _controller.ClaimFish());
+        _controller.onFishCaught += (fish, model) => {
+            ShowInputPanel(false);
+            UIController.instance.ShowFishCaughtPanel(fish, p => _controller.ClaimFish());
+        };
+        _controller.onLineBroken += fish => ShowInputPanel(false);
         _rod = GetComponentInChildren<FishingRodComponent>();
         if (_rod == null) {
             _rod = gameObject.AddComponent<FishingRodComponent>();
@@ -42,7 +46,19 @@ public class FishingBoat : MonoBehaviour {
         }
         _rod.Equip(FishingRegistry.instance.GetBestFishingRod(), lure);
         _controller.OnFishingRodThrown(_rod, lure, sector);
+        ShowInputPanel(true);
         return true;
+    }
+
+    /// <summary>
+    /// Shows the fishing input panel while the player fishes: holding it pulls the line (the strain
+    /// rises to 1 over the hold), letting go slackens it (0).
+    /// </summary>
+    private void ShowInputPanel(bool show) {
+        TouchInputButton pull = UIController.boatPanel.GetComponent<TouchInputButton>();
+        pull.onTouchInput = Pull;
+        pull.onTouchEnd = () => Pull(0);
+        pull.gameObject.SetActive(show);
     }
 
     /// <summary>
@@ -55,6 +71,7 @@ public class FishingBoat : MonoBehaviour {
     public void StopFishing() {
         _controller.Cancel();
         _rod.Detach();
+        ShowInputPanel(false);
     }
 
     public FishingController controller { get { return _controller; } }

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
@@ -181,29 +182,46 @@ public class WorldTests
         }
     }
 
-    /// <summary>J16: a lure is thrown from the boat, a fish bites after six seconds and is fought until caught (a few throws at most); closing the fish caught panel pays the reward.</summary>
+    /// <summary>J16: a lure is thrown from the boat, a fish bites after six seconds and is fought until caught (a few throws at most) by holding the fishing panel, which shows while the player fishes; closing the fish caught panel pays the reward.</summary>
     [Fact]
     public void FishBitesAndIsCaught()
     {
         using (var game = LoadedGame.Start())
         {
             FishingBoat boat = GameController.boat.fishingBoat;
+            GameObject panel = UIController.boatPanel.gameObject;
             Storage.Add(typeof(Lure), 5);
             Fish caught = null;
             boat.controller.onFishCaught += (fish, model) => caught = fish;
             for (int i = 0; i < 5 && caught == null; i++)
             {
                 Assert.True(boat.StartFishing(new Lure()));
+                Assert.True(panel.activeSelf);
                 Assert.True(game.RunUntil(() => boat.controller.state == FishingController.State.BaitTaken, 200));
-                game.RunFrames(5);
-                // The player's hand: the pull eases while the fish is past the middle and tightens when it is short of it.
-                float strain = 0.5f;
+                // The player's finger on the panel (the UI's press, as the event system sends it): held until the fish
+                // takes and while it is short of the middle, lifted while it is past it.
+                bool held = false;
                 Assert.True(game.RunUntil(() =>
                 {
-                    strain = Mathf.Clamp01(strain + (boat.controller.fishResistance > 0.5f ? -0.02f : 0.02f));
-                    boat.Pull(strain);
+                    bool pull = boat.controller.state == FishingController.State.BaitTaken || boat.controller.fishResistance < 0.5f;
+                    if (pull && !held)
+                    {
+                        Headless.TouchDown(0, new Vector2(1200f, 100f));
+                        game.RunFrames(1);
+                        ExecuteEvents.Execute(panel, new PointerEventData(EventSystem.current) { pointerId = 0 }, ExecuteEvents.pointerDownHandler);
+                    }
+                    else if (!pull && held)
+                    {
+                        Headless.TouchUp(0);
+                    }
+                    held = pull;
                     return !boat.controller.isFishing;
                 }, 3000));
+                if (held)
+                {
+                    Headless.TouchUp(0);
+                }
+                Assert.False(panel.activeSelf);
             }
             Assert.NotNull(caught);
             Assert.Equal(caught.mass, FishingRegistry.instance.GetBestMass(caught.GetType()));
