@@ -9,7 +9,16 @@ public static partial class PrefabStandIns
     {
         // Preloaded panels keep their component on the prefab (a component added to a pooled, inactive copy would wake too late).
         Prefab(Prefabs.UI_ALERT_DIALOG, null, typeof(RectTransform), typeof(AlertDialog));
-        Prefab(Prefabs.UI_PET_INFO_PANEL, null, typeof(RectTransform), typeof(PetInfoPanel));
+        Prefab(Prefabs.UI_PET_INFO_PANEL, p =>
+        {
+            // The pet's panel takes the right of the screen (the framed pet stays in the free space on its left);
+            // its action rows lie in it, so a press on a row does not dismiss it.
+            RectTransform rect = (RectTransform)p.transform;
+            rect.anchorMin = new Vector2(0.6f, 0f);
+            rect.anchorMax = new Vector2(1f, 1f);
+            rect.sizeDelta = Vector2.zero;
+            p.AddComponent<PetInfoPanel>();
+        }, typeof(RectTransform));
 
         // A farm animal's panel content: name, hearts, the hats and glasses switches; a pet's also its four need bars.
         Prefab(Prefabs.UI_PET_PANEL_CONTENT, p =>

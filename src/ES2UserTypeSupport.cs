@@ -69,7 +69,7 @@ public static class ES2UserTypeSupport
 	/// <summary>
 	/// A new game object carrying the component, as its prefab would: components are all added
 	/// while the object is inactive, so each one's Awake finds the others. A building also gets
-	/// its construction controller, a beehive its honey production.
+	/// its construction controller, a beehive its honey production, an animal its collider.
 	/// </summary>
 	public static Component CreateComponent(Type type)
 	{
@@ -82,6 +82,10 @@ public static class ES2UserTypeSupport
 		if (typeof(Beehive).IsAssignableFrom(type))
 		{
 			go.AddComponent<BeehiveProductionController>();
+		}
+		if (typeof(FarmAnimal).IsAssignableFrom(type))
+		{
+			go.AddComponent<BoxCollider>();
 		}
 		Component component = go.AddComponent(type);
 		go.SetActive(true);

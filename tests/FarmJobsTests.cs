@@ -162,7 +162,8 @@ public class FarmJobsTests
             Storage.Add(typeof(Stick), 1);
             panel.OnToysClick();
             ListItem toy = rows().First(i => i.tagObject is Stick);
-            var finger = new Vector2(600f, 100f);
+            // The finger presses the toy's row, on the panel (a press there keeps it open), and drags the toy away.
+            Vector2 finger = RectTransformUtility.WorldToScreenPoint(null, toy.transform.position);
             toy.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pointerId = 0, position = finger });
             Headless.TouchDown(0, finger);
             game.RunFrames(2);
