@@ -10,13 +10,13 @@ using UnityEngine;
 /// </summary>
 public class Quests : LazyMonoBehaviour, SerializableObject
 {
+	// Only actions the game raises: nothing delivers a truck order (OrdersBoard.Deliver) or collects
+	// love (FarmAnimal.OnLove with animate), so such a quest could never finish.
 	private static readonly GameEvent.Type[] QUEST_ACTIONS = {
 		GameEvent.Type.PRODUCTION_RESULT_COLLECTED,
 		GameEvent.Type.ANIMAL_FEED,
-		GameEvent.Type.TRUCK_ORDER_COMPLETED,
 		GameEvent.Type.FISH_CAUGHT,
-		GameEvent.Type.PET_PLAY_FINISHED,
-		GameEvent.Type.LOVE_COLLECTED
+		GameEvent.Type.PET_PLAY_FINISHED
 	};
 
 	/// <summary>
