@@ -104,6 +104,13 @@ namespace UnityEngine {
 		}
 
 		internal override Vector3 GetLocalPosition() {
+			if (ReferenceEquals(_parent, null)) {
+				// A root overlay canvas is placed by the screen: its lower left corner is screen (0, 0).
+				Canvas canvas = GetComponent<Canvas>();
+				if (canvas != null && canvas.renderMode == RenderMode.ScreenSpaceOverlay) {
+					return new Vector3(Screen.width * _pivot.x, Screen.height * _pivot.y, _z);
+				}
+			}
 			Vector2 reference = AnchorReference();
 			return new Vector3(reference.x + _anchoredPosition.x, reference.y + _anchoredPosition.y, _z);
 		}
