@@ -9,6 +9,7 @@ using System.Net.Sockets;
 using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json.Nodes;
+using System.Threading;
 using System.Threading.Tasks;
 
 namespace Server
@@ -35,12 +36,12 @@ namespace Server
 			"pubsub.googleapis.com"
 		};
 
-		private readonly HttpListener _listener;
+		private readonly TcpListener _listener;
 
-		private GameServer(HttpListener listener, int port, ServerStore store)
+		private GameServer(TcpListener listener, ServerStore store)
 		{
 			_listener = listener;
-			Port = port;
+			Port = ((IPEndPoint)listener.LocalEndpoint).Port;
 			Store = store;
 		}
 
@@ -61,60 +62,55 @@ namespace Server
 		/// <summary>Starts a server on a free port of 127.0.0.1; with a folder, what it keeps is kept in that folder's file.</summary>
 		public static GameServer Start(string folder = null)
 		{
-			var store = new ServerStore(folder);
-			for (int attempt = 0; ; attempt++) {
-				int port = FreePort();
-				var listener = new HttpListener();
-				listener.Prefixes.Add(string.Format("http://127.0.0.1:{0}/", port));
-				try {
-					listener.Start();
-				} catch (HttpListenerException) when (attempt < 5) {
-					// Someone took the port between the probe and the start: try another.
-					listener.Close();
-					continue;
-				}
-				var server = new GameServer(listener, port, store);
-				Task.Run(server.AcceptLoop);
-				return server;
-			}
+			var listener = new TcpListener(IPAddress.Loopback, 0);
+			listener.Start();
+			var server = new GameServer(listener, new ServerStore(folder));
+			Task.Run(server.AcceptLoop);
+			return server;
 		}
 
 		public void Dispose()
 		{
 			Store.Close();
-			// Close alone: after Stop, Close unbinds the port again by binding it anew, and a request of the
-			// game arriving then made .NET's listener throw (ArgumentNullException in ProcessAccept).
-			_listener.Close();
-		}
-
-		private static int FreePort()
-		{
-			var probe = new TcpListener(IPAddress.Loopback, 0);
-			probe.Start();
-			int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-			probe.Stop();
-			return port;
+			_listener.Stop();
 		}
 
 		private async Task AcceptLoop()
 		{
-			while (_listener.IsListening) {
-				HttpListenerContext context;
+			while (true) {
+				TcpClient client;
 				try {
-					context = await _listener.GetContextAsync().ConfigureAwait(false);
-				} catch (Exception e) when (e is HttpListenerException || e is ObjectDisposedException || e is InvalidOperationException) {
+					client = await _listener.AcceptTcpClientAsync().ConfigureAwait(false);
+				} catch (Exception e) when (e is SocketException || e is ObjectDisposedException || e is InvalidOperationException) {
 					return;
 				}
-				_ = Task.Run(() => Handle(context));
+				// A thread of its own: a held pull must not starve the pool the game's requests run on.
+				new Thread(() => Handle(client)) { IsBackground = true }.Start();
 			}
 		}
 
 		#region Requests and replies
 
+		/// <summary>One HTTP/1.1 request read off its connection, and the stream its reply goes to (one request a connection).</summary>
+		private class Exchange
+		{
+			public Stream stream;
+			public string method;
+			public string rawUrl;
+			public Dictionary<string, string> headers = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+			public byte[] body;
+
+			public string Header(string name)
+			{
+				string value;
+				return headers.TryGetValue(name, out value) ? value : null;
+			}
+		}
+
 		/// <summary>One call as the router sees it: path segments, query and body, all unescaped.</summary>
 		private class Call
 		{
-			public HttpListenerContext context;
+			public Exchange context;
 			public string method;
 			public string path;
 			public string rawQuery;
@@ -139,25 +135,94 @@ namespace Server
 			}
 		}
 
-		private void Handle(HttpListenerContext context)
+		private void Handle(TcpClient client)
 		{
-			try {
-				var call = Parse(context);
-				Route(call);
-			} catch (ServerStore.Refusal refusal) {
-				Reply(context, refusal.status, Envelope(refusal.status, refusal.Message, null));
-			} catch (Exception e) when (e is FormatException || e is OverflowException || e is System.Text.Json.JsonException) {
-				Reply(context, 400, Envelope(400, e.Message, null));
-			} catch (HttpListenerException) {
-				// The caller went away.
-			} catch (Exception e) {
-				Reply(context, 500, Envelope(500, e.Message, null));
+			using (client)
+			using (var stream = client.GetStream()) {
+				Exchange context;
+				try {
+					context = Read(stream);
+				} catch (Exception e) when (e is IOException || e is FormatException || e is OverflowException) {
+					return;
+				}
+				if (context == null) {
+					return;
+				}
+				try {
+					var call = Parse(context);
+					Route(call);
+				} catch (ServerStore.Refusal refusal) {
+					Reply(context, refusal.status, Envelope(refusal.status, refusal.Message, null));
+				} catch (Exception e) when (e is FormatException || e is OverflowException || e is System.Text.Json.JsonException) {
+					Reply(context, 400, Envelope(400, e.Message, null));
+				} catch (Exception e) {
+					Reply(context, 500, Envelope(500, e.Message, null));
+				}
 			}
 		}
 
-		private static Call Parse(HttpListenerContext context)
+		/// <summary>The request line, headers and body (by Content-Length or chunked); null when the caller sent nothing.</summary>
+		private static Exchange Read(Stream stream)
 		{
-			string raw = context.Request.RawUrl ?? "/";
+			var input = new BufferedStream(stream);
+			string line = ReadLine(input);
+			if (string.IsNullOrEmpty(line)) {
+				return null;
+			}
+			string[] parts = line.Split(' ');
+			if (parts.Length < 3) {
+				throw new FormatException("bad request line " + line);
+			}
+			var context = new Exchange { stream = stream, method = parts[0], rawUrl = parts[1] };
+			for (line = ReadLine(input); !string.IsNullOrEmpty(line); line = ReadLine(input)) {
+				int colon = line.IndexOf(':');
+				if (colon > 0) {
+					context.headers[line.Substring(0, colon).Trim()] = line.Substring(colon + 1).Trim();
+				}
+			}
+			var body = new MemoryStream();
+			if (string.Equals(context.Header("Transfer-Encoding"), "chunked", StringComparison.OrdinalIgnoreCase)) {
+				for (int size; (size = int.Parse(ReadLine(input).Split(';')[0], NumberStyles.HexNumber)) > 0; ReadLine(input)) {
+					Copy(input, body, size);
+				}
+				while (!string.IsNullOrEmpty(ReadLine(input))) {
+				}
+			} else {
+				Copy(input, body, long.Parse(context.Header("Content-Length") ?? "0", CultureInfo.InvariantCulture));
+			}
+			context.body = body.ToArray();
+			return context;
+		}
+
+		/// <summary>One line without its CRLF; null at the end of the stream.</summary>
+		private static string ReadLine(Stream input)
+		{
+			var line = new List<byte>();
+			for (int b = input.ReadByte(); b != '\n'; b = input.ReadByte()) {
+				if (b < 0) {
+					return line.Count == 0 ? null : throw new IOException("connection closed inside a line");
+				}
+				line.Add((byte)b);
+			}
+			return Encoding.ASCII.GetString(line.ToArray()).TrimEnd('\r');
+		}
+
+		private static void Copy(Stream input, Stream output, long count)
+		{
+			var buffer = new byte[8192];
+			while (count > 0) {
+				int read = input.Read(buffer, 0, (int)Math.Min(buffer.Length, count));
+				if (read <= 0) {
+					throw new IOException("connection closed inside the body");
+				}
+				output.Write(buffer, 0, read);
+				count -= read;
+			}
+		}
+
+		private static Call Parse(Exchange context)
+		{
+			string raw = context.rawUrl;
 			int q = raw.IndexOf('?');
 			string path = q < 0 ? raw : raw.Substring(0, q);
 			string rawQuery = q < 0 ? string.Empty : raw.Substring(q + 1);
@@ -167,19 +232,14 @@ namespace Server
 				string key = Uri.UnescapeDataString(eq < 0 ? pair : pair.Substring(0, eq));
 				query[key] = eq < 0 ? string.Empty : Uri.UnescapeDataString(pair.Substring(eq + 1));
 			}
-			byte[] body;
-			using (var memory = new MemoryStream()) {
-				context.Request.InputStream.CopyTo(memory);
-				body = memory.ToArray();
-			}
 			return new Call {
 				context = context,
-				method = context.Request.HttpMethod.ToUpperInvariant(),
+				method = context.method.ToUpperInvariant(),
 				path = path,
 				rawQuery = rawQuery,
 				segments = path.Split('/', StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString).ToArray(),
 				query = query,
-				body = body
+				body = context.body
 			};
 		}
 
@@ -189,25 +249,27 @@ namespace Server
 			return new JsonObject { ["status"] = status, ["error"] = error, ["result"] = result };
 		}
 
-		private static void Reply(HttpListenerContext context, int status, JsonNode json)
+		private static void Reply(Exchange context, int status, JsonNode json)
 		{
 			Reply(context, status, Encoding.UTF8.GetBytes(json.ToJsonString()), "application/json; charset=utf-8");
 		}
 
-		private static void Reply(HttpListenerContext context, int status, byte[] body, string contentType)
+		/// <summary>Writes the reply and ends the connection; a caller that went away is let go.</summary>
+		private static void Reply(Exchange context, int status, byte[] body, string contentType)
 		{
-			var response = context.Response;
+			bool head = context.method == "HEAD";
+			string start = string.Format(CultureInfo.InvariantCulture,
+				"HTTP/1.1 {0} {1}\r\nContent-Type: {2}\r\nContent-Length: {3}\r\nConnection: close\r\n\r\n",
+				status, (HttpStatusCode)status, contentType, head ? 0 : body.Length);
 			try {
-				response.StatusCode = status;
-				response.ContentType = contentType;
-				if (context.Request.HttpMethod == "HEAD") {
-					response.ContentLength64 = 0;
-				} else {
-					response.ContentLength64 = body.Length;
-					response.OutputStream.Write(body, 0, body.Length);
+				byte[] bytes = Encoding.ASCII.GetBytes(start);
+				context.stream.Write(bytes, 0, bytes.Length);
+				if (!head) {
+					context.stream.Write(body, 0, body.Length);
 				}
-			} finally {
-				response.Close();
+				context.stream.Flush();
+			} catch (Exception e) when (e is IOException || e is ObjectDisposedException) {
+				// The caller went away.
 			}
 		}
 
@@ -242,7 +304,7 @@ namespace Server
 				// Milliseconds since the epoch (TimeSync adds them to the epoch); HEAD is the backend's reachability probe.
 				Number(call, DateTimeOffset.UtcNow.Add(ClockOffset).ToUnixTimeMilliseconds());
 			} else if (first == "upload" && s.Length == 2) {
-				string host = call.context.Request.Headers["Host"] ?? ("127.0.0.1:" + Port);
+				string host = call.context.Header("Host") ?? ("127.0.0.1:" + Port);
 				Ok(call, string.Format("http://{0}/blobupload/{1}", host, Uri.EscapeDataString(s[1])));
 			} else if (first == "blobupload" && s.Length == 2) {
 				Ok(call, Store.PutBlob(s[1], FormFile(call, "data")));
@@ -496,7 +558,7 @@ namespace Server
 		/// <summary>The named file of a multipart form (the game's WWWForm); a plain body is the file itself.</summary>
 		private static byte[] FormFile(Call call, string field)
 		{
-			string type = call.context.Request.ContentType ?? string.Empty;
+			string type = call.context.Header("Content-Type") ?? string.Empty;
 			int at = type.IndexOf("boundary=", StringComparison.OrdinalIgnoreCase);
 			if (!type.StartsWith("multipart/", StringComparison.OrdinalIgnoreCase) || at < 0) {
 				return call.body;
