@@ -188,7 +188,7 @@ public partial class StoreInventory : LazyMonoBehaviour, SerializableObject, IAP
             }
             
             if (old != null) {
-                _allProducts[offerName] = new VirtualItem(offerName, offerName, old.items, 0);
+                _allProducts[offerName] = new VirtualItem(offerName, offerName, old.items, old.minLevel);
             }
         }
 

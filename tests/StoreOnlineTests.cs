@@ -28,6 +28,8 @@ public class StoreOnlineTests
     public void OfferWaitsForItsLevel()
     {
         using var game = LoadedGame.Start();
+        // A new farm (level 0) is offered nothing: the old packs' copies keep their packs' levels.
+        Assert.Null(GameController.store.SelectSpecialOffer(0));
         VirtualItem offer = GameController.store.SelectSpecialOffer(7);
         Assert.Equal(OfferType.CardsPack, offer.offerType);
         Assert.Equal(5, offer.minLevel);
