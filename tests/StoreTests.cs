@@ -64,8 +64,11 @@ public class OffersTests
     {
         using (var game = LoadedGame.Start())
         {
+            // Offers start at level 1: the farm reaches it.
+            GameController.farmLevel = 1;
+            Events.Trigger(GameEvent.Type.FARM_LEVEL, 1);
+            Assert.True(game.RunUntil(() => GameController.timeLimitedOffersManager.activeDiscount != null, 100));
             IAPDiscount offer = GameController.timeLimitedOffersManager.activeDiscount;
-            Assert.NotNull(offer);
             UIController.hud.timeLimitedOfferButton.onClick.Invoke();
             Assert.True(game.RunUntil(() => Panel.IsShowing<SpecialOfferPanel>(), 10));
             var panel = UnityEngine.Object.FindObjectOfType<SpecialOfferPanel>();
