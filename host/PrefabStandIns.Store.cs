@@ -63,7 +63,7 @@ public static partial class PrefabStandIns
             Part(p, "Wrapper/Items/BuyButton", typeof(Button), typeof(ButtonTransitionAnimator));
             foreach (string visitor in new[] { "Businessman", "Mayor", "Hipster", "PetPatron", "Farmer" })
             {
-                Part(p, "Wrapper/VisitorWrapper/VisitorModel/" + visitor + "/Model", typeof(Animator));
+                Part(p, "Wrapper/VisitorWrapper/VisitorModel/" + visitor, typeof(Animator));
             }
             string items = "Wrapper/Items/";
             foreach (string pack in new[] { "ToolsPack", "ChestCurrencyPack", "ChestPack", "ChestCurrencyToolsPack", "ChestCurrencyDecorationsPack" })

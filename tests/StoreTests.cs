@@ -69,16 +69,27 @@ public class OffersTests
             Events.Trigger(GameEvent.Type.FARM_LEVEL, 1);
             Assert.True(game.RunUntil(() => GameController.timeLimitedOffersManager.activeDiscount != null, 100));
             IAPDiscount offer = GameController.timeLimitedOffersManager.activeDiscount;
-            UIController.hud.timeLimitedOfferButton.onClick.Invoke();
-            Assert.True(game.RunUntil(() => Panel.IsShowing<SpecialOfferPanel>(), 10));
+            // Opened, closed and opened again from the HUD button.
+            for (int i = 0; i < 2; i++)
+            {
+                UIController.hud.timeLimitedOfferButton.onClick.Invoke();
+                Assert.True(game.RunUntil(() => Panel.IsShowing<SpecialOfferPanel>(), 10));
+                if (i == 0)
+                {
+                    Panel.current.transform.Find("CloseButton").GetComponent<Button>().onClick.Invoke();
+                    game.RunFrames(5);
+                    Assert.False(Panel.IsShowing<SpecialOfferPanel>());
+                }
+            }
             var panel = UnityEngine.Object.FindObjectOfType<SpecialOfferPanel>();
             Assert.True(offer.shown);
             Assert.Equal(offer.item.priceLocalized, panel.transform.Find("Wrapper/Items/BuyButton/Text").GetComponent<Text>().text);
 
-            UnityPurchasing.TestSetPurchased(offer.item.iapId);
+            // Billing leaves it unpaid: the panel closes on the refusal's alert.
             panel.transform.Find("Wrapper/Items/BuyButton").GetComponent<Button>().onClick.Invoke();
             game.RunFrames(5);
             Assert.False(Panel.IsShowing<SpecialOfferPanel>());
+            Assert.True(Panel.IsShowing<AlertDialog>());
             Assert.Same(offer, GameController.timeLimitedOffersManager.activeDiscount);
 
             // A promo copy of the offer is titled as the offer.
