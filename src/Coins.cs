@@ -16,6 +16,14 @@ public class Coins : SpecialProduct
 		return GameController.store.coins;
 	}
 
+	/// <summary>
+	/// A coin is worth what the first coins pack asks in gems a coin.
+	/// </summary>
+	public override float GetGemsValue()
+	{
+		return Params.GetGeneralGameParam<float>("IAP_COINS_PACK1_PRICE") / Params.GetGeneralGameParam<float>("IAP_COINS_PACK1_AMOUNT");
+	}
+
 	public override bool CanCollect(int amount)
 	{
 		return true;

@@ -16,6 +16,14 @@ public class Gems : SpecialProduct
 		return GameController.store.gems;
 	}
 
+	/// <summary>
+	/// A gem is worth one gem (an offer's old price sums its items' worth in gems).
+	/// </summary>
+	public override float GetGemsValue()
+	{
+		return 1;
+	}
+
 	public override bool CanCollect(int amount)
 	{
 		return true;

@@ -84,6 +84,9 @@ public class OffersTests
             var panel = UnityEngine.Object.FindObjectOfType<SpecialOfferPanel>();
             Assert.True(offer.shown);
             Assert.Equal(offer.item.priceLocalized, panel.transform.Find("Wrapper/Items/BuyButton/Text").GetComponent<Text>().text);
+            // The struck-out old price, the items' worth in gems (gems and coins counted), is above the price.
+            Assert.Equal(offer.item.realValuePriceLocalized, panel.transform.Find("Wrapper/Items/OldPrice/Text").GetComponent<Text>().text);
+            Assert.True(offer.item.realValuePrice > offer.item.price);
 
             // Billing leaves it unpaid: the panel closes on the refusal's alert.
             panel.transform.Find("Wrapper/Items/BuyButton").GetComponent<Button>().onClick.Invoke();
