@@ -106,8 +106,8 @@ public class ShopPanel : ListViewPanel {
 		UIController.DisplaySprite(item.type, icon);
 		icon.color = atLimit ? GREYED : Color.white;
 		row.GetCachedComponent<Text>("Name").text = Utils.GetTypeName(item.type);
-		// A map object's price follows the instances the farm has.
-		row.GetCachedComponent<Text>("Price").text = (isMapObject ? Shop.GetPrice(item.type) : item.price).count.ToString();
+		// A map object's price follows the instances the farm has and the running promotion.
+		row.GetCachedComponent<Text>("Price").text = (isMapObject ? GetPrice(item.type) : item.price).count.ToString();
 		row.GetCachedComponent<Text>("Lock/Level").text = item.minLevel.ToString();
 		row.GetCachedComponent<Transform>("Lock").gameObject.SetActive(locked);
 		row.GetCachedComponent<Text>("Limit").text = InstancesLimitManager.HasLimit(item.type)
@@ -145,7 +145,15 @@ public class ShopPanel : ListViewPanel {
 		MapObject mapObject = (MapObject) ES2UserTypeSupport.CreateComponent(item.type);
 		mapObject.transform.position = Utils.PointToGround(InputModule.GetPosition(pointerId));
 		Dismiss();
-		mapObject.StartPurchase(Shop.GetPrice(item.type), pointerId, OnBought);
+		mapObject.StartPurchase(GetPrice(item.type), pointerId, OnBought);
+	}
+
+	/// <summary>
+	/// The shop's price of a map object, or the promo guy's discounted price while his running promotion lists it.
+	/// </summary>
+	private static ProductCount GetPrice(Type type) {
+		PromoGuyEvent promo = GameController.promoGuyStand.eventController.activePromo;
+		return promo != null && promo.items.Contains(type) ? promo.GetDiscountedPrice(type) : Shop.GetPrice(type);
 	}
 
 	/// <summary>

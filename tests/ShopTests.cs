@@ -148,4 +148,24 @@ public class ShopTests
             Assert.Equal(700, GameController.store.coins);
         }
     }
+
+    /// <summary>J25: while the promo guy's decorations promotion runs, a decoration it lists is shown and charged at its promotion price.</summary>
+    [Fact]
+    public void DecorationInThePromotionIsShownAndChargedItsPromotionPrice()
+    {
+        using (var game = LoadedGame.Start())
+        {
+            // The clock moves on to Saturday, in the decorations promotion (Thursday to Monday).
+            game.server.ClockOffset = TimeSpan.FromDays(((int)DayOfWeek.Saturday - (int)DateTime.Now.DayOfWeek + 7) % 7);
+            GameController.unbiasedTime.SyncWitNetwork(() => { });
+            Assert.True(game.RunUntil(() => GameController.promoGuyStand.eventController.activePromo?.IsDecorationsPromo() == true, 300));
+            GameController.farmLevel = 1;
+            GameController.store.coins = 1000;
+            ListItem row = OpenRow(game, typeof(FenceDecoration), 2);
+            Assert.Equal("75", row.GetCachedComponent<UnityEngine.UI.Text>("Price").text);
+            DragTo(game, row, new Vector3(9f, 0f, 9f));
+            Assert.Single(GameController.decorations.OfType<FenceDecoration>());
+            Assert.Equal(925, GameController.store.coins);
+        }
+    }
 }
