@@ -55,7 +55,7 @@ public class MyRoadsideShop : RoadsideShop {
     }
 
     /// <summary>
-    /// Empties the box of a sold item whose coins were collected.
+    /// Empties the box of a sold item whose coins were collected, and takes it off the backend.
     /// </summary>
     public void CompleteSale(RoadShopItem item) {
         ShopBox box = FindBox(item);
@@ -64,6 +64,7 @@ public class MyRoadsideShop : RoadsideShop {
         }
         NotifyUpdate();
         Events.Trigger(GameEvent.Type.ROADSHOP_ITEM_SOLD, item);
+        Backend.instance.CancelSale(item, ok => { });
     }
 
     public ProductCount GetCancelPrice() {

@@ -141,6 +141,18 @@ public class OnlineTests
         Assert.True(shop.CancelSale(shop.GetBoxes()[1].item));
         Assert.True(game.RunUntil(() => game.server.Store.ListSales(new JsonObject { ["id"] = me }).Count == 0, 300));
         Assert.Equal(3, Storage.GetCount(typeof(Wheat)));
+        // Put up again and bought by a neighbour: the stall loaded again shows it sold, its row pays once and takes it off the server.
+        shop.Sell(item = new RoadShopItem(new ProductCount(typeof(Wheat), 3), 12, true) { boxIndex = 1 });
+        Assert.True(game.RunUntil(() => item.id != "", 300));
+        Assert.True(game.server.Store.Buy(new JsonObject { ["seller"] = new JsonObject { ["id"] = me }, ["buyer"] = new JsonObject { ["id"] = AddPlayer(game, "Buyer") }, ["item"] = new JsonObject { ["id"] = item.id } }));
+        shop.OnReloadState();
+        Assert.True(game.RunUntil(() => shop.GetBoxes().Count > 1 && shop.GetBoxes()[1].item?.isSold == true, 300));
+        int coins = GameController.store.coins;
+        UIController.instance.ShowRoadsideShopPanel(shop);
+        Assert.True(game.RunUntil(() => Panel.IsShowing<RoadsideShopPanel>(), 10));
+        Array.Find(Panel.current.GetComponentsInChildren<ListItem>(), row => row.tagObject == shop.GetBoxes()[1]).OnClick(null);
+        Assert.Equal(coins + 12, GameController.store.coins);
+        Assert.True(game.RunUntil(() => game.server.Store.ListSales(new JsonObject { ["id"] = me }).Count == 0, 300));
     }
 
     [Fact]

@@ -627,7 +627,7 @@ namespace Server
 				JsonObject seller = RequestPlayer(request, "seller");
 				Shop shop = ShopOf(Str(seller, "id"), false);
 				JsonObject item = shop == null ? null : ItemOf(shop, request["item"] as JsonObject);
-				if (item == null || Bool(item, "isSold")) {
+				if (item == null) {
 					return false;
 				}
 				bool removed = shop.items.Remove(item);
