@@ -33,6 +33,10 @@ public class OnlineTests
         Assert.Equal(PlayerStateMarker.State.ModifiedSignature, PlayerStateMarker.ResolveState(me.player, null));
         GameController.instance.RenameFarm("  Sunny Acres ");
         Assert.True(game.RunUntil(() => (string)ServerPlayer(game, me.playerId)["name"] == "Sunny Acres", 300));
+        // The account starts a session on another device: the server tells this one, which stops saving and says so.
+        Assert.True(game.RunUntil(() => CloudMessagingClient.instance.IsSubscribed(me.playerId), 300));
+        game.server.Store.StartSession(new JsonObject { ["id"] = me.playerId, ["localId"] = "other-device" });
+        Assert.True(game.RunUntil(() => Panel.current is AlertDialog && !GameSerializer.instance.enabled, 300));
     }
 
     [Fact]

@@ -977,13 +977,14 @@ namespace Server
 
 		/// <summary>
 		/// Puts a backend event on the player's topics (Pub/Sub's bf-{playerId}, the messaging topic
-		/// {app id}-{playerId}), one copy per subscription.
+		/// {app id}-{playerId}), one copy per subscription; the event carries its publish time.
 		/// </summary>
 		private void Publish(string playerId, JsonObject backendEvent)
 		{
 			string suffix = "-" + playerId;
-			string data = Convert.ToBase64String(Encoding.UTF8.GetBytes(backendEvent.ToJsonString()));
 			string time = DateTime.UtcNow.ToString(DATE_FORMAT, CultureInfo.InvariantCulture);
+			backendEvent["publishTime"] = time;
+			string data = Convert.ToBase64String(Encoding.UTF8.GetBytes(backendEvent.ToJsonString()));
 			foreach (var sub in _subscriptions.Values.Where(s => s.topic != null && s.topic.Contains("/topics/") && s.topic.EndsWith(suffix, StringComparison.Ordinal))) {
 				string id = (_nextId++).ToString(CultureInfo.InvariantCulture);
 				sub.pending.Enqueue(new JsonObject {

@@ -157,11 +157,12 @@ namespace Firebase.Messaging
 			return _client.SendAsync(request, stop);
 		}
 
-		/// <summary>A data message's map: the published JSON's fields, each as text (objects as JSON).</summary>
+		/// <summary>A data message's map: the published JSON's fields, each as text (objects as JSON, dates as sent).</summary>
 		private static IDictionary<string, string> Data(string base64)
 		{
 			var data = new Dictionary<string, string>();
-			foreach (var field in JObject.Parse(Encoding.UTF8.GetString(Convert.FromBase64String(base64)))) {
+			var text = Encoding.UTF8.GetString(Convert.FromBase64String(base64));
+			foreach (var field in Newtonsoft.Json.JsonConvert.DeserializeObject<JObject>(text, new Newtonsoft.Json.JsonSerializerSettings { DateParseHandling = Newtonsoft.Json.DateParseHandling.None })) {
 				if (field.Value.Type == JTokenType.Null) {
 					continue;
 				}
