@@ -248,14 +248,15 @@ public class CloudSerializationProvider : MonoBehaviour
 
 	public void ReadStateIfNewer(SaveData data, SavedStateMetadata localStateMetadata)
 	{
-		// Reads the cloud copy only when it is not empty and was played after the local one.
+		// Reads the cloud copy only when ShouldUserDecide finds no difference and the cloud is not
+		// empty. Any difference leaves the local files untouched.
 		if (_syncState != SyncState.Synced)
 		{
 			return;
 		}
 		SavedStateMetadata cloudMetadata = cloudStateMetadata;
 
-		if (localStateMetadata.lastPlay < cloudMetadata.lastPlay && !cloudMetadata.isEmpty)
+		if (!ShouldUserDecide(localStateMetadata, cloudMetadata) && !cloudMetadata.isEmpty)
 		{
 			ReadState(data);
 		}
