@@ -33,6 +33,10 @@ public class OnlineTests
         Assert.Equal(PlayerStateMarker.State.ModifiedSignature, PlayerStateMarker.ResolveState(me.player, null));
         GameController.instance.RenameFarm("  Sunny Acres ");
         Assert.True(game.RunUntil(() => (string)ServerPlayer(game, me.playerId)["name"] == "Sunny Acres", 300));
+        // The account starts a session on another device: the server tells this one, which stops saving and says so.
+        Assert.True(game.RunUntil(() => CloudMessagingClient.instance.IsSubscribed(me.playerId), 300));
+        game.server.Store.StartSession(new JsonObject { ["id"] = me.playerId, ["localId"] = "other-device" });
+        Assert.True(game.RunUntil(() => Panel.current is AlertDialog && !GameSerializer.instance.enabled, 300));
     }
 
     [Fact]
@@ -141,6 +145,18 @@ public class OnlineTests
         Assert.True(shop.CancelSale(shop.GetBoxes()[1].item));
         Assert.True(game.RunUntil(() => game.server.Store.ListSales(new JsonObject { ["id"] = me }).Count == 0, 300));
         Assert.Equal(3, Storage.GetCount(typeof(Wheat)));
+        // Put up again and bought by a neighbour: the stall loaded again shows it sold, its row pays once and takes it off the server.
+        shop.Sell(item = new RoadShopItem(new ProductCount(typeof(Wheat), 3), 12, true) { boxIndex = 1 });
+        Assert.True(game.RunUntil(() => item.id != "", 300));
+        Assert.True(game.server.Store.Buy(new JsonObject { ["seller"] = new JsonObject { ["id"] = me }, ["buyer"] = new JsonObject { ["id"] = AddPlayer(game, "Buyer") }, ["item"] = new JsonObject { ["id"] = item.id } }));
+        shop.OnReloadState();
+        Assert.True(game.RunUntil(() => shop.GetBoxes().Count > 1 && shop.GetBoxes()[1].item?.isSold == true, 300));
+        int coins = GameController.store.coins;
+        UIController.instance.ShowRoadsideShopPanel(shop);
+        Assert.True(game.RunUntil(() => Panel.IsShowing<RoadsideShopPanel>(), 10));
+        Array.Find(Panel.current.GetComponentsInChildren<ListItem>(), row => row.tagObject == shop.GetBoxes()[1]).OnClick(null);
+        Assert.Equal(coins + 12, GameController.store.coins);
+        Assert.True(game.RunUntil(() => game.server.Store.ListSales(new JsonObject { ["id"] = me }).Count == 0, 300));
     }
 
     [Fact]
