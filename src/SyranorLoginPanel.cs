@@ -27,6 +27,7 @@ public class SyranorLoginPanel : Panel {
 		// The index comes from the tab change, or 0 when none is given; it must be 0 or 1, the two
 		// views.
 		int idx = obj == null ? 0 : Utils.Cast<int>(obj);
+		_tabs.SetCurrent (idx, false);
 		// Only the other view is hidden; the selected one is shown through Show.
 		for (int i = 0; i < _views.Length; i++) {
 			if (i != idx) {

@@ -35,22 +35,39 @@ public class OnlineTests
         Assert.True(game.RunUntil(() => (string)ServerPlayer(game, me.playerId)["name"] == "Sunny Acres", 300));
     }
 
+    /// <summary>The Syranor panel's form of a tab (pressed first), filled and sent.</summary>
+    static void Submit(string tab, string content, params string[] fields)
+    {
+        var panel = Panel.current.transform.Find("Wrapper");
+        panel.Find("Header/Categories/" + tab).GetComponent<Button>().onClick.Invoke();
+        Assert.True(panel.Find(content).gameObject.activeSelf);
+        for (int i = 0; i < fields.Length; i += 2)
+        {
+            panel.Find(content + "/Form/" + fields[i]).GetComponentInChildren<InputField>().text = fields[i + 1];
+        }
+        panel.Find(content + "/Form/SubmitButton").GetComponent<Button>().onClick.Invoke();
+    }
+
     [Fact]
     public void SyranorRegisterAndLoginLinkTheAccount()
     {
         using var game = LoadedGame.Start();
         var me = GameController.playerManager;
-        string message = null;
-        me.syranor.Register("farmer", "farmer@example.org", "secret", r => message = r.message);
-        Assert.True(game.RunUntil(() => message != null, 300));
-        Assert.True(me.IsLoggedInToWebPlay());
+        me.WebPlayLogin();
+        Assert.True(game.RunUntil(() => Panel.IsShowing<SyranorLoginPanel>(), 60));
+        Submit("Register", "RegisterContent", "Username", "farmer", "Email", "farmer@example.org", "Password", "secret");
+        Assert.True(game.RunUntil(() => me.IsLoggedInToWebPlay() && !Panel.IsShowing<SyranorLoginPanel>(), 300));
         me.WebPlayLogout();
-        message = null;
-        me.syranor.Login("farmer", "wrong", r => message = r.message);
-        Assert.True(game.RunUntil(() => message != null, 300));
+        // Reopened on the login form: its tab is the current one, so the register tab opens its form.
+        me.WebPlayLogin();
+        Assert.True(game.RunUntil(() => Panel.IsShowing<SyranorLoginPanel>(), 60));
+        Submit("Register", "RegisterContent");
+        Submit("Login", "LoginContent", "Username", "farmer", "Password", "wrong");
+        var error = Panel.current.transform.Find("Wrapper/LoginContent/Form/ErrorStatus").GetComponent<Text>();
+        Assert.True(game.RunUntil(() => !string.IsNullOrEmpty(error.text), 300));
         Assert.False(me.IsLoggedInToWebPlay());
-        me.syranor.Login("farmer@example.org", "secret", r => message = null);
-        Assert.True(game.RunUntil(() => message == null, 300));
+        Submit("Login", "LoginContent", "Username", "farmer@example.org", "Password", "secret");
+        Assert.True(game.RunUntil(() => !Panel.IsShowing<SyranorLoginPanel>(), 300));
         Assert.True(game.RunUntil(() => (string)ServerPlayer(game, me.playerId)["webPlayId"] == me.webPlayId, 600));
     }
 
