@@ -71,6 +71,17 @@ public static partial class PrefabStandIns
             Part(p, "DeleteButton", typeof(Button), typeof(ButtonTransitionAnimator));
             Part(p, "AcceptButton", typeof(Button), typeof(ButtonTransitionAnimator));
         }, typeof(RectTransform), typeof(Button), typeof(ButtonTransitionAnimator), typeof(ListItem));
+        // Following and inviting a visited farm's player, in a dialog.
+        Prefab(Prefabs.UI_INVITE_PLAYER_VIEW, p =>
+        {
+            Part(p, "FollowLabel", typeof(Text));
+            Part(p, "FriendLabel", typeof(Text));
+            Part(p, "FollowButton/Text", typeof(Text));
+            Part(p, "FollowButton", typeof(CheckableButton));
+            Part(p, "FriendButton/Text", typeof(Text));
+            Part(p, "FriendButton", typeof(CheckableButton));
+            p.AddComponent<InvitePlayerView>();
+        }, typeof(RectTransform));
         Prefab(Prefabs.UI_FACEBOOK_LOGIN_VIEW, p =>
         {
             Part(p, "FacebookButton/Text", typeof(Text));

@@ -124,6 +124,15 @@ public class OnlineTests
         other.id = id;
         GameController.instance.LoadOtherFarm(other);
         Assert.True(game.RunUntil(() => GameController.playerManager.currentPlayer.id == id && GameHost.isLoaded && GameController.foreignRoadsideShop.GetBoxes().Count > 0, 3000));
+        // The HUD's invite button: the visited player is followed and invited from the dialog.
+        Assert.True(UIController.hud.inviteButton.gameObject.activeInHierarchy);
+        UIController.hud.inviteButton.onClick.Invoke();
+        Assert.True(game.RunUntil(() => Panel.current is Dialog, 60));
+        var invite = Panel.current.GetComponentInChildren<InvitePlayerView>().transform;
+        invite.Find("FollowButton").GetComponent<Button>().onClick.Invoke();
+        invite.Find("FriendButton").GetComponent<Button>().onClick.Invoke();
+        Assert.True(game.RunUntil(() => store.GetRelationships(me, null).Count == 2, 300));
+        Panel.current.Dismiss();
         UIController.instance.OnLikeClick();
         GameController.instance.ReportCurrentPlayer();
         Assert.True(game.RunUntil(() => Panel.current is AlertDialog, 60));
