@@ -62,8 +62,8 @@ public static partial class PrefabStandIns
             Part(p, "Header/CopyTag", typeof(Button));
             p.AddComponent<InvitesView>();
         }, typeof(RectTransform));
-        Prefab(Prefabs.UI_MANAGE_SOCIAL_INGAME_FRIENDS_VIEW, null, typeof(RectTransform), typeof(IngameFriendsView));
-        Prefab(Prefabs.UI_MANAGE_SOCIAL_FOLLOWERS_VIEW, null, typeof(RectTransform), typeof(FollowingView));
+        Prefab(Prefabs.UI_MANAGE_SOCIAL_INGAME_FRIENDS_VIEW, RelationshipsList, typeof(RectTransform), typeof(IngameFriendsView));
+        Prefab(Prefabs.UI_MANAGE_SOCIAL_FOLLOWERS_VIEW, RelationshipsList, typeof(RectTransform), typeof(FollowingView));
         Prefab(Prefabs.UI_MANAGE_SOCIAL_FRIEND_ITEM, p =>
         {
             PlayerRow(p);
@@ -241,6 +241,13 @@ public static partial class PrefabStandIns
         Part(p, "Name", typeof(Text));
         Part(p, "Avatar/Image", typeof(Image));
         Part(p, "Avatar/FarmLevel/LevelText", typeof(Text));
+    }
+
+    /// <summary>A relationships list's empty view, with its text.</summary>
+    static void RelationshipsList(GameObject p)
+    {
+        Part(p, "EmptyView/Text", typeof(Text));
+        Serialized(p.GetComponent<RelationshipsView>(), "_emptyView", p.transform.Find("EmptyView"));
     }
 
     /// <summary>A leaderboard row: rank, player and score.</summary>

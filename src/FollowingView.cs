@@ -18,6 +18,6 @@ public class FollowingView : RelationshipsView
         GetComponentInParent<Panel>().SetTitle(
             string.Format(Utils.GetLocalized("Panel.Social.FollowedPlayers"), _socialManager.followingCount, _socialManager.followingLimit));
 
-        _emptyView.GetComponentInChildren<Text>().text = Utils.GetLocalized("Panel.Social.FollowingListEmpty");
+        _emptyView.GetComponentInChildren<Text>(true).text = Utils.GetLocalized("Panel.Social.FollowingListEmpty");
     }
 }

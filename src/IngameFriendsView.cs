@@ -20,7 +20,7 @@ public class IngameFriendsView : RelationshipsView
         GetComponentInParent<Panel>().SetTitle(
             string.Format(Utils.GetLocalized("Panel.Social.InvitedFriends"), _socialManager.friendsAcceptedCount, _socialManager.friendsLimit));
 
-        _emptyView.GetComponentInChildren<Text>().text = Utils.GetLocalized("Panel.Social.FriendListEmpty");
+        _emptyView.GetComponentInChildren<Text>(true).text = Utils.GetLocalized("Panel.Social.FriendListEmpty");
     }
 
     protected override void UpdateRow(ListItem row)
@@ -57,7 +57,7 @@ public class IngameFriendsView : RelationshipsView
 
         foreach (Transform child in listContainer)
         {
-            var listItem = child.GetComponentInChildren<ListItem>();
+            var listItem = child.GetComponentInChildren<ListItem>(true);
 
             var relationship = (PlayerRelationship)listItem.tagObject;
             if (relationship != null)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
 using UnityEngine.UI;
@@ -101,10 +102,21 @@ public class OnlineTests
         // The server publishes the request on the player's topic; messaging hands it to the game.
         game.server.Store.AddRelationship(id, me, PlayerRelationship.TYPE_FRIEND);
         Assert.True(game.RunUntil(() => social.newIncomingFriendRequestCount == 1, 300));
-        PlayerRelationship request = null;
-        social.GetInGameFriends(list => request = list.Find(r => r.IsReceived()), true);
-        Assert.True(game.RunUntil(() => request != null, 300));
-        social.AcceptFriendRequest(request);
+        // The request's row on the friends tab; closing the tab marks it seen, the badge goes.
+        UIController.instance.ShowManageSocialPanel(null);
+        Assert.True(game.RunUntil(() => Panel.IsShowing<ManageSocialPanel>(), 60));
+        var tabs = Panel.current.transform.Find("Header/Categories");
+        tabs.Find("Friends").GetComponent<Button>().onClick.Invoke();
+        Func<ListItem> row = () => Panel.current.GetComponentsInChildren<ListItem>().FirstOrDefault(r => (r.tagObject as PlayerRelationship)?.relatedPlayer.id == id);
+        Assert.True(game.RunUntil(() => row() != null, 300));
+        tabs.Find("Following").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(0, social.newIncomingFriendRequestCount);
+        tabs.Find("Friends").GetComponent<Button>().onClick.Invoke();
+        Assert.True(game.RunUntil(() => row() != null, 300));
+        // Accepting asks a second tap.
+        var accept = row().transform.Find("AcceptButton").GetComponent<Button>();
+        accept.onClick.Invoke();
+        accept.onClick.Invoke();
         Assert.True(game.RunUntil(() => social.friendsAcceptedCount == 1, 300));
         Assert.Equal(PlayerRelationship.STATUS_ACCEPTED, (int)game.server.Store.GetRelationships(id, null)[0]["status"]);
     }

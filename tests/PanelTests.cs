@@ -82,6 +82,9 @@ public class PanelTests
             InvitesView invites = Panel.current.GetComponentInChildren<InvitesView>();
             Press(game, invites.transform, "Header/CopyTag");
             Assert.Equal(GameController.playerManager.playerTag, UniClipboard.GetText());
+            Transform manage = Panel.current.transform;
+            Press(game, manage, "Header/Categories/Following");
+            Assert.True(game.RunUntil(() => Rows(manage).Any(row => row.transform.Find("Name").GetComponent<Text>().text == "Neighbour"), 300));
         }
     }
 
