@@ -62,8 +62,8 @@ public static partial class PrefabStandIns
             Part(p, "Header/CopyTag", typeof(Button));
             p.AddComponent<InvitesView>();
         }, typeof(RectTransform));
-        Prefab(Prefabs.UI_MANAGE_SOCIAL_INGAME_FRIENDS_VIEW, null, typeof(RectTransform), typeof(IngameFriendsView));
-        Prefab(Prefabs.UI_MANAGE_SOCIAL_FOLLOWERS_VIEW, null, typeof(RectTransform), typeof(FollowingView));
+        Prefab(Prefabs.UI_MANAGE_SOCIAL_INGAME_FRIENDS_VIEW, RelationshipsList, typeof(RectTransform), typeof(IngameFriendsView));
+        Prefab(Prefabs.UI_MANAGE_SOCIAL_FOLLOWERS_VIEW, RelationshipsList, typeof(RectTransform), typeof(FollowingView));
         Prefab(Prefabs.UI_MANAGE_SOCIAL_FRIEND_ITEM, p =>
         {
             PlayerRow(p);
@@ -71,6 +71,17 @@ public static partial class PrefabStandIns
             Part(p, "DeleteButton", typeof(Button), typeof(ButtonTransitionAnimator));
             Part(p, "AcceptButton", typeof(Button), typeof(ButtonTransitionAnimator));
         }, typeof(RectTransform), typeof(Button), typeof(ButtonTransitionAnimator), typeof(ListItem));
+        // Following and inviting a visited farm's player, in a dialog.
+        Prefab(Prefabs.UI_INVITE_PLAYER_VIEW, p =>
+        {
+            Part(p, "FollowLabel", typeof(Text));
+            Part(p, "FriendLabel", typeof(Text));
+            Part(p, "FollowButton/Text", typeof(Text));
+            Part(p, "FollowButton", typeof(CheckableButton));
+            Part(p, "FriendButton/Text", typeof(Text));
+            Part(p, "FriendButton", typeof(CheckableButton));
+            p.AddComponent<InvitePlayerView>();
+        }, typeof(RectTransform));
         Prefab(Prefabs.UI_FACEBOOK_LOGIN_VIEW, p =>
         {
             Part(p, "FacebookButton/Text", typeof(Text));
@@ -230,6 +241,13 @@ public static partial class PrefabStandIns
         Part(p, "Name", typeof(Text));
         Part(p, "Avatar/Image", typeof(Image));
         Part(p, "Avatar/FarmLevel/LevelText", typeof(Text));
+    }
+
+    /// <summary>A relationships list's empty view, with its text.</summary>
+    static void RelationshipsList(GameObject p)
+    {
+        Part(p, "EmptyView/Text", typeof(Text));
+        Serialized(p.GetComponent<RelationshipsView>(), "_emptyView", p.transform.Find("EmptyView"));
     }
 
     /// <summary>A leaderboard row: rank, player and score.</summary>

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Text;
 using System.Text.Json.Nodes;
 using UnityEngine.UI;
@@ -39,22 +40,39 @@ public class OnlineTests
         Assert.True(game.RunUntil(() => Panel.current is AlertDialog && !GameSerializer.instance.enabled, 300));
     }
 
+    /// <summary>The Syranor panel's form of a tab (pressed first), filled and sent.</summary>
+    static void Submit(string tab, string content, params string[] fields)
+    {
+        var panel = Panel.current.transform.Find("Wrapper");
+        panel.Find("Header/Categories/" + tab).GetComponent<Button>().onClick.Invoke();
+        Assert.True(panel.Find(content).gameObject.activeSelf);
+        for (int i = 0; i < fields.Length; i += 2)
+        {
+            panel.Find(content + "/Form/" + fields[i]).GetComponentInChildren<InputField>().text = fields[i + 1];
+        }
+        panel.Find(content + "/Form/SubmitButton").GetComponent<Button>().onClick.Invoke();
+    }
+
     [Fact]
     public void SyranorRegisterAndLoginLinkTheAccount()
     {
         using var game = LoadedGame.Start();
         var me = GameController.playerManager;
-        string message = null;
-        me.syranor.Register("farmer", "farmer@example.org", "secret", r => message = r.message);
-        Assert.True(game.RunUntil(() => message != null, 300));
-        Assert.True(me.IsLoggedInToWebPlay());
+        me.WebPlayLogin();
+        Assert.True(game.RunUntil(() => Panel.IsShowing<SyranorLoginPanel>(), 60));
+        Submit("Register", "RegisterContent", "Username", "farmer", "Email", "farmer@example.org", "Password", "secret");
+        Assert.True(game.RunUntil(() => me.IsLoggedInToWebPlay() && !Panel.IsShowing<SyranorLoginPanel>(), 300));
         me.WebPlayLogout();
-        message = null;
-        me.syranor.Login("farmer", "wrong", r => message = r.message);
-        Assert.True(game.RunUntil(() => message != null, 300));
+        // Reopened on the login form: its tab is the current one, so the register tab opens its form.
+        me.WebPlayLogin();
+        Assert.True(game.RunUntil(() => Panel.IsShowing<SyranorLoginPanel>(), 60));
+        Submit("Register", "RegisterContent");
+        Submit("Login", "LoginContent", "Username", "farmer", "Password", "wrong");
+        var error = Panel.current.transform.Find("Wrapper/LoginContent/Form/ErrorStatus").GetComponent<Text>();
+        Assert.True(game.RunUntil(() => !string.IsNullOrEmpty(error.text), 300));
         Assert.False(me.IsLoggedInToWebPlay());
-        me.syranor.Login("farmer@example.org", "secret", r => message = null);
-        Assert.True(game.RunUntil(() => message == null, 300));
+        Submit("Login", "LoginContent", "Username", "farmer@example.org", "Password", "secret");
+        Assert.True(game.RunUntil(() => !Panel.IsShowing<SyranorLoginPanel>(), 300));
         Assert.True(game.RunUntil(() => (string)ServerPlayer(game, me.playerId)["webPlayId"] == me.webPlayId, 600));
     }
 
@@ -88,10 +106,21 @@ public class OnlineTests
         // The server publishes the request on the player's topic; messaging hands it to the game.
         game.server.Store.AddRelationship(id, me, PlayerRelationship.TYPE_FRIEND);
         Assert.True(game.RunUntil(() => social.newIncomingFriendRequestCount == 1, 300));
-        PlayerRelationship request = null;
-        social.GetInGameFriends(list => request = list.Find(r => r.IsReceived()), true);
-        Assert.True(game.RunUntil(() => request != null, 300));
-        social.AcceptFriendRequest(request);
+        // The request's row on the friends tab; closing the tab marks it seen, the badge goes.
+        UIController.instance.ShowManageSocialPanel(null);
+        Assert.True(game.RunUntil(() => Panel.IsShowing<ManageSocialPanel>(), 60));
+        var tabs = Panel.current.transform.Find("Header/Categories");
+        tabs.Find("Friends").GetComponent<Button>().onClick.Invoke();
+        Func<ListItem> row = () => Panel.current.GetComponentsInChildren<ListItem>().FirstOrDefault(r => (r.tagObject as PlayerRelationship)?.relatedPlayer.id == id);
+        Assert.True(game.RunUntil(() => row() != null, 300));
+        tabs.Find("Following").GetComponent<Button>().onClick.Invoke();
+        Assert.Equal(0, social.newIncomingFriendRequestCount);
+        tabs.Find("Friends").GetComponent<Button>().onClick.Invoke();
+        Assert.True(game.RunUntil(() => row() != null, 300));
+        // Accepting asks a second tap.
+        var accept = row().transform.Find("AcceptButton").GetComponent<Button>();
+        accept.onClick.Invoke();
+        accept.onClick.Invoke();
         Assert.True(game.RunUntil(() => social.friendsAcceptedCount == 1, 300));
         Assert.Equal(PlayerRelationship.STATUS_ACCEPTED, (int)game.server.Store.GetRelationships(id, null)[0]["status"]);
     }
@@ -111,6 +140,15 @@ public class OnlineTests
         other.id = id;
         GameController.instance.LoadOtherFarm(other);
         Assert.True(game.RunUntil(() => GameController.playerManager.currentPlayer.id == id && GameHost.isLoaded && GameController.foreignRoadsideShop.GetBoxes().Count > 0, 3000));
+        // The HUD's invite button: the visited player is followed and invited from the dialog.
+        Assert.True(UIController.hud.inviteButton.gameObject.activeInHierarchy);
+        UIController.hud.inviteButton.onClick.Invoke();
+        Assert.True(game.RunUntil(() => Panel.current is Dialog, 60));
+        var invite = Panel.current.GetComponentInChildren<InvitePlayerView>().transform;
+        invite.Find("FollowButton").GetComponent<Button>().onClick.Invoke();
+        invite.Find("FriendButton").GetComponent<Button>().onClick.Invoke();
+        Assert.True(game.RunUntil(() => store.GetRelationships(me, null).Count == 2, 300));
+        Panel.current.Dismiss();
         UIController.instance.OnLikeClick();
         GameController.instance.ReportCurrentPlayer();
         Assert.True(game.RunUntil(() => Panel.current is AlertDialog, 60));
