@@ -46,6 +46,15 @@ public static class Scenes
             {
                 go.AddComponent<BuildingConstructionController>();
             }
+            // A map object has the box collider of its prefab: taps reach it through the camera's ray; vehicles drive through a field's.
+            if (typeof(MapObject).IsAssignableFrom(type) && go.GetComponent<Collider>() == null)
+            {
+                go.AddComponent<BoxCollider>();
+                if (typeof(Field).IsAssignableFrom(type))
+                {
+                    go.layer = LayerMask.NameToLayer("IgnoringVehicles");
+                }
+            }
             if (go.GetComponent(type) == null)
             {
                 go.AddComponent(type);
@@ -117,8 +126,9 @@ public static class Scenes
         Make("Buildings/FishingStorage", typeof(FishingStorage));
         Make("Buildings/Market/MyShop", typeof(MyRoadsideShop));
         Make("Buildings/Market/ForeignShop", typeof(ForeignRoadsideShop));
-        Make("Buildings/Bridge", typeof(Bridge));
-        Make("Buildings/Bridge/Abandoned", typeof(AbandonedBuilding), typeof(Animator));
+        // The bridge, in view of the farm; its ruin's collider stands round the bridge's, so a tap on the broken bridge reaches the ruin.
+        Make("Buildings/Bridge", typeof(Bridge)).transform.position = new Vector3(-6f, 0f, 6f);
+        Make("Buildings/Bridge/Abandoned", typeof(BoxCollider), typeof(AbandonedBuilding), typeof(Animator)).GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
         Make("Buildings/Well", typeof(Well));
         Make("Buildings/Fisherman", typeof(Fisherman));
         Make("Buildings/Boat", typeof(FishingBoat), typeof(Boat));

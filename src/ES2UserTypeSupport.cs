@@ -79,6 +79,16 @@ public static class ES2UserTypeSupport
 		{
 			go.AddComponent<BuildingConstructionController>();
 		}
+		// Every other map object (building, decoration...) has its prefab's box collider, so taps
+		// reach it; a field's is on the layer vehicles drive through.
+		if (typeof(MapObject).IsAssignableFrom(type) && !typeof(FarmAnimal).IsAssignableFrom(type))
+		{
+			go.AddComponent<BoxCollider>();
+			if (typeof(Field).IsAssignableFrom(type))
+			{
+				go.layer = LayerMask.NameToLayer("IgnoringVehicles");
+			}
+		}
 		if (typeof(Beehive).IsAssignableFrom(type))
 		{
 			go.AddComponent<BeehiveProductionController>();

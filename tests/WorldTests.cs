@@ -17,23 +17,31 @@ public class WorldTests
         return UnityEngine.Object.FindObjectOfType<T>();
     }
 
-    /// <summary>J12: a dropped building is built, rushed for gems, opened, upgraded with its cards for coins; a broken one is repaired.</summary>
+    /// <summary>A finger handed to Headless taps the point on the map, in view: the camera's ray takes it to the object there.</summary>
+    private static void Tap(GameHost game, Vector3 point)
+    {
+        Vector2 screen = Camera.main.WorldToScreenPoint(point);
+        Assert.True(new Rect(0f, 0f, Screen.width, Screen.height).Contains(screen));
+        Headless.TouchDown(0, screen);
+        game.RunFrames(1);
+        Headless.TouchUp(0);
+        game.RunFrames(5);
+    }
+
+    /// <summary>J12: a dropped building, tapped, is built, rushed for gems, opened, upgraded with its cards for coins; a broken one's ruin, tapped, is repaired.</summary>
     [Fact]
     public void BuildingIsConstructedRushedUpgradedAndRepaired()
     {
         using (var game = LoadedGame.Start())
         {
             GameController.farmLevel = 5;
-            GameObject go = new GameObject("Well");
-            go.SetActive(false);
-            go.AddComponent<BuildingConstructionController>();
-            Well well = go.AddComponent<Well>();
-            go.SetActive(true);
+            Well well = (Well)ES2UserTypeSupport.CreateComponent(typeof(Well));
+            well.transform.position = new Vector3(6f, 0f, 6f);
             game.RunFrames(5);
             well.StartConstruction(false);
             game.RunFrames(5);
             int gems = GameController.store.gems;
-            Show<RushButton>(game, () => UIController.instance.ShowPanel<BuildingConstructionPanel>(Prefabs.UI_BUILDING_CONSTRUCTION_PANEL, well)).Rush();
+            Show<RushButton>(game, () => Tap(game, well.transform.position)).Rush();
             Assert.True(game.RunUntil(() => well._buildingGiftBox != null && well._buildingGiftBox.gameObject.activeSelf, 60));
             Assert.True(GameController.store.gems < gems);
             well._buildingGiftBox.OnClick(null);
@@ -49,7 +57,7 @@ public class WorldTests
             Bridge bridge = GameController.bridge;
             bridge.currentLevel = 0;
             coins = GameController.store.coins;
-            Show<AbandonedBuildingPanel>(game, () => UIController.instance.ShowPanel<AbandonedBuildingPanel>("Prefabs/UI/AbandonedBuildingPanel", bridge)).Repair();
+            Show<AbandonedBuildingPanel>(game, () => Tap(game, bridge.transform.position)).Repair();
             Assert.True(game.RunUntil(() => bridge.IsRepaired(), 90));
             Assert.Equal(coins - bridge.GetRepairPrice().count, GameController.store.coins);
         }
