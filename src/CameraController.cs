@@ -5,7 +5,8 @@ using UnityEngine;
 /// Moves the farm camera: it looks at a point on the ground from a fixed angle, follows a moving
 /// target, frames an object in the part of the screen a panel leaves free and zooms. The look-at
 /// point stays inside areaBounds. Zoom is the camera's orthographic size; onZoomChanged tells the
-/// sound of the environment about it.
+/// sound of the environment about it. A one-finger drag on the map, begun over no UI, moves the
+/// look-at point and stops following; a Follow (an object's drag) ends it.
 /// </summary>
 public class CameraController : MonoBehaviour
 {
@@ -50,6 +51,10 @@ public class CameraController : MonoBehaviour
 	private float _zoomElapsed;
 	private Vector3 _defaultLookAt;
 	private float _defaultZoom;
+	private bool _dragArmed;
+	private bool _dragging;
+	private Vector3 _dragDownPosition;
+	private Vector3 _dragGroundPoint;
 
 	public static CameraController instance
 	{
@@ -105,6 +110,35 @@ public class CameraController : MonoBehaviour
 		}
 	}
 
+	void Update()
+	{
+		if (Input.GetMouseButtonDown(0))
+		{
+			_dragArmed = Input.touchCount < 2 && !UIController.HasUIInput() && Utils.PointToGround(Input.mousePosition, out _dragGroundPoint);
+			_dragging = false;
+			_dragDownPosition = Input.mousePosition;
+		}
+		else if (!Input.GetMouseButton(0) || Input.touchCount > 1)
+		{
+			_dragArmed = false;
+		}
+		else if (_dragArmed && (_dragging || Vector3.Distance(_dragDownPosition, Input.mousePosition) >= Utils.GetTouchSlopTolerance()))
+		{
+			// Past the touch slop the drag takes the camera: the ground point the finger went down
+			// on stays under it.
+			if (!_dragging)
+			{
+				StopFollowing();
+				_dragging = true;
+			}
+			Vector3 groundPoint;
+			if (Utils.PointToGround(Input.mousePosition, out groundPoint))
+			{
+				_lookAt = ClampToArea(_lookAt + _dragGroundPoint - groundPoint);
+			}
+		}
+	}
+
 	void LateUpdate()
 	{
 		if ((_state == State.FOLLOW || _state == State.LOCKED) && _followTarget != null)
@@ -146,6 +180,7 @@ public class CameraController : MonoBehaviour
 	/// </summary>
 	public void Follow(Func<Vector3> target, bool instant, float focusTime)
 	{
+		_dragArmed = false;
 		_followTarget = target;
 		_moveTime = instant ? 0f : focusTime;
 		_state = State.FOLLOW;

@@ -63,7 +63,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>J18: a click on the tractor starts its engine and shows the input panel; the harvest button lowers the harrows; closing the panel stops the engine.</summary>
+    /// <summary>J18: a click on the tractor starts its engine and shows the input panel; the harvest button lowers the harrows; a finger dragging the map takes the camera off the tractor, which stops the engine.</summary>
     [Fact]
     public void TractorStartsHarrowsAndStops()
     {
@@ -76,7 +76,11 @@ public class WorldTests
             Assert.True(tractor.engineOn && panel.gameObject.activeSelf);
             panel.Find("HarvestButton").GetComponent<Button>().onClick.Invoke();
             Assert.True(tractor.transform.Find("Harrows").gameObject.activeSelf);
-            panel.gameObject.SetActive(false);
+            Headless.TouchDown(0, new Vector2(300f, 200f));
+            game.RunFrames(1);
+            Headless.TouchMove(0, new Vector2(200f, 200f));
+            game.RunFrames(2);
+            Headless.TouchUp(0);
             game.RunFrames(2);
             Assert.False(tractor.engineOn);
         }
