@@ -5,8 +5,8 @@ using UnityEngine;
 /// Shared by the game's ES2UserType_* classes for objects that save themselves
 /// (SerializableObject). A record is the object's concrete type name, for map objects their id,
 /// then the object's own WriteState data. Reading finds the object the record belongs to (the map
-/// object with that id, the scene's single instance of a component type) or creates it, raises
-/// StateReader.onBeforeStateRead for it and lets it ReadState.
+/// object with that id, the scene's single instance of a component type) or creates it (a map
+/// object with its saved id), raises StateReader.onBeforeStateRead for it and lets it ReadState.
 /// </summary>
 public static class ES2UserTypeSupport
 {
@@ -33,6 +33,7 @@ public static class ES2UserTypeSupport
 			if (obj == null || obj.GetType() != type)
 			{
 				obj = CreateComponent(type);
+				((MapObject)obj).id = id;
 			}
 		}
 		else if (typeof(Component).IsAssignableFrom(type))

@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 /// <summary>J1/J2: the game starts through the host, reaches its loaded farm, saves on quit and loads that save on the next start.</summary>
@@ -36,26 +37,39 @@ public class StartTests
         }
     }
 
-    /// <summary>A decoration placed on the farm is saved, loaded, and saved again with the loaded farm.</summary>
+    /// <summary>Decorations placed on the farm are saved, loaded, and saved again with the loaded farm; with that save's controllers file garbled, the backup set is read over the failed read's objects and each saved decoration stands once.</summary>
     [Fact]
-    public void PlacedDecorationStaysThroughTwoLoads()
+    public void PlacedDecorationStaysThroughALoadAndARecovery()
     {
         string data;
+        long[] ids;
         using (var game = LoadedGame.Start())
         {
             data = game.dataPath;
             var flowers = (Decoration)ES2UserTypeSupport.CreateComponent(typeof(NectarSource));
             flowers.OnBeforeMapPlace();
+            // A fence refused at its drop is pooled and keeps its id: the placed fence takes the next.
+            ((MapObject)ES2UserTypeSupport.CreateComponent(typeof(FenceDecoration))).Dispose();
+            ((MapObject)ES2UserTypeSupport.CreateComponent(typeof(FenceDecoration))).OnBeforeMapPlace();
+            ids = GameController.decorations.Select(d => d.id).ToArray();
             game.RunFrames(5);
             game.QuitSaved();
         }
         for (int run = 0; run < 2; run++)
         {
+            if (run == 1)
+            {
+                string controllers = Path.Combine(data, GameSerializer.SAVED_OBJECTS);
+                byte[] bytes = File.ReadAllBytes(controllers);
+                for (int i = bytes.Length / 2; i < bytes.Length; i++)
+                    bytes[i] ^= 0x5A;
+                File.WriteAllBytes(controllers, bytes);
+            }
             using (var game = new GameHost(data))
             {
                 game.Start();
                 Assert.True(game.RunUntilLoaded(3000));
-                Assert.Contains(GameController.decorations, d => d is NectarSource);
+                Assert.Equal(ids, GameController.decorations.Select(d => d.id));
                 game.QuitSaved();
             }
         }
