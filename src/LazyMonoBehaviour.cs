@@ -234,12 +234,13 @@ public abstract class LazyMonoBehaviour : Handler
 		InitRemoteProperties();
 
 		IEnumerator routine = Initialize();
-		while (true)
+		// A failure the routine reports ends it: one failed initialization, one error.
+		while (!_failed)
 		{
 			object current;
 			try
 			{
-				if (routine == null || !routine.MoveNext())
+				if (routine == null || !routine.MoveNext() || _failed)
 				{
 					break;
 				}
@@ -279,8 +280,8 @@ public abstract class LazyMonoBehaviour : Handler
 	}
 
 	/// <summary>
-	/// Called when Initialize fails. The component no longer holds up its phase; onInitError is
-	/// told about the failure.
+	/// Called when Initialize fails. Its routine stops, the component no longer holds up its
+	/// phase; onInitError is told about the failure.
 	/// </summary>
 	protected virtual void OnInitializationError(Exception e)
 	{

@@ -26,29 +26,58 @@ public class ModesTests
         }
     }
 
+    /// <summary>The state reloads; with the player's id in the map garbled the farm can't load: one panel offers recovery, a wrong code leaves the code's dialog up, the player's code brings the farm back from the backend.</summary>
     [Fact]
     public void StateReloadsAndFarmIsRecoveredFromBackend()
     {
+        string data;
+        int coins;
         using (var game = LoadedGame.Start())
         {
-            int coins = GameController.store.coins;
+            data = game.dataPath;
+            coins = GameController.store.coins;
             GameController.store.coins += 1000;
             GameController.instance.ReloadState();
             game.RunFrames(3);
             Assert.True(game.RunUntilLoaded(3000));
             Assert.Equal(coins, GameController.store.coins);
 
-            // A map change saves the map to the backend too; the lost local map comes back from there.
+            // A map change saves the map to the backend too.
             Events.Trigger(GameEvent.Type.FARM_RENAMED);
-            string map = GameSerializer.DefaultSaveData().mapDataPath;
             Assert.True(game.RunUntil(() => game.server.Store.GetBlob(GameController.playerManager.player.id) != null, 600));
-            File.Delete(map);
-            GameController.instance.RecoverFarm(GameController.playerManager.player.id);
-            Assert.True(game.RunUntil(() => File.Exists(map), 300));
-            game.RunFrames(3);
+            game.QuitSaved();
+        }
+        // The map garbled: a character of the player's id (after the file's mark, the two versions,
+        // the string's flag and length) and the second half, the farm's objects.
+        string map = Path.Combine(data, GameSerializer.SAVED_GAME_DATA);
+        byte[] bytes = File.ReadAllBytes(map);
+        bytes[14] ^= 1;
+        for (int i = bytes.Length / 2; i < bytes.Length; i++)
+            bytes[i] ^= 0x5A;
+        File.WriteAllBytes(map, bytes);
+        using (var game = new GameHost(data))
+        {
+            game.Start();
+            Assert.True(game.RunUntil(() => Panel.current is FarmStateErrorPanel, 3000));
+            Press(game, Panel.current.transform, "RecoverButton");
+            var dialog = Assert.IsType<AlertDialog>(Panel.current);
+            var view = dialog.GetComponentInChildren<RecoveryCodeView>();
+            foreach (string code in new[] { "wrong", GameController.playerManager.player.id })
+            {
+                Assert.Same(dialog, Panel.current);
+                Assert.True(view.gameObject.activeInHierarchy);
+                view.transform.Find("Input").GetComponent<InputField>().text = code;
+                Press(game, view.transform, "RecoverButton");
+            }
             Assert.True(game.RunUntilLoaded(3000));
             Assert.Equal(coins, GameController.store.coins);
         }
+    }
+
+    static void Press(GameHost game, Transform panel, string button)
+    {
+        panel.Find(button).GetComponent<Button>().onClick.Invoke();
+        game.RunFrames(30);
     }
 
     [Fact]
