@@ -3,7 +3,8 @@ using UnityEngine.UI;
 
 /// <summary>
 /// Info tab of a competition event: the global event info plus the player's score towards the
-/// personal goal; the locate button shows where the competition's rewards appear.
+/// personal goals (the bar runs to the highest); the locate button shows where the competition's
+/// rewards appear.
 /// </summary>
 public abstract class CompetitionInfoView : GlobalEventInfoView {
 	protected Competition _currentCompetition;
@@ -24,6 +25,7 @@ public abstract class CompetitionInfoView : GlobalEventInfoView {
 	protected override void ApplyObject(object obj) {
 		base.ApplyObject(obj);
 		_currentCompetition = _event as Competition;
+		_goalBar.maxValue = Mathf.Max(_currentCompetition.goals);
 		_goalBar.SetProgress(_currentCompetition.GetScoreData().score);
 	}
 

@@ -85,7 +85,7 @@ public class PanelTests
         }
     }
 
-    /// <summary>J26, J17: on a new farm, a tap on the roadside shop lists its boxes and an empty one opens the sale creator; a tap on the competitions board shows the running competition's score, and its tabs the leaderboards.</summary>
+    /// <summary>J26, J17: on a new farm, a tap on the roadside shop lists its boxes and an empty one opens the sale creator; a tap on the competitions board shows the running competition's score on its goals bar, and its tabs the leaderboards.</summary>
     [Fact]
     public void RoadsideShopAndFishingCompetitionOpenFromTaps()
     {
@@ -120,6 +120,8 @@ public class PanelTests
             Transform panel = Panel.current.transform;
             FishingEventInfoView info = panel.GetComponentInChildren<FishingEventInfoView>();
             Assert.Equal(((FishingEvent)controller.currentEvent).score.ToString(), info.transform.Find("ActiveInfo/ScoreInfo/Score").GetComponent<Text>().text);
+            // The goals bar runs to the highest goal (200).
+            Assert.Equal(((FishingEvent)controller.currentEvent).score / 200f, info.transform.Find("ProgressBar/Content").localScale.x, 3);
             Press(game, panel, "Header/Categories/Global");
             Assert.True(game.RunUntil(() => panel.GetComponentInChildren<FishingCompetitionLeaderboard>() != null && Rows(panel).Length > 0, 300));
             Press(game, panel, "Header/Categories/Friends");
