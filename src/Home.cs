@@ -28,6 +28,11 @@ public class Home : Building
 		return typeof(HomePanel);
 	}
 
+	public override string GetPanelPrefab()
+	{
+		return Prefabs.UI_HOME_PANEL;
+	}
+
 	public override bool IsMovable()
 	{
 		return false;

@@ -126,15 +126,20 @@ public class PanelTests
             Assert.True(game.RunUntil(() => panel.GetComponentInChildren<FriendsCompetitionLeaderboardView>() != null && Rows(panel).Length > 0, 300));
         }
     }
-    /// <summary>J15, J35: the home panel's tab buttons switch its tabs: the collectibles tab lists its cards by category; the settings' own tab buttons switch their panels.</summary>
+    /// <summary>J15, J35: a tap on the farmhouse opens the home panel, whose tab buttons switch its tabs: the collectibles tab lists its cards by category; the settings' own tab buttons switch their panels.</summary>
     [Fact]
     public void HomePanelTabsOpenFromTheirButtons()
     {
         using (var game = LoadedGame.Start())
         {
-            UIController.instance.ShowSettingsPanel();
+            // The farmhouse opens at farm level 1, where the first offer shows.
+            LevelUp(game);
+            Assert.True(game.RunUntil(() => Panel.IsShowing<SpecialOfferPanel>(), 300));
+            DismissAll(game);
+            GameController.home.OnClick(null);
             Assert.True(game.RunUntil(() => Panel.IsShowing<HomePanel>(), 60));
             Transform home = Panel.current.transform;
+            Press(game, home, "Header/Tabs/Settings");
             Transform settings = home.GetComponentInChildren<SettingsView>().transform;
             Press(game, settings, "Header/Categories/Notifications");
             Assert.True(settings.Find("Content/NotificationsPanel").gameObject.activeSelf);
