@@ -96,9 +96,9 @@ public abstract class CapacityUpgradePanel : Panel
 		Storage.ForType (ingredient.type).AwakeForceMode ();
 		new ProductCount (ingredient.type, ingredient.MissingCount ()).CollectAndAnimate ();
 		Refresh ();
-		// The parent is refreshed only once every ingredient is in hand, so its view can show the
-		// building as ready.
-		if (_building.IsReadyForUpgrade ()) {
+		// The parent, when the panel was opened from one (a tap on the barn or silo opens it alone),
+		// is refreshed only once every ingredient is in hand, so its view can show the building as ready.
+		if (_building.IsReadyForUpgrade () && _parent != null) {
 			_parent.Refresh();
 		}
 	}

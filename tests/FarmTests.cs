@@ -68,13 +68,14 @@ public class FarmTests
             var demand = new System.Collections.Generic.Dictionary<Type, int>();
             new StorageUpgradeAnalyzer().Calculate((type, count) => demand[type] = count);
             Assert.Equal(ingredients.Select(i => i.count), ingredients.Select(i => demand[i.type]));
+            Storage.Add(ingredients[1].type, ingredients[1].count);
             Storage.Add(ingredients[2].type, ingredients[2].count);
             silo.OnClick(null);
             var panel = Shown<StorageBuildingUpgradePanel>(game);
             int gems = GameController.store.gems;
-            panel.transform.Find("Wrapper/Content").GetChild(0).GetComponentInChildren<RushButton>(true).Rush();
+            // The last missing resource is bought with gems on its row.
+            panel.transform.Find("Wrapper/Content").GetChild(0).GetComponentInChildren<RushButton>().GetComponent<Button>().onClick.Invoke();
             Assert.Equal(gems - ingredients[0].count * (int)ingredients[0].product.GetGemsValue(), GameController.store.gems);
-            Storage.Add(ingredients[1].type, ingredients[1].count);
             panel.transform.Find("Wrapper/Content/UpgradeButton").GetComponent<Button>().onClick.Invoke();
             Assert.Equal(level + 1, silo.currentLevel);
             Assert.True(silo.GetStorage().capacity > capacity);
