@@ -39,6 +39,12 @@ public abstract class FloatingPanel : Panel {
 		base.OnBeforeShow();
 		InputModule.onInputStart -= OnInputStart;
 		InputModule.onInputStart += OnInputStart;
+		// A drag followed since the panel was dismissed is followed by Update again.
+		InputModule.onInputEnd -= OnDraggedInputEnd;
+	}
+
+	private void OnDestroy() {
+		InputModule.onInputEnd -= OnDraggedInputEnd;
 	}
 
 	protected override void ApplyObject(object obj) {

@@ -131,7 +131,7 @@ public class FarmJobsTests
         }
     }
 
-    /// <summary>J11: choosing a pet brings it to the farm; its feed tab lists the silo's foods; a toy dragged out of its panel (which closes) is thrown when the finger lifts.</summary>
+    /// <summary>J11: choosing a pet brings it to the farm; its feed tab lists the silo's foods; a toy dragged out of its panel (which closes, and may open and close again meanwhile) is thrown when the finger lifts.</summary>
     [Fact]
     public void ChosenPetEatsSiloFoodsAndChasesADraggedToy()
     {
@@ -169,8 +169,16 @@ public class FarmJobsTests
             game.RunFrames(2);
             Headless.TouchMove(0, finger + new Vector2(0f, 200f));
             Assert.True(game.RunUntil(() => !Panel.IsShowing<PetInfoPanel>(), 10));
+            // While the toy is dragged, a tap on the pet opens its panel again and its close button closes it.
+            pet.OnClick(null);
+            Assert.True(game.RunUntil(() => Panel.IsShowing<PetInfoPanel>(), 10));
+            panel.transform.Find("CloseButton").GetComponent<Button>().onClick.Invoke();
+            // No finger-lift handler throws (that stops the others).
+            string exception = null;
+            Application.logMessageReceived += (message, stack, type) => exception = type == LogType.Exception ? message : exception;
             Headless.TouchUp(0);
             Assert.True(game.RunUntil(() => pet.toyController != null, 10));
+            Assert.Null(exception);
         }
     }
 }
