@@ -1,7 +1,7 @@
 /// <summary>
 /// A production building whose orders wait in a queue.
 /// </summary>
-public class QueuedProductionBuilding : ProductionBuilding
+public abstract class QueuedProductionBuilding : ProductionBuilding
 {
 	private QueuedProductionController _productionController;
 

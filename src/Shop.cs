@@ -67,8 +67,10 @@ public class Shop
 		foreach (string name in GameController.parameters.GetSheet(SHEET).Keys)
 		{
 			Type type = Type.GetType(name);
-			// A row without a PRICE is not for sale (the farm's own buildings, the wild birds, the stalls...).
-			if (type == null || type.IsAbstract || !typeof(MapObject).IsAssignableFrom(type) || !GameController.parameters.HasParam(SHEET, name, Params.PRICE))
+			// A row without a PRICE is not for sale (the farm's own buildings, the wild birds, the stalls...);
+			// nor is the bridge, repaired where it stands for its PRICE (GetRepairPrice).
+			if (type == null || type.IsAbstract || !typeof(MapObject).IsAssignableFrom(type) || !GameController.parameters.HasParam(SHEET, name, Params.PRICE)
+				|| type == typeof(Bridge))
 			{
 				continue;
 			}

@@ -113,9 +113,9 @@ public class ShopTests
         {
             GameController.farmLevel = 3;
             Vector3 place = new Vector3(9f, 0f, 9f);
-            // The farm's home and the wild bird are not for sale: no row (a cowshed has one).
+            // The farm's home, its bridge (repaired, not bought), the queued production buildings' base class and the wild bird are not for sale: no row (a cowshed has one).
             Type[] buildings = Rows(game, 0).Select(r => ((Shop.Item)r.tagObject).type).ToArray();
-            Assert.True(buildings.Contains(typeof(Cowshed)) && !buildings.Contains(typeof(Home)));
+            Assert.True(buildings.Contains(typeof(Cowshed)) && !buildings.Intersect(new[] { typeof(Home), typeof(Bridge), typeof(QueuedProductionBuilding) }).Any());
             Assert.DoesNotContain(typeof(WildAnimal), Rows(game, 1).Select(r => ((Shop.Item)r.tagObject).type));
             GameController.store.coins = 299;
             DragTo(game, OpenRow(game, typeof(Cowshed), 0), place);
