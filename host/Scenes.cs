@@ -117,7 +117,9 @@ public static class Scenes
         Make("Buildings/FishingStorage", typeof(FishingStorage));
         Make("Buildings/Market/MyShop", typeof(MyRoadsideShop));
         Make("Buildings/Market/ForeignShop", typeof(ForeignRoadsideShop));
-        Make("Buildings/Bridge", typeof(Bridge));
+        // The farm's bridge starts broken (level 0), a ruin under it, to be repaired for coins.
+        typeof(Building).GetField("_initialLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance)
+            .SetValue(Make("Buildings/Bridge", typeof(Bridge)).GetComponent<Bridge>(), 0);
         Make("Buildings/Bridge/Abandoned", typeof(AbandonedBuilding), typeof(Animator));
         Make("Buildings/Well", typeof(Well));
         Make("Buildings/Fisherman", typeof(Fisherman));

@@ -17,7 +17,7 @@ public class WorldTests
         return UnityEngine.Object.FindObjectOfType<T>();
     }
 
-    /// <summary>J12: a dropped building is built, rushed for gems, opened, upgraded with its cards for coins; a broken one is repaired.</summary>
+    /// <summary>J12: a dropped building is built, rushed for gems, opened, upgraded with its cards for coins; the farm's broken bridge is repaired.</summary>
     [Fact]
     public void BuildingIsConstructedRushedUpgradedAndRepaired()
     {
@@ -46,10 +46,12 @@ public class WorldTests
             Assert.Equal(2, well.currentLevel);
             Assert.Equal(coins - well.GetUpgradePrice(2).count, GameController.store.coins);
 
+            // The farm's bridge starts broken: a tap on the ruin under it offers the repair, pressed on the panel.
             Bridge bridge = GameController.bridge;
-            bridge.currentLevel = 0;
+            Assert.False(bridge.IsRepaired());
             coins = GameController.store.coins;
-            Show<AbandonedBuildingPanel>(game, () => UIController.instance.ShowPanel<AbandonedBuildingPanel>("Prefabs/UI/AbandonedBuildingPanel", bridge)).Repair();
+            var repair = Show<AbandonedBuildingPanel>(game, () => bridge.GetComponentInChildren<AbandonedBuilding>().OnClick(null));
+            repair.transform.Find("RepairButton").GetComponent<Button>().onClick.Invoke();
             Assert.True(game.RunUntil(() => bridge.IsRepaired(), 90));
             Assert.Equal(coins - bridge.GetRepairPrice().count, GameController.store.coins);
         }
