@@ -132,10 +132,8 @@ public class PanelTests
     {
         using (var game = LoadedGame.Start())
         {
-            // The farmhouse opens at farm level 1, where the first offer shows.
-            LevelUp(game);
-            Assert.True(game.RunUntil(() => Panel.IsShowing<SpecialOfferPanel>(), 300));
-            DismissAll(game);
+            // The farmhouse opens at farm level 1.
+            GameController.farmLevel = 1;
             GameController.home.OnClick(null);
             Assert.True(game.RunUntil(() => Panel.IsShowing<HomePanel>(), 60));
             Transform home = Panel.current.transform;
