@@ -126,8 +126,11 @@ public static class Scenes
         Make("Buildings/FishingStorage", typeof(FishingStorage));
         Make("Buildings/Market/MyShop", typeof(MyRoadsideShop));
         Make("Buildings/Market/ForeignShop", typeof(ForeignRoadsideShop));
-        // The bridge, in view of the farm; its ruin's collider stands round the bridge's, so a tap on the broken bridge reaches the ruin.
-        Make("Buildings/Bridge", typeof(Bridge)).transform.position = new Vector3(-6f, 0f, 6f);
+        // The farm's bridge starts broken (level 0), in view of the farm, a ruin under it, to be repaired for coins; the
+        // ruin's collider stands round the bridge's, so a tap on the broken bridge reaches the ruin.
+        Bridge bridge = Make("Buildings/Bridge", typeof(Bridge)).GetComponent<Bridge>();
+        bridge.transform.position = new Vector3(-6f, 0f, 6f);
+        typeof(Building).GetField("_initialLevel", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(bridge, 0);
         Make("Buildings/Bridge/Abandoned", typeof(BoxCollider), typeof(AbandonedBuilding), typeof(Animator)).GetComponent<BoxCollider>().size = new Vector3(2f, 2f, 2f);
         Make("Buildings/Well", typeof(Well));
         Make("Buildings/Fisherman", typeof(Fisherman));

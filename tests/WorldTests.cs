@@ -54,10 +54,12 @@ public class WorldTests
             Assert.Equal(2, well.currentLevel);
             Assert.Equal(coins - well.GetUpgradePrice(2).count, GameController.store.coins);
 
+            // The farm's bridge starts broken: a tap on the ruin under it offers the repair, pressed on the panel.
             Bridge bridge = GameController.bridge;
-            bridge.currentLevel = 0;
+            Assert.False(bridge.IsRepaired());
             coins = GameController.store.coins;
-            Show<AbandonedBuildingPanel>(game, () => Tap(game, bridge.transform.position)).Repair();
+            var repair = Show<AbandonedBuildingPanel>(game, () => Tap(game, bridge.transform.position));
+            repair.transform.Find("RepairButton").GetComponent<Button>().onClick.Invoke();
             Assert.True(game.RunUntil(() => bridge.IsRepaired(), 90));
             Assert.Equal(coins - bridge.GetRepairPrice().count, GameController.store.coins);
         }
