@@ -114,7 +114,7 @@ public class CameraController : MonoBehaviour
 	{
 		if (Input.GetMouseButtonDown(0))
 		{
-			_dragArmed = Input.touchCount < 2 && !UIController.HasUIInput() && Utils.PointToGround(Input.mousePosition, out _dragGroundPoint);
+			_dragArmed = Input.touchCount < 2 && Utils.PointToGround(Input.mousePosition, out _dragGroundPoint);
 			_dragging = false;
 			_dragDownPosition = Input.mousePosition;
 		}
@@ -124,10 +124,16 @@ public class CameraController : MonoBehaviour
 		}
 		else if (_dragArmed && (_dragging || Vector3.Distance(_dragDownPosition, Input.mousePosition) >= Utils.GetTouchSlopTolerance()))
 		{
-			// Past the touch slop the drag takes the camera: the ground point the finger went down
-			// on stays under it.
+			// Past the touch slop the drag takes the camera, unless the finger went down on the UI
+			// (known by then, whichever of the camera and the input module updates first): the
+			// ground point the finger went down on stays under it.
 			if (!_dragging)
 			{
+				if (UIController.HasUIInput())
+				{
+					_dragArmed = false;
+					return;
+				}
 				StopFollowing();
 				_dragging = true;
 			}

@@ -65,7 +65,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>J18: a click on the tractor starts its engine and shows the input panel; the harvest button lowers the harrows; a finger dragging the map takes the camera off the tractor, which stops the engine.</summary>
+    /// <summary>J18: a click on the tractor starts its engine and shows the input panel; the harvest button lowers the harrows; a finger on the steering wheel turns the front wheels; a finger dragging the map takes the camera off the tractor, which stops the engine.</summary>
     [Fact]
     public void TractorStartsHarrowsAndStops()
     {
@@ -78,6 +78,17 @@ public class WorldTests
             Assert.True(tractor.engineOn && panel.gameObject.activeSelf);
             panel.Find("HarvestButton").GetComponent<Button>().onClick.Invoke();
             Assert.True(tractor.transform.Find("Harrows").gameObject.activeSelf);
+            // A finger on the steering wheel, moved to the side, turns the front wheels: the engine runs on.
+            Transform wheel = panel.Find("SteeringWheel");
+            Headless.TouchDown(0, wheel.position);
+            ExecuteEvents.Execute(wheel.gameObject, new PointerEventData(EventSystem.current) { pointerId = 0, position = wheel.position }, ExecuteEvents.pointerDownHandler);
+            game.RunFrames(1);
+            Headless.TouchMove(0, wheel.position + new Vector3(150f, 0f));
+            game.RunFrames(10);
+            Assert.NotEqual(0f, tractor.GetComponentsInChildren<WheelCollider>().Max(w => Mathf.Abs(w.steerAngle)));
+            Headless.TouchUp(0);
+            game.RunFrames(2);
+            Assert.True(tractor.engineOn);
             Headless.TouchDown(0, new Vector2(300f, 200f));
             game.RunFrames(1);
             Headless.TouchMove(0, new Vector2(200f, 200f));

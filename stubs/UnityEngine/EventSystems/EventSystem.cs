@@ -1,4 +1,4 @@
-// Stand-in of the Unity engine: EventSystem, the scene's event hub: each frame the touches go, as pointer events, to the object the main camera's ray hits first (as a PhysicsRaycaster's); UI is not hit (the host sends UI clicks through ExecuteEvents).
+// Stand-in of the Unity engine: EventSystem, the scene's event hub: each frame the touches go, as pointer events, to the object the main camera's ray hits first (as a PhysicsRaycaster's); UI is not hit (the host sends UI clicks through ExecuteEvents; a pointer so pressed on a UI object is over the UI until its touch ends).
 using System.Collections.Generic;
 
 namespace UnityEngine.EventSystems
@@ -28,9 +28,12 @@ namespace UnityEngine.EventSystems
 
 		public void SetSelectedGameObject(GameObject selected) { currentSelectedGameObject = selected; }
 
-		/// <summary>No pointer is ever over the UI here: Input reports no touches.</summary>
-		public bool IsPointerOverGameObject() { return false; }
-		public bool IsPointerOverGameObject(int pointerId) { return false; }
+		/// <summary>Pointers pressed on the UI (UI presses come through ExecuteEvents here), until their touch ends.</summary>
+		internal readonly HashSet<int> uiPointers = new HashSet<int>();
+
+		/// <summary>The mouse (pointer -1) or the pointer is over a UI object it pressed.</summary>
+		public bool IsPointerOverGameObject() { return IsPointerOverGameObject(-1); }
+		public bool IsPointerOverGameObject(int pointerId) { return uiPointers.Contains(pointerId); }
 
 		/// <summary>The frame's touches as pointer down, drag and up/click events, from the current event system (called by the frame loop before Update).</summary>
 		internal static void ProcessTouches()
@@ -72,6 +75,7 @@ namespace UnityEngine.EventSystems
 			}
 			if (touch.phase == TouchPhase.Ended || touch.phase == TouchPhase.Canceled) {
 				_pointers.Remove(touch.fingerId);
+				uiPointers.Remove(touch.fingerId);
 				ExecuteEvents.Execute(data.pointerPress, data, ExecuteEvents.pointerUpHandler);
 				GameObject clickHandler = ExecuteEvents.GetEventHandler<IPointerClickHandler>(RaycastPointer(touch.position));
 				if (data.eligibleForClick && data.pointerPress != null && data.pointerPress == clickHandler && touch.phase == TouchPhase.Ended) {

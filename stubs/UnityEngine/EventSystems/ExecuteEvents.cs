@@ -29,6 +29,11 @@ namespace UnityEngine.EventSystems
 		public static bool Execute<T>(GameObject target, BaseEventData eventData, EventFunction<T> functor) where T : IEventSystemHandler
 		{
 			var handlers = GetHandlers<T>(target);
+			// A press on a UI object: its pointer is over the UI until its touch ends.
+			var pointer = eventData as PointerEventData;
+			if (typeof(T) == typeof(IPointerDownHandler) && pointer != null && target != null && target.transform is RectTransform && EventSystem.current != null) {
+				EventSystem.current.uiPointers.Add(pointer.pointerId);
+			}
 			foreach (T handler in handlers) {
 				try {
 					functor(handler, eventData);
