@@ -212,9 +212,12 @@ public class SocialPanel : ListViewPanel
 
     protected override void OnDismiss()
     {
-        // Marks every row still on screen as seen when the panel closes.
+        // Marks every row still on screen as seen when the panel closes (rows left over from a
+        // longer list are switched off).
         foreach (Transform row in listContainer)
         {
+            if (!row.gameObject.activeSelf)
+                continue;
             ListItem item = row.GetComponentInChildren<ListItem>();
             PlayerRelationship rel = (PlayerRelationship)item.tagObject;
             

@@ -34,7 +34,7 @@ public class PanelTests
         return list.GetComponentsInChildren<ListItem>().Where(row => row.tagObject != null).ToArray();
     }
 
-    /// <summary>J18, J27: the level-up to 2 unlocks the tractor and shows its hint; at the social level the HUD's social button opens the friends list, whose tab, leaderboards and manage buttons open theirs.</summary>
+    /// <summary>J18, J27: the level-up to 2 unlocks the tractor and shows its hint; at the social level the HUD's social button opens the friends list, whose tab, leaderboards and manage buttons open theirs; it closes after a tab of fewer rows.</summary>
     [Fact]
     public void LevelUpHintAndSocialPanelsOpenFromTheirButtons()
     {
@@ -55,13 +55,16 @@ public class PanelTests
             DismissAll(game);
 
             var social = GameController.socialListsManager;
-            string id = Guid.NewGuid().ToString();
-            game.server.Store.StartSession(new System.Text.Json.Nodes.JsonObject { ["id"] = id, ["localId"] = "other-device", ["name"] = "Neighbour", ["level"] = 3 });
-            Player other = null;
-            social.FindPlayerByTag(PlayerManager.PlayerIdToTag(id), p => other = p);
-            Assert.True(game.RunUntil(() => other != null && social.CanFollow(other), 300));
-            social.Follow(other);
-            Assert.True(game.RunUntil(() => social.IsFollowing(other), 300));
+            foreach (string name in new[] { "Neighbour", "Other" })
+            {
+                string id = Guid.NewGuid().ToString();
+                game.server.Store.StartSession(new System.Text.Json.Nodes.JsonObject { ["id"] = id, ["localId"] = "other-device", ["name"] = name, ["level"] = 3 });
+                Player other = null;
+                social.FindPlayerByTag(PlayerManager.PlayerIdToTag(id), p => other = p);
+                Assert.True(game.RunUntil(() => other != null && social.CanFollow(other), 300));
+                social.Follow(other);
+                Assert.True(game.RunUntil(() => social.IsFollowing(other), 300));
+            }
 
             UIController.hud.socialButton.onClick.Invoke();
             Assert.True(game.RunUntil(() => Panel.IsShowing<SocialPanel>(), 60));
@@ -85,6 +88,14 @@ public class PanelTests
             Transform manage = Panel.current.transform;
             Press(game, manage, "Header/Categories/Following");
             Assert.True(game.RunUntil(() => Rows(manage).Any(row => row.transform.Find("Name").GetComponent<Text>().text == "Neighbour"), 300));
+            Panel.current.Dismiss();
+            game.RunFrames(10);
+
+            // The friends tab lists fewer rows than the two followed: the list closes with its surplus rows switched off.
+            Press(game, panel, "Wrapper/Content/Categories/InactiveTabs/Friends");
+            Assert.True(Rows(panel).Length < 2);
+            Panel.current.Dismiss();
+            Assert.False(Panel.IsShowing<SocialPanel>());
         }
     }
 
