@@ -20,6 +20,19 @@ public static partial class PrefabStandIns
             p.AddComponent<PetInfoPanel>();
         }, typeof(RectTransform));
 
+        // An animal building's panel takes the right of the screen like the pet's; its action rows (feed, collect) lie in it.
+        Prefab(Prefabs.UI_ANIMAL_BUILDING_INFO_PANEL, p =>
+        {
+            RectTransform rect = (RectTransform)p.transform;
+            rect.anchorMin = new Vector2(0.6f, 0f);
+            rect.anchorMax = new Vector2(1f, 1f);
+            rect.sizeDelta = Vector2.zero;
+            p.AddComponent<AnimalBuildingInfoPanel>();
+        }, typeof(RectTransform));
+        // An action row of the floating panels (the panel adds its icon and badge): a rectangle without size, as the overlay
+        // canvas here measures in pixels and a swipe from the row takes its width for world units.
+        Prefab(RecyclerAdapter.ACTION_ROW_PREFAB, p => ((RectTransform)p.transform).sizeDelta = Vector2.zero, typeof(RectTransform));
+
         // A farm animal's panel content: name, hearts, the hats and glasses switches; a pet's also its four need bars.
         Prefab(Prefabs.UI_PET_PANEL_CONTENT, p =>
         {

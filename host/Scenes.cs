@@ -210,8 +210,9 @@ public static class Scenes
     private static void BuildModeFarm()
     {
         Make("Henhouse", typeof(Henhouse)).transform.position = new Vector3(-12f, 0f, -12f);
-        GameObject chicken = Make("Henhouse/Chicken", typeof(Rigidbody), typeof(Chicken));
+        GameObject chicken = Make("Henhouse/Chicken", typeof(Rigidbody), typeof(BoxCollider), typeof(Chicken));
         chicken.tag = "Animal";
+        chicken.layer = LayerMask.NameToLayer("Animals");
         chicken.GetComponent<Rigidbody>().isKinematic = true;
         Make("AppleTree", typeof(AppleTree)).transform.position = new Vector3(-20f, 0f, -4f);
         GameObject field = Make("Field", typeof(Field));

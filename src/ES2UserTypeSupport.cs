@@ -86,6 +86,7 @@ public static class ES2UserTypeSupport
 		if (typeof(FarmAnimal).IsAssignableFrom(type))
 		{
 			go.AddComponent<BoxCollider>();
+			go.layer = LayerMask.NameToLayer("Animals");
 		}
 		Component component = go.AddComponent(type);
 		go.SetActive(true);

@@ -266,6 +266,13 @@ public abstract class FloatingPanel : Panel {
 		}
 
 		protected override void OnCreateRow(ListItem row, object forObject) {
+		}
+
+		/// <summary>
+		/// Every row filled for the adapter can be dragged until the panel says otherwise: a reused
+		/// row keeps nothing of the category it showed before.
+		/// </summary>
+		protected override void OnBeforePopulate(ListItem row, object forObject) {
 			row.dragEnabled = true;
 		}
 

@@ -1,23 +1,44 @@
 using System;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
 /// <summary>J8-J11, J15: animals fed and collected by swipe, production rushed for gems, caught up after absence and saved; beehive honey; pet care and droppings; hat cards and wearing hats.</summary>
 public class FarmAnimalTests
 {
-    /// <summary>The swipe over an animal (the stand-in's raycasts hit nothing, so the test names the animal under the finger).</summary>
-    class Feeder : AnimalFeeder
+    /// <summary>The action rows of the shown panel.</summary>
+    static Transform Rows()
     {
-        public Feeder(Type t) : base(null, t) { }
-        public bool Over(Component a) { return OnSwipe(a.gameObject); }
+        return Panel.current.transform.Find("Actions/Content");
     }
 
-    class Collector : AnimalCollector
+    /// <summary>The finger rests on an action row of the shown panel (pressed as UI, on the panel; a row's tooltip shows beside it), swipes out over the point and is lifted.</summary>
+    static void Swipe(GameHost game, Transform row, Vector3 over)
     {
-        public Collector(Type t) : base(t) { }
-        public bool Over(Component a) { return OnSwipe(a.gameObject); }
+        Vector2 press = RectTransformUtility.WorldToScreenPoint(null, row.position);
+        Headless.TouchDown(0, press);
+        game.RunFrames(1);
+        ExecuteEvents.Execute(row.gameObject, new PointerEventData(EventSystem.current) { pointerId = 0, position = press, pressPosition = press }, ExecuteEvents.pointerDownHandler);
+        game.RunFrames(6);
+        Assert.True(!Tooltip.isShowing || UnityEngine.Object.FindObjectOfType<Tooltip>().transform.position == row.position);
+        for (int i = 1; i <= 10; i++)
+        {
+            Headless.TouchMove(0, Vector2.Lerp(press, Camera.main.WorldToScreenPoint(over), i / 10f));
+            game.RunFrames(1);
+        }
+        Headless.TouchUp(0);
+        game.RunFrames(2);
+    }
+
+    /// <summary>Built, the first cowshed brings the new farm to level 3: the tractor's hint shows, then an offer; the player closes both.</summary>
+    static void CloseLevelPanels(GameHost game)
+    {
+        Assert.True(game.RunUntil(() => Panel.IsShowing<HintsPanel>(), 90));
+        Panel.DismissCurrent(true);
+        Assert.True(game.RunUntil(() => Panel.IsShowing<SpecialOfferPanel>(), 90));
+        Panel.DismissCurrent(true);
     }
 
     /// <summary>A building created as a saved map creates it, built at once, its gift box opened, with its animals.</summary>
@@ -45,23 +66,30 @@ public class FarmAnimalTests
         {
             var cowshed = Place<Cowshed>(game, typeof(Cow), typeof(Cow));
             var cows = cowshed.animals.Select(a => (Cow)a).ToArray();
+            CloseLevelPanels(game);
             Storage.Add(typeof(CowFeed), 1);
-            var feeder = new Feeder(typeof(Cow));
-            Assert.False(feeder.Over(cows[0]));
-            Assert.True(cows[0].productionController.IsInProduction());
+            cowshed.OnClick(null);
+            Assert.True(game.RunUntil(() => Panel.IsShowing<AnimalBuildingInfoPanel>(), 60));
+            game.RunFrames(35);
+            Swipe(game, Rows().GetChild(0), cows[0].transform.position);
+            // The one feed goes to the first cow under the finger, and the swipe ends.
+            Cow fed = cows.Single(c => c.productionController.IsInProduction());
             Assert.Equal(0, Storage.GetCount(typeof(CowFeed)));
-            Assert.Equal(1, cowshed.GetIdleAnimalCount());
+            Panel.DismissCurrent(true);
 
-            UIController.instance.ShowAnimalInfoPanel(cows[0], null);
+            UIController.instance.ShowAnimalInfoPanel(fed, null);
             Assert.True(game.RunUntil(() => Panel.IsShowing<ProducingAnimalPanel>(), 60));
             game.RunFrames(35);
-            int gems = GameController.store.gems, price = cows[0].productionController.GetRushPrice();
+            int gems = GameController.store.gems, price = fed.productionController.GetRushPrice();
             ((ProducingAnimalPanel)Panel.current).rushButton.Rush();
             Assert.Equal(gems - price, GameController.store.gems);
             Panel.DismissCurrent(true);
             Assert.True(cowshed.HasReadyAnimal());
             int milk = Storage.GetCount(typeof(Milk));
-            new Collector(typeof(Cow)).Over(cows[0]);
+            cowshed.OnClick(null);
+            Assert.True(game.RunUntil(() => Panel.IsShowing<AnimalBuildingInfoPanel>(), 60));
+            game.RunFrames(35);
+            Swipe(game, Rows().GetChild(1), fed.transform.position);
             Assert.Equal(milk + 1, Storage.GetCount(typeof(Milk)));
             Assert.Equal(2, cowshed.GetIdleAnimalCount());
         }
@@ -77,9 +105,7 @@ public class FarmAnimalTests
             {
                 data = game.dataPath;
                 var cowshed = Place<Cowshed>(game, typeof(Cow), typeof(Cow));
-                Storage.Add(typeof(CowFeed), 2);
-                var feeder = new Feeder(typeof(Cow));
-                cowshed.animals.ForEach(cow => feeder.Over(cow));
+                cowshed.animals.ForEach(cow => ((Cow)cow).Eat());
                 var first = ((Cow)cowshed.animals[0]).productionController;
                 first.SpeedUp(0.5f);
                 Headless.Pause(true);
@@ -183,8 +209,14 @@ public class FarmAnimalTests
             Assert.False(Panel.IsShowing<BonusItemPanel>());
 
             var cow = (Cow)Place<Cowshed>(game, typeof(Cow)).animals.Single();
+            CloseLevelPanels(game);
             int love = cow.love;
-            cow.SetWearable(hat);
+            UIController.instance.ShowAnimalInfoPanel(cow, null);
+            Assert.True(game.RunUntil(() => Panel.IsShowing<ProducingAnimalPanel>(), 60));
+            game.RunFrames(35);
+            Panel.current.GetComponentsInChildren<CheckableButton>().Single(b => b.name == "Hats").onClick.Invoke();
+            Swipe(game, Rows().GetComponentsInChildren<ListItem>().Single(r => r.tagObject is PirateHat).transform, cow.transform.position + Vector3.up * 0.3f);
+            Assert.Equal(hat, cow.GetWearable(Hat.KIND));
             Assert.Equal(love + (int)hat.GetPoints(), cow.love);
         }
     }
