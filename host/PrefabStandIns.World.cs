@@ -79,10 +79,10 @@ public static partial class PrefabStandIns
             rigidbody.mass = 400f;
             rigidbody.drag = 0.5f;
         }, typeof(Rigidbody), typeof(TractorController));
-        // A pet's toys fly as bodies and land on what they touch.
+        // A pet's toys fly as bodies and land on what they touch; a toy is smaller than the pet (a tap on the pet playing with it finds the pet).
         foreach (Type toy in typeof(Toy).Assembly.GetTypes().Where(t => t.IsSubclassOf(typeof(Toy)) && !t.IsAbstract))
         {
-            Prefab("Prefabs/Toys/" + toy.Name, null, typeof(Rigidbody), typeof(BoxCollider));
+            Prefab("Prefabs/Toys/" + toy.Name, p => p.GetComponent<BoxCollider>().size = Vector3.one * 0.5f, typeof(Rigidbody), typeof(BoxCollider));
         }
         Prefab(Prefabs.OBJECT_WILD_ANIMAL_TREASURE, p => { Part(p, "CasketClosed"); Part(p, "CasketOpened"); }, typeof(Rigidbody), typeof(BoxCollider), typeof(WildAnimalTreasure));
         Prefab("Prefabs/UI/PromoGuyBubble", p => Part(p, "Bubble/Text", typeof(Text), typeof(TextSpeechAnimator)), typeof(RectTransform));

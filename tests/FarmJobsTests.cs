@@ -143,6 +143,7 @@ public class FarmJobsTests
             Assert.True(game.RunUntil(() => Panel.IsShowing<PetSelectionPanel>(), 60));
             Panel.current.transform.Find("Pets/Pet").GetComponent<Button>().onClick.Invoke();
             Pet pet = GameController.pets.Single();
+            pet.state.fun = 0.5f;
 
             UIController.instance.ShowAnimalInfoPanel(pet, null);
             Assert.True(game.RunUntil(() => Panel.IsShowing<PetInfoPanel>(), 60));
@@ -167,10 +168,22 @@ public class FarmJobsTests
             toy.OnPointerDown(new UnityEngine.EventSystems.PointerEventData(UnityEngine.EventSystems.EventSystem.current) { pointerId = 0, position = finger });
             Headless.TouchDown(0, finger);
             game.RunFrames(2);
-            Headless.TouchMove(0, finger + new Vector2(0f, 200f));
+            Headless.TouchMove(0, finger - new Vector2(300f, 0f));
             Assert.True(game.RunUntil(() => !Panel.IsShowing<PetInfoPanel>(), 10));
             Headless.TouchUp(0);
             Assert.True(game.RunUntil(() => pet.toyController != null, 10));
+            // The toy lands; the pet runs to it, plays, then asks for attention: a tap on the pet adds the fun.
+            Assert.True(game.RunUntil(() => pet.toyController.state == ToyController.State.ATTENTION, 900));
+            // The offer the farm's level brings meanwhile is closed first.
+            Assert.True(game.RunUntil(() => Panel.IsShowing<SpecialOfferPanel>(), 300));
+            Panel.DismissCurrent(true);
+            float fun = pet.state.fun;
+            Vector2 tap = Camera.main.WorldToScreenPoint(pet.transform.position);
+            Headless.TouchDown(0, tap);
+            game.RunFrames(2);
+            Headless.TouchUp(0);
+            Assert.True(game.RunUntil(() => pet.state.fun > fun, 60));
+            Panel.DismissCurrent(true);
         }
     }
 }

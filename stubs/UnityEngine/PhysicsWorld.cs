@@ -87,7 +87,8 @@ namespace UnityEngine
 			if (body.drag > 0f) {
 				velocity *= Mathf.Max(0f, 1f - body.drag * dt);
 			}
-			// Axis by axis (height first), a move that would newly push into a collider stops at its face.
+			// Axis by axis (height first), a move that would newly push into a collider stops at its face; a body
+			// already in one (released inside it) moves no deeper across its nearest face.
 			foreach (int axis in new[] { 1, 0, 2 }) {
 				float delta = velocity[axis] * dt;
 				if (delta == 0f) continue;
@@ -103,6 +104,8 @@ namespace UnityEngine
 						if (Overlaps(now, o) && !Overlaps(before[i], o)) {
 							float depth = delta > 0f ? now.max[axis] - o.min[axis] : o.max[axis] - now.min[axis];
 							pullBack = Mathf.Max(pullBack, Mathf.Min(depth, Mathf.Abs(delta)));
+						} else if (Overlaps(before[i], o) && Deeper(before[i], o, axis, delta)) {
+							pullBack = Mathf.Abs(delta);
 						}
 					}
 				}
@@ -153,6 +156,21 @@ namespace UnityEngine
 				wheel._rpm = speed / (2f * Mathf.PI * wheel.radius) * 60f;
 			}
 			return forward * speed + new Vector3(0f, velocity.y, 0f);
+		}
+
+		/// <summary>Whether a move along the axis takes a box that is in another one deeper in, across the face it is least deep behind.</summary>
+		private static bool Deeper(Bounds a, Bounds b, int axis, float delta)
+		{
+			int nearest = 0;
+			float least = float.PositiveInfinity;
+			for (int k = 0; k < 3; k++) {
+				float depth = Mathf.Min(a.max[k] - b.min[k], b.max[k] - a.min[k]);
+				if (depth < least) {
+					least = depth;
+					nearest = k;
+				}
+			}
+			return nearest == axis && (delta < 0f) == (a.center[axis] > b.center[axis]);
 		}
 
 		/// <summary>Boxes that share more than a face (touching is not pushing in).</summary>
