@@ -131,7 +131,7 @@ public class FarmJobsTests
         }
     }
 
-    /// <summary>J11: choosing a pet brings it to the farm; its feed tab lists the silo's foods; a toy dragged out of its panel (which closes) is thrown when the finger lifts.</summary>
+    /// <summary>J11: choosing a pet brings it to the farm; its feed tab lists the silo's foods; a toy dragged out of its panel (which closes) is thrown when the finger lifts, lands, is played with, and a tap on the pet then adds its fun.</summary>
     [Fact]
     public void ChosenPetEatsSiloFoodsAndChasesADraggedToy()
     {
