@@ -44,6 +44,8 @@ public abstract class FloatingPanel : Panel {
 	}
 
 	private void OnDestroy() {
+		// A panel destroyed while it shows (its game torn down) lets go of the input module's events.
+		InputModule.onInputStart -= OnInputStart;
 		InputModule.onInputEnd -= OnDraggedInputEnd;
 	}
 
@@ -272,6 +274,13 @@ public abstract class FloatingPanel : Panel {
 		}
 
 		protected override void OnCreateRow(ListItem row, object forObject) {
+		}
+
+		/// <summary>
+		/// Every row filled for the adapter can be dragged until the panel says otherwise: a reused
+		/// row keeps nothing of the category it showed before.
+		/// </summary>
+		protected override void OnBeforePopulate(ListItem row, object forObject) {
 			row.dragEnabled = true;
 		}
 
