@@ -13,20 +13,14 @@ public static partial class PrefabStandIns
         {
             // The pet's panel takes the right of the screen (the framed pet stays in the free space on its left);
             // its action rows lie in it, so a press on a row does not dismiss it.
-            RectTransform rect = (RectTransform)p.transform;
-            rect.anchorMin = new Vector2(0.6f, 0f);
-            rect.anchorMax = new Vector2(1f, 1f);
-            rect.sizeDelta = Vector2.zero;
+            OnTheRight(p);
             p.AddComponent<PetInfoPanel>();
         }, typeof(RectTransform));
 
         // An animal building's panel takes the right of the screen like the pet's; its action rows (feed, collect) lie in it.
         Prefab(Prefabs.UI_ANIMAL_BUILDING_INFO_PANEL, p =>
         {
-            RectTransform rect = (RectTransform)p.transform;
-            rect.anchorMin = new Vector2(0.6f, 0f);
-            rect.anchorMax = new Vector2(1f, 1f);
-            rect.sizeDelta = Vector2.zero;
+            OnTheRight(p);
             p.AddComponent<AnimalBuildingInfoPanel>();
         }, typeof(RectTransform));
         // An action row of the floating panels (the panel adds its icon and badge): a rectangle without size, as the overlay
@@ -109,6 +103,15 @@ public static partial class PrefabStandIns
             }
             p.AddComponent<StorageBuildingUpgradePanel>();
         }, typeof(RectTransform));
+    }
+
+    /// <summary>A floating panel takes the right of the screen (the framed object stays in the free space on its left).</summary>
+    static void OnTheRight(GameObject p)
+    {
+        RectTransform rect = (RectTransform)p.transform;
+        rect.anchorMin = new Vector2(0.6f, 0f);
+        rect.anchorMax = new Vector2(1f, 1f);
+        rect.sizeDelta = Vector2.zero;
     }
 
     static void AnimalPanelContent(GameObject p)
