@@ -78,7 +78,7 @@ public abstract partial class AnimalBuilding : Building, IPointerClickHandler {
 		}
 
 		float searchStep = animal.GetSnapSize();
-		Rect searchRect = new Rect(buildingCenter, Vector2.zero);
+		Rect searchRect = new Rect(buildingCenter.x, buildingCenter.z, 0f, 0f);
 		// The search stops once the ring reaches the farthest building edge from the start point
 		// in x or z.
 		float maxWidth = Mathf.Max(
@@ -87,11 +87,11 @@ public abstract partial class AnimalBuilding : Building, IPointerClickHandler {
 			buildingCenter.x - buildingBounds.min.x,
 			buildingCenter.z - buildingBounds.min.z);
 
-		while (searchRect.width < maxWidth) {
-			float spotX = buildingCenter.x - searchRect.width;
-			while (spotX <= buildingCenter.x + searchRect.width) {
-				float spotZ = buildingCenter.z - searchRect.height;
-				while (spotZ <= buildingCenter.z + searchRect.height) {
+		while (searchRect.width / 2f < maxWidth) {
+			float spotX = searchRect.xMin - searchStep;
+			while (spotX <= searchRect.xMax + searchStep) {
+				float spotZ = searchRect.yMin - searchStep;
+				while (spotZ <= searchRect.yMax + searchStep) {
 					// Points inside the previous ring were already tested, so only the new outer
 					// band is checked.
 					if (!searchRect.ContainsXZ(spotX, spotZ) && buildingBounds.ContainsXZ(spotX, spotZ)) {
@@ -106,8 +106,10 @@ public abstract partial class AnimalBuilding : Building, IPointerClickHandler {
 				}
 				spotX += searchStep;
 			}
-			searchRect.width += searchStep;
-			searchRect.height += searchStep;
+			searchRect.xMin -= searchStep;
+			searchRect.xMax += searchStep;
+			searchRect.yMin -= searchStep;
+			searchRect.yMax += searchStep;
 		}
 
 		freeSpot = Vector3.zero;
