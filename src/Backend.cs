@@ -111,7 +111,10 @@ public class Backend : LazyMonoBehaviour
 		base.OnDestroy();
 		// Detach before shutting the client down so no event reaches a destroyed Backend.
 		CloudMessagingClient.eventHandler -= PubSubEventHandler;
-		CloudMessagingClient.instance.Shutdown();
+		if (instance == this)
+		{
+			CloudMessagingClient.instance.Shutdown();
+		}
 		_restClient.Shutdown();
 	}
 
