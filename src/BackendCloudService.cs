@@ -145,10 +145,15 @@ public class BackendCloudService : CloudServices
     void Set<T>(string key, T value)
     {
 		// for complex objects serialize to JSON string
-		if (value is IList || value is IDictionary)
+		if (value == null)
+		{
+			// A missing key already reads back as null.
+			_data.Remove(key);
+		}
+		else if (value is IList || value is IDictionary)
 		{
 			// Lists and dictionaries are kept as JSON strings, which FromJson reads back.
-			object jsonValue = JsonUtility.ToJson(value);
+			object jsonValue = JSONUtility.ToJSON(value);
 			_data[key] = jsonValue;
 		}
 		else
@@ -201,7 +206,8 @@ public class BackendCloudService : CloudServices
 	T FromJson<T>(string _key) {
         if (_data.ContainsKey(_key))
         {
-			return JsonUtility.FromJson<T>(_data[_key].ToString());
+			object parsed = JSONUtility.FromJSON(_data[_key].ToString());
+			return parsed is T ? (T)parsed : default(T);
 		}
 		return default(T);
 	}
