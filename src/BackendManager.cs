@@ -47,6 +47,10 @@ public class BackendManager : LazyMonoBehaviour {
 	/// this and the queue to reach zero.
 	/// </summary>
 	private int _pendingConcurrentInitializers;
+	/// <summary>
+	/// Advanced by ResetInitializers; callbacks from steps started in an earlier pass are ignored.
+	/// </summary>
+	private int _initializerPass;
 
 	private NetworkReachability _networkState;
 	private BackendState _backendState;
@@ -201,13 +205,18 @@ public class BackendManager : LazyMonoBehaviour {
 	private void RunSequentialInitializers() {
 		if (_initializers.Count > 0) {
 			Initializer initializer = _initializers.Dequeue();
+			int pass = _initializerPass;
 			// A blocking step gets RunSequentialInitializers as its completion callback, so the
 			// next step starts only when it reports done. A step that never calls back stalls the
 			// queue.
 			if (initializer.waitForFinish) {
 				// Run next initializer when previous is done
 				Invoke(()=> {
-					initializer.initDelegate(RunSequentialInitializers);
+					initializer.initDelegate(() => {
+						if (pass == _initializerPass) {
+							RunSequentialInitializers();
+						}
+					});
 				}, 0.05f);
 			} else {
 				// Run initializer concurrently and start next
@@ -215,7 +224,9 @@ public class BackendManager : LazyMonoBehaviour {
 				++_pendingConcurrentInitializers;
 				Invoke(() => {
 					initializer.initDelegate(() => {
-						--_pendingConcurrentInitializers;
+						if (pass == _initializerPass) {
+							--_pendingConcurrentInitializers;
+						}
 					});
 				}, 0.05f);
 				// Recursion dequeues the following steps right away, so a run of non-blocking
@@ -227,6 +238,7 @@ public class BackendManager : LazyMonoBehaviour {
 
 	private void ResetInitializers() {
 		_pendingConcurrentInitializers = 0;
+		++_initializerPass;
 		_initializers.Clear();
 	}
 
