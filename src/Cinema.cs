@@ -49,9 +49,9 @@ public class Cinema : AdBuilding, UnlockableFeature
 
         _adsWatched++;
 
-        // Equality test: if the threshold is lowered below the saved count, the chest is not
-        // reached again until the counter is reset.
-        if (_adsWatched == _adsForReward)
+        // Threshold test: a saved count at or above a lowered threshold still reaches the chest
+        // and resets the counter.
+        if (_adsForReward > 0 && _adsWatched >= _adsForReward)
         {
             SpawnTreasureChest(typeof(TreasureChestGold));
             _adsWatched = 0;
