@@ -6,6 +6,7 @@ public static class CurrencyExtensions {
 		switch(me) {
 			case Currency.Coins:	return "sprites/products/coins";
 			case Currency.Gems:		return "sprites/products/gems";
+			case Currency.Clovers:	return "sprites/products/clovers";
 		}
 
 		// Unknown currencies return this text instead of a path.
