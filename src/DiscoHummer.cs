@@ -133,6 +133,6 @@ public class DiscoHummer : ClickableComponent {
 	}
 
 	private void ChangeHummerModel(){
-		Destroy(_model);
+		_model.SetActive(!_model.activeSelf);
 	}
 }
