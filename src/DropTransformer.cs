@@ -11,6 +11,8 @@ public class DropTransformer : TransformInterpolator
 
         private ParticleSystem _particles;
 
+        private bool _fallEnded;
+
         public bool useParticles
         {
                 get;
@@ -22,8 +24,10 @@ public class DropTransformer : TransformInterpolator
                 if(useParticles)
                 {
                         // The particles load asynchronously, so a fall shorter than the load
-                        // leaves _particles null at the end.
-                        ObjectPool.GetObjectAsync(Prefabs.DROP_DUST, o => { _particles = o.GetComponent<ParticleSystem>(); });
+                        // plays them once they arrive.
+                        _particles = null;
+                        _fallEnded = false;
+                        ObjectPool.GetObjectAsync(Prefabs.DROP_DUST, o => { _particles = o.GetComponent<ParticleSystem>(); if(_fallEnded) PlayParticles(); });
                 }
         }
 
@@ -33,12 +37,19 @@ public class DropTransformer : TransformInterpolator
 
                 if(useParticles)
                 {
-                        _particles.transform.position = _transform.position;
-                        _particles.Play();
-                        // Returned to the pool only after the emission time plus the particle
-                        // lifetime, so the last particles finish.
-                        ObjectPool.Dispose(_particles.gameObject, _particles.duration + _particles.startLifetime);
+                        _fallEnded = true;
+                        if(_particles != null)
+                                PlayParticles();
                 }
+        }
+
+        private void PlayParticles ()
+        {
+                _particles.transform.position = _transform.position;
+                _particles.Play();
+                // Returned to the pool only after the emission time plus the particle
+                // lifetime, so the last particles finish.
+                ObjectPool.Dispose(_particles.gameObject, _particles.duration + _particles.startLifetime);
         }
 
         private float _bounceDuration = 0.3f;
