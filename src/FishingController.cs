@@ -229,7 +229,7 @@ public class FishingController : LazyMonoBehaviour
         } 
         else if (newStrain > 1)
         {
-            res = 1 - currentStrain / Mathf.Abs(_currentVelocity);
+            res = (1 - currentStrain) / Mathf.Abs(_currentVelocity);
         }
         return res;
     }
