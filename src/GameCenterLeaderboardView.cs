@@ -52,7 +52,7 @@ public abstract class GameCenterLeaderboardView : LeaderboardView {
 			// With LIMIT 25 this asks for four pages in all (25, 50, 75, 100) unless a page is
 			// empty first.
 			if(loadedScores.Count < SCORES_COUNT && scores.Length > 0) {
-				_leaderboard.LoadMoreScores(eLeaderboardPageDirection.NONE, _scoresCallback);
+				_leaderboard.LoadMoreScores(eLeaderboardPageDirection.NEXT, _scoresCallback);
 			} else {
 				JoinUsers(loadedScores, callback);
 			}
