@@ -106,10 +106,16 @@ public class Handler : MonoBehaviour
                 {
                         yield return awaitInterval;
                 }
+                IEnumerator current;
+                _routines.TryGetValue(action, out current);
                 action();
-                // Removed after the action, so IsInvoked stays true while the action runs, and the
-                // action can't reschedule itself because its new entry would be removed here.
-                _routines.Remove(action);
+                // Removed after the action, so IsInvoked stays true while the action runs; an
+                // entry the action made by rescheduling itself stays.
+                IEnumerator after;
+                if (_routines.TryGetValue(action, out after) && after == current)
+                {
+                        _routines.Remove(action);
+                }
         }
 
         private IEnumerator Execute(System.Action action, float delay, bool unscaled)
@@ -122,8 +128,14 @@ public class Handler : MonoBehaviour
                 {
                         yield return new WaitForSeconds(delay);
                 }
+                IEnumerator current;
+                _routines.TryGetValue(action, out current);
                 action();
-                _routines.Remove(action);
+                IEnumerator after;
+                if (_routines.TryGetValue(action, out after) && after == current)
+                {
+                        _routines.Remove(action);
+                }
         }
 
         private IEnumerator ExecuteRepeating(System.Action action, float firstDelay, float rate, float range = 0)
