@@ -75,6 +75,7 @@ public class Loader : LazyMonoBehaviour {
 		SetLogo();
 		_progressBar.SetProgress(0);
 		_loadingProgress = 0f;
+		_stage = Stage.START;
 		// Resets per-stage progress so a reused, pooled loader starts again from zero.
 		_stageProgress = new float[stageParts.Length];
 		StartCoroutine(WatchProgress());
