@@ -441,7 +441,7 @@ public abstract class ProductionController : Handler, SerializableObject
 		{
 			// With auto-finalize, whole cycles that fit in the absence are produced at once.
 			// Example: 100 s away, 30 s left, 40 s time gives two finalized cycles.
-			while (num - num2 > 0.0 && CanProduce())
+			while (productionTime > 0 && num - num2 > 0.0 && CanProduce())
 			{
 				OnProductionFinalized(_currentRecipe);
 				num -= (float)productionTime;
