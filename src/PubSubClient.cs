@@ -121,6 +121,11 @@ public class PubSubClient<EventT> where EventT : PubSubEvent
         // cause redelivery.
         Acknowledge(subscriberUrl, list.raw);
 
+        if (list.parsed == null)
+        {
+            return;
+        }
+
         foreach (EventT parsedMsg in list.parsed)
         {
             // This throws if no handler is attached, for example after Shutdown.
