@@ -46,7 +46,12 @@ public static class RecipesManager
 			Recipe recipe = new Recipe(type, Utils.Cast<int>(dictionary[Params.COUNT])).SetProductionTime(Utils.Cast<int>(dictionary[Params.PRODUCTION_TIME]));
 			if (dictionary.ContainsKey(Params.INGREDIENTS))
 			{
-				recipe.SetIngredients(GetIngredients(dictionary));
+				Ingredient[] ingredients = GetIngredients(dictionary);
+				if (ingredients == null)
+				{
+					continue;
+				}
+				recipe.SetIngredients(ingredients);
 			}
 			// Keyed by the product type, which is the same type as the sheet key.
 			recipesDict[recipe.product.type] = recipe;
