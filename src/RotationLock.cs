@@ -23,6 +23,10 @@ public class RotationLock : MonoBehaviour
 	{
 		StartCoroutine(Updater());
 	}
+	void OnDisable()
+	{
+		StopAllCoroutines();
+	}
 	IEnumerator Updater()
     {
 		// Unity stops the coroutine when the object is deactivated. OnEnable restarts it.
