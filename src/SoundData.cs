@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 public class SoundData
 {
@@ -28,14 +29,14 @@ public class SoundData
         _id = id;
         _filePath = filePath;
 
-        _pitchMin = (float)Convert.ToDouble(pitchMin);
-        _pitchMax = (float)Convert.ToDouble(pitchMax);
+        _pitchMin = (float)Convert.ToDouble(pitchMin, CultureInfo.InvariantCulture);
+        _pitchMax = (float)Convert.ToDouble(pitchMax, CultureInfo.InvariantCulture);
 
-        _volumeMin = (float)Convert.ToDouble(volumeMin);
-        _volumeMax = (float)Convert.ToDouble(volumeMax);
+        _volumeMin = (float)Convert.ToDouble(volumeMin, CultureInfo.InvariantCulture);
+        _volumeMax = (float)Convert.ToDouble(volumeMax, CultureInfo.InvariantCulture);
 
-        _distanceMin = (float)Convert.ToDouble(distanceMin);
-        _distanceMax = (float)Convert.ToDouble(distanceMax);
+        _distanceMin = (float)Convert.ToDouble(distanceMin, CultureInfo.InvariantCulture);
+        _distanceMax = (float)Convert.ToDouble(distanceMax, CultureInfo.InvariantCulture);
 
         // variants must be an integer string; "2.0" throws.
         _variants = Convert.ToInt32(variants);
