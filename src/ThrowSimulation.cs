@@ -6,6 +6,7 @@ public class ThrowSimulation : MonoBehaviour {
 
     Transform myTransform;
     private Rigidbody _rigidBody;
+    private Coroutine _throwRoutine;
 
     public Transform Target;
     public Transform Projectile;
@@ -31,7 +32,10 @@ public class ThrowSimulation : MonoBehaviour {
 
     void Update() {
         if (Input.GetMouseButtonDown(0)) {
-            StartCoroutine(SimulateProjectile ());
+            if (_throwRoutine != null) {
+                StopCoroutine(_throwRoutine);
+            }
+            _throwRoutine = StartCoroutine(SimulateProjectile ());
         }
     }
 
