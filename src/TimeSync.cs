@@ -285,7 +285,13 @@ public class TimeSync : MonoBehaviour, SerializableObject {
 					
 					socket.Send(ntpData);
 					
-					int receiveBytes = socket.Receive(ntpData);
+					int receiveBytes;
+					try {
+						receiveBytes = socket.Receive(ntpData);
+					} catch(SocketException ex) {
+						Debug.LogException(ex);
+						continue;
+					}
 					socket.Close();
 					
 					if(receiveBytes == ntpData.Length) {
