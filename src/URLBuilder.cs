@@ -51,9 +51,9 @@ public class URLBuilder
             builder.Append('?');
             foreach (var pair in args)
             {
-                // Keys and values are not URL-encoded, so values containing '&' or '=' corrupt the
-                // query.
-                builder.Append(pair.Key).Append('=').Append(pair.Value).Append('&');
+                // Keys and values are URL-encoded, so values containing '&' or '=' stay intact.
+                builder.Append(System.Uri.EscapeDataString(pair.Key)).Append('=')
+                    .Append(System.Uri.EscapeDataString(pair.Value ?? string.Empty)).Append('&');
             }
             // Removes the final '&', or the '?' when there are no pairs.
             builder.Remove(builder.Length - 1, 1);
