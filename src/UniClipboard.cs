@@ -21,11 +21,18 @@ public class UniClipboard
 	
 	public static void SetText(string str)
 	{
+		if(board == null)
+		{
+			GUIUtility.systemCopyBuffer = str;
+			return;
+		}
 		board.SetText(str);
 	}
 	
 	public static string GetText()
 	{
+		if(board == null)
+			return GUIUtility.systemCopyBuffer;
 		return board.GetText();
 	}
 }
