@@ -43,6 +43,9 @@ public class ValueInterpolator {
 	/// Starting again replaces any earlier interpolations and restarts the clock at zero.
 	/// </summary>
 	public void Transform(IEnumerable<Interpolation> interpolations) {
+		if (_updater != null && UIController.instance != null) {
+			UIController.instance.StopCoroutine(_updater);
+		}
 		_interpolations.Clear();
 		_isTransforming = true;
 		_interpolations.AddRange(interpolations);
