@@ -123,7 +123,7 @@ public class WorldTests
         Assert.True(cars[1].FindCycle());
     }
 
-    /// <summary>J21: the disco party is paid in coins, starts with its layer and ends after its duration.</summary>
+    /// <summary>J21: the disco party is paid in coins, starts with its layer and ends after its duration, the hummer's model shown again.</summary>
     [Fact]
     public void DiscoPartyStartsAndEnds()
     {
@@ -139,6 +139,7 @@ public class WorldTests
             Assert.True(game.RunUntil(() => !hummer.DiscoStarted(), (hummer.duration + 2) * 30));
             game.RunFrames(2);
             Assert.Null(UnityEngine.Object.FindObjectOfType<DiscoLayer>());
+            Assert.True(hummer.transform.Find("Model").gameObject.activeSelf);
         }
     }
 
