@@ -74,6 +74,12 @@ public class OnlineTests
         Submit("Login", "LoginContent", "Username", "farmer@example.org", "Password", "secret");
         Assert.True(game.RunUntil(() => !Panel.IsShowing<SyranorLoginPanel>(), 300));
         Assert.True(game.RunUntil(() => (string)ServerPlayer(game, me.playerId)["webPlayId"] == me.webPlayId, 600));
+        // A password of the characters a query gives meaning to reaches the server whole: the account is made.
+        me.WebPlayLogout();
+        me.WebPlayLogin();
+        Assert.True(game.RunUntil(() => Panel.IsShowing<SyranorLoginPanel>(), 60));
+        Submit("Register", "RegisterContent", "Username", "grower", "Email", "grower@example.org", "Password", "a#b&c=d");
+        Assert.True(game.RunUntil(() => me.IsLoggedInToWebPlay() && !Panel.IsShowing<SyranorLoginPanel>(), 300));
     }
 
     [Fact]
