@@ -2,7 +2,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J3: the backend's cloud store (the store behind a Syranor login) carries saved values to another device.</summary>
+/// <summary>The backend's cloud store (the store behind a Syranor login) carries saved values to another device.</summary>
 public class CloudSaveTests
 {
     [Fact]

@@ -5,7 +5,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J37 local notifications, J38 analytics and J40 clipboard on a loaded farm.</summary>
+/// <summary>Local notifications, analytics and clipboard on a loaded farm.</summary>
 public class DeviceTests
 {
     [Fact]

@@ -43,7 +43,7 @@ public class EngineTests
         }
     }
 
-    /// <summary>J18: the tractor, started, harrows down and Forward held by a finger, rolls onto a ready field ahead: its crop is harvested into the storage.</summary>
+    /// <summary>The tractor, started, harrows down and Forward held by a finger, rolls onto a ready field ahead: its crop is harvested into the storage.</summary>
     [Fact]
     public void TractorDrivenOntoAReadyFieldWithHarrowsDownHarvestsIt()
     {

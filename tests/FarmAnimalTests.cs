@@ -5,7 +5,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J8-J11, J15: animals fed and collected by swipe, production rushed for gems, caught up after absence and saved; beehive honey; pet care and droppings; hat cards and wearing hats.</summary>
+/// <summary>Animals fed and collected by swipe, production rushed for gems, caught up after absence and saved; beehive honey; pet care and droppings; hat cards and wearing hats.</summary>
 public class FarmAnimalTests
 {
     /// <summary>The action rows of the shown panel.</summary>

@@ -16,7 +16,7 @@ public class FarmJobsTests
         game.RunFrames(5);
     }
 
-    /// <summary>J8: the fisherman's queue (the intro started a batch): queuing another takes its lure; after three hours away the running and the queued batches are made, then it stops.</summary>
+    /// <summary>The fisherman's queue (the intro started a batch): queuing another takes its lure; after three hours away the running and the queued batches are made, then it stops.</summary>
     [Fact]
     public void QueuedProductionCatchesUpThroughItsQueue()
     {
@@ -44,7 +44,7 @@ public class FarmJobsTests
         }
     }
 
-    /// <summary>J32, J15, J2: a stall box is paid once and its held price kept at the next save; a card is counted once; a building placed while the farm saves is saved with it.</summary>
+    /// <summary>A stall box is paid once and its held price kept at the next save; a card is counted once; a building placed while the farm saves is saved with it.</summary>
     [Fact]
     public void StallBoxCardAndSaveAreCountedOnce()
     {
@@ -81,7 +81,7 @@ public class FarmJobsTests
         }
     }
 
-    /// <summary>J10: a flower bed's tap opens its nectar panel; after the batch is done, the catch-up takes no nectar from a bee still carrying some.</summary>
+    /// <summary>A flower bed's tap opens its nectar panel; after the batch is done, the catch-up takes no nectar from a bee still carrying some.</summary>
     [Fact]
     public void FlowerBedShowsNectarAndCatchUpStopsAtTheBatch()
     {
@@ -109,7 +109,7 @@ public class FarmJobsTests
         }
     }
 
-    /// <summary>J9: a building panel shown again for another building refreshes its actions at once: the feed swipe is offered for the hungry cows.</summary>
+    /// <summary>A building panel shown again for another building refreshes its actions at once: the feed swipe is offered for the hungry cows.</summary>
     [Fact]
     public void ReusedBuildingPanelRefreshesAtOnce()
     {
@@ -131,7 +131,7 @@ public class FarmJobsTests
         }
     }
 
-    /// <summary>J11: choosing a pet brings it to the farm; its feed tab lists the silo's foods; a toy dragged out of its panel (which closes, and may open and close again meanwhile) is thrown when the finger lifts, lands, is played with, and a tap on the pet then adds its fun.</summary>
+    /// <summary>Choosing a pet brings it to the farm; its feed tab lists the silo's foods; a toy dragged out of its panel (which closes, and may open and close again meanwhile) is thrown when the finger lifts, lands, is played with, and a tap on the pet then adds its fun.</summary>
     [Fact]
     public void ChosenPetEatsSiloFoodsAndChasesADraggedToy()
     {

@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J6, J7, J14: the product catalogue and bank, recipes with missing ingredients bought for gems, storage upgrades from a tap on the silo.</summary>
+/// <summary>The product catalogue and bank, recipes with missing ingredients bought for gems, storage upgrades from a tap on the silo.</summary>
 public class FarmTests
 {
     static T Shown<T>(GameHost game) where T : Panel

@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J4: the demo farm; J5: reloading the state and recovering the farm from the backend; J35: settings; J41: game statistics.</summary>
+/// <summary>The demo farm; reloading the state and recovering the farm from the backend; settings; game statistics.</summary>
 public class ModesTests
 {
     [Fact]

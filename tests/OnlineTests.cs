@@ -6,7 +6,7 @@ using System.Text.Json.Nodes;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J27-J34: the started game against the server stand-in, through the game's own classes.</summary>
+/// <summary>The started game against the server stand-in, through the game's own classes.</summary>
 public class OnlineTests
 {
     /// <summary>A second player, stored on the server as another device's session would store it.</summary>

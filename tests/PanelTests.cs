@@ -34,7 +34,7 @@ public class PanelTests
         return list.GetComponentsInChildren<ListItem>().Where(row => row.tagObject != null).ToArray();
     }
 
-    /// <summary>J18, J27: the level-up to 2 unlocks the tractor and shows its hint; at the social level the HUD's social button opens the friends list, whose tab, leaderboards and manage buttons open theirs; it closes after a tab of fewer rows.</summary>
+    /// <summary>The level-up to 2 unlocks the tractor and shows its hint; at the social level the HUD's social button opens the friends list, whose tab, leaderboards and manage buttons open theirs; it closes after a tab of fewer rows.</summary>
     [Fact]
     public void LevelUpHintAndSocialPanelsOpenFromTheirButtons()
     {
@@ -99,7 +99,7 @@ public class PanelTests
         }
     }
 
-    /// <summary>J26, J17: on a new farm, a tap on the roadside shop lists its boxes and an empty one opens the sale creator; a tap on the competitions board shows the running competition's score on its goals bar, and its tabs the leaderboards.</summary>
+    /// <summary>On a new farm, a tap on the roadside shop lists its boxes and an empty one opens the sale creator; a tap on the competitions board shows the running competition's score on its goals bar, and its tabs the leaderboards.</summary>
     [Fact]
     public void RoadsideShopAndFishingCompetitionOpenFromTaps()
     {
@@ -142,7 +142,7 @@ public class PanelTests
             Assert.True(game.RunUntil(() => panel.GetComponentInChildren<FriendsCompetitionLeaderboardView>() != null && Rows(panel).Length > 0, 300));
         }
     }
-    /// <summary>J15, J35: a tap on the farmhouse opens the home panel, whose tab buttons switch its tabs: the collectibles tab lists its cards by category; the settings' own tab buttons switch their panels.</summary>
+    /// <summary>A tap on the farmhouse opens the home panel, whose tab buttons switch its tabs: the collectibles tab lists its cards by category; the settings' own tab buttons switch their panels.</summary>
     [Fact]
     public void HomePanelTabsOpenFromTheirButtons()
     {
@@ -171,7 +171,7 @@ public class PanelTests
 /// <summary>The scenes the host registers hold what the scripts act on (host/Scenes.cs).</summary>
 public class SceneTests
 {
-    /// <summary>J4, J19: the demo farm's scene is placed and started (its field planted, the tractor parked by its workshop); the city's car drives off its spawn.</summary>
+    /// <summary>The demo farm's scene is placed and started (its field planted, the tractor parked by its workshop); the city's car drives off its spawn.</summary>
     [Fact]
     public void DemoSceneIsStartedAndTrafficDrives()
     {

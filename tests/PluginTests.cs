@@ -8,7 +8,7 @@ using UnityEngine;
 using Wenzil.Console;
 using Xunit;
 
-/// <summary>The plugin replacements the jobs rest on: ES2 (J2), SmartLocalization, the Wenzil console (J39), Thread Ninja.</summary>
+/// <summary>The plugin replacements the jobs rest on: ES2, SmartLocalization, the Wenzil console, Thread Ninja.</summary>
 public class PluginTests
 {
     [Fact]

@@ -149,7 +149,7 @@ public class ShopTests
         }
     }
 
-    /// <summary>J25: while the promo guy's decorations promotion runs, a decoration it lists is shown and charged at its promotion price.</summary>
+    /// <summary>While the promo guy's decorations promotion runs, a decoration it lists is shown and charged at its promotion price.</summary>
     [Fact]
     public void DecorationInThePromotionIsShownAndChargedItsPromotionPrice()
     {

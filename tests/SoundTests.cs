@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>J36: the sound table is read from Resources into the library.</summary>
+/// <summary>The sound table is read from Resources into the library.</summary>
 public class SoundTests
 {
     [Fact]

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Xunit;
 
-/// <summary>J1/J2: the game starts through the host, reaches its loaded farm, saves on quit and loads that save on the next start.</summary>
+/// <summary>The game starts through the host, reaches its loaded farm, saves on quit and loads that save on the next start.</summary>
 public class StartTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using System.Net.Sockets;
 using UnityEngine.Networking;
 using Xunit;
 
-/// <summary>J24-J34: the stall, offers, fishing competitions and the REST client on a loaded farm against the server stand-in.</summary>
+/// <summary>The stall, offers, fishing competitions and the REST client on a loaded farm against the server stand-in.</summary>
 public class StoreOnlineTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine.Purchasing;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J24: the currency store sells chests and coins for gems; a real-money purchase ends refused (billing unpaid, receipt refused).</summary>
+/// <summary>The currency store sells chests and coins for gems; a real-money purchase ends refused (billing unpaid, receipt refused).</summary>
 public class StoreTests
 {
     [Fact]
@@ -56,7 +56,7 @@ public class StoreTests
     }
 }
 
-/// <summary>J25: the time-limited offer opens from its HUD button; a refused purchase leaves the offer running. The promo guy runs the week's promotion.</summary>
+/// <summary>The time-limited offer opens from its HUD button; a refused purchase leaves the offer running. The promo guy runs the week's promotion.</summary>
 public class OffersTests
 {
     [Fact]
@@ -108,7 +108,7 @@ public class OffersTests
     }
 }
 
-/// <summary>J31: a global bonus published by the server is announced, and the events panel shows it.</summary>
+/// <summary>A global bonus published by the server is announced, and the events panel shows it.</summary>
 public class GlobalEventsTests
 {
     [Fact]
@@ -134,7 +134,7 @@ public class GlobalEventsTests
     }
 }
 
-/// <summary>J26: an offer is scored by the farm's needs: coins score when the farm lacks coins for what it can build, and nothing when it has plenty.</summary>
+/// <summary>An offer is scored by the farm's needs: coins score when the farm lacks coins for what it can build, and nothing when it has plenty.</summary>
 public class OfferNeedsTests
 {
     [Fact]

@@ -4,7 +4,7 @@ using UnityEngine.UI;
 using Xunit;
 
 /// <summary>
-/// Two players on one machine (J3, J29): two data folders sharing one server folder and one device
+/// Two players on one machine: two data folders sharing one server folder and one device
 /// cloud folder. (Messages the server publishes reaching the game: OnlineTests.)
 /// </summary>
 public class TwoPlayerTests

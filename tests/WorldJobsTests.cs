@@ -4,10 +4,10 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J13, J19, J20, J23, J25: land bought without deeds, the gate after a restart, a bird's treasure, the visitors' bubbles.</summary>
+/// <summary>Land bought without deeds, the gate after a restart, a bird's treasure, the visitors' bubbles.</summary>
 public class WorldJobsTests
 {
-    /// <summary>J13: without enough deeds the missing ones are offered for gems; once confirmed the land is bought, its experience paid once and its fences gone.</summary>
+    /// <summary>Without enough deeds the missing ones are offered for gems; once confirmed the land is bought, its experience paid once and its fences gone.</summary>
     [Fact]
     public void LandWithoutDeedsIsBoughtWithGemsForTheMissingDeeds()
     {
@@ -36,7 +36,7 @@ public class WorldJobsTests
         }
     }
 
-    /// <summary>J23: a renamed farm's gate shows the new name after a restart.</summary>
+    /// <summary>A renamed farm's gate shows the new name after a restart.</summary>
     [Fact]
     public void GateShowsTheSavedFarmNameAfterRestart()
     {
@@ -57,7 +57,7 @@ public class WorldJobsTests
         }
     }
 
-    /// <summary>J25: while the week's promotion runs the promo guy stands by his stand and speaks of it in his bubble.</summary>
+    /// <summary>While the week's promotion runs the promo guy stands by his stand and speaks of it in his bubble.</summary>
     [Fact]
     public void PromoGuySpeaksWhileAPromotionRuns()
     {
@@ -74,7 +74,7 @@ public class WorldJobsTests
         }
     }
 
-    /// <summary>J19: a visitor bringing a new quest shows its tip; a tap on it opens the quest, and a finished quest takes it away.</summary>
+    /// <summary>A visitor bringing a new quest shows its tip; a tap on it opens the quest, and a finished quest takes it away.</summary>
     [Fact]
     public void VisitorWithANewQuestShowsItsTip()
     {
@@ -93,7 +93,7 @@ public class WorldJobsTests
         }
     }
 
-    /// <summary>J20: a bird carries a treasure; tapped, it flies off and the treasure falls, lands and pays its product.</summary>
+    /// <summary>A bird carries a treasure; tapped, it flies off and the treasure falls, lands and pays its product.</summary>
     [Fact]
     public void TappedBirdDropsItsTreasureWhichIsCollected()
     {

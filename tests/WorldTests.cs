@@ -7,7 +7,7 @@ using UnityEngine.EventSystems;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>J12-J23: the farm world's jobs (buildings, land, fishing, tractor, traffic, disco, ad buildings, gate).</summary>
+/// <summary>The farm world's jobs (buildings, land, fishing, tractor, traffic, disco, ad buildings, gate).</summary>
 public class WorldTests
 {
     private static T Show<T>(GameHost game, Action show) where T : Component
@@ -28,7 +28,7 @@ public class WorldTests
         game.RunFrames(5);
     }
 
-    /// <summary>J12: a dropped building, tapped, is built, rushed for gems, opened, upgraded with its cards for coins; a broken one's ruin, tapped, is repaired.</summary>
+    /// <summary>A dropped building, tapped, is built, rushed for gems, opened, upgraded with its cards for coins; a broken one's ruin, tapped, is repaired.</summary>
     [Fact]
     public void BuildingIsConstructedRushedUpgradedAndRepaired()
     {
@@ -65,7 +65,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>J18: a click on the tractor starts its engine and shows the input panel; the harvest button lowers the harrows; a finger on the steering wheel turns the front wheels; a finger dragging the map takes the camera off the tractor, which stops the engine.</summary>
+    /// <summary>A click on the tractor starts its engine and shows the input panel; the harvest button lowers the harrows; a finger on the steering wheel turns the front wheels; a finger dragging the map takes the camera off the tractor, which stops the engine.</summary>
     [Fact]
     public void TractorStartsHarrowsAndStops()
     {
@@ -99,7 +99,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>J19: on a loaded farm each visitor has come back with its saved quest and parks in its own slot.</summary>
+    /// <summary>On a loaded farm each visitor has come back with its saved quest and parks in its own slot.</summary>
     [Fact]
     public void VisitorsParkWithTheirQuests()
     {
@@ -110,7 +110,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>J19: vehicles waiting for each other in a circle that does not hold the asking one end the search (no endless recursion).</summary>
+    /// <summary>Vehicles waiting for each other in a circle that does not hold the asking one end the search (no endless recursion).</summary>
     [Fact]
     public void TrafficCycleSearchEndsOnACircleBehind()
     {
@@ -123,7 +123,7 @@ public class WorldTests
         Assert.True(cars[1].FindCycle());
     }
 
-    /// <summary>J21: the disco party is paid in coins, starts with its layer and ends after its duration.</summary>
+    /// <summary>The disco party is paid in coins, starts with its layer and ends after its duration.</summary>
     [Fact]
     public void DiscoPartyStartsAndEnds()
     {
@@ -142,7 +142,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>J22: with no ad to show, the cinema offers no ticket and the gift tree no ad; nothing is paid.</summary>
+    /// <summary>With no ad to show, the cinema offers no ticket and the gift tree no ad; nothing is paid.</summary>
     [Fact]
     public void AdBuildingsWithoutAdPayNothing()
     {
@@ -165,7 +165,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>J23: the gate shows the farm name and follows a rename; a click opens the farmer's diary; the atlas counts what the level unlocks.</summary>
+    /// <summary>The gate shows the farm name and follows a rename; a click opens the farmer's diary; the atlas counts what the level unlocks.</summary>
     [Fact]
     public void GateShowsFarmNameAndAtlasFollowsLevel()
     {
@@ -187,7 +187,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>J13: land is bought with land deeds: the area clears, the land expands and experience is paid; its fences ring it.</summary>
+    /// <summary>Land is bought with land deeds: the area clears, the land expands and experience is paid; its fences ring it.</summary>
     [Fact]
     public void LandIsBoughtWithDeeds()
     {
@@ -207,7 +207,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>J16: a lure is thrown from the boat, a fish bites after six seconds and is fought until caught (a few throws at most) by holding the fishing panel, which shows while the player fishes; closing the fish caught panel pays the reward.</summary>
+    /// <summary>A lure is thrown from the boat, a fish bites after six seconds and is fought until caught (a few throws at most) by holding the fishing panel, which shows while the player fishes; closing the fish caught panel pays the reward.</summary>
     [Fact]
     public void FishBitesAndIsCaught()
     {
@@ -261,7 +261,7 @@ public class WorldTests
         }
     }
 
-    /// <summary>J17: a fishing competition from the backend keeps the heaviest catch of each listed fish and sends the sum to its leaderboard.</summary>
+    /// <summary>A fishing competition from the backend keeps the heaviest catch of each listed fish and sends the sum to its leaderboard.</summary>
     [Fact]
     public void FishingCompetitionScoresBestCatches()
     {
