@@ -23,11 +23,11 @@ public class AnimalBuildingInfoPanel : BuildingInfoPanel {
 	}
 
 	protected override Transform CreateContentView() {
-		Transform transform = base.CreateContentView();
-		Button helpButton = transform.Find("HelpButton").GetComponent<Button>();
+		Transform contentView = base.CreateContentView();
+		Button helpButton = contentView.Find("HelpButton").GetComponent<Button>();
 		helpButton.gameObject.SetActive(true);
 		Utils.SetListener(helpButton.onClick, OnHelpClick);
-		return transform;
+		return contentView;
 	}
 
 	private void OnHelpClick() {
@@ -93,16 +93,16 @@ public class AnimalBuildingInfoPanel : BuildingInfoPanel {
 
 	protected override void OnDragStart(DragObject item) {
 		base.OnDragStart(item);
-		bool flag = (item as ListItem).index == 0;
+		bool feedRow = (item as ListItem).index == 0;
 		// The swipe hit width scales with the width of the dragged icon.
-		float num = item.worldRect.width * DEFAULT_HIT_RECT_FACTOR;
-		if (flag) {
+		float hitThickness = item.worldRect.width * DEFAULT_HIT_RECT_FACTOR;
+		if (feedRow) {
 			this._swipe = new AnimalFeeder(this, _animalBuilding.GetAnimalType()) {
-				raycastThickness = num
+				raycastThickness = hitThickness
 			};
 		} else {
 			this._swipe = new AnimalCollector(_animalBuilding.GetAnimalType()) {
-				raycastThickness = num
+				raycastThickness = hitThickness
 			};
 		}
 	}
