@@ -82,26 +82,26 @@ public class PooController : LazyMonoBehaviour, SerializableObject
 
 	private void Cleanup()
 	{
-		for (int num = _allPoos.Count - 1; num >= 0; num--)
+		for (int i = _allPoos.Count - 1; i >= 0; i--)
 		{
-			GameObject gameObject = _allPoos[num];
-			ObjectPool.Dispose(gameObject, 0f);
-			_allPoos.Remove(gameObject);
+			GameObject poo = _allPoos[i];
+			ObjectPool.Dispose(poo, 0f);
+			_allPoos.Remove(poo);
 		}
 	}
 
 	private void AddPoosOnComeBack()
 	{
-		DateTime dateTime = Utils.CurrentTimeUtc();
-		TimeSpan timeSpan = dateTime.Subtract(_lastPooDate);
+		DateTime now = Utils.CurrentTimeUtc();
+		TimeSpan timeAway = now.Subtract(_lastPooDate);
 		// Example: 3600 seconds away with a delay of 600 gives 6 droppings before clamping.
-		int num = Mathf.FloorToInt(Convert.ToSingle(timeSpan.TotalSeconds) / (float)_pooAbsenceDelay);
-		num = ClampPoosToSpawn(num);
-		for (int i = 0; i < num; i++)
+		int poosToSpawn = Mathf.FloorToInt(Convert.ToSingle(timeAway.TotalSeconds) / (float)_pooAbsenceDelay);
+		poosToSpawn = ClampPoosToSpawn(poosToSpawn);
+		for (int i = 0; i < poosToSpawn; i++)
 		{
 			SpawnAnimalPoo(false, true);
 		}
-		_lastPooDate = dateTime;
+		_lastPooDate = now;
 	}
 
 	private int ClampPoosToSpawn(int amount)
