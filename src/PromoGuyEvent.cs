@@ -133,8 +133,8 @@ public class PromoGuyEvent : TimedEvent, SerializableObject
 		_duration = reader.Read<int>();
 		_discount = reader.Read<int>();
 		_items = new List<Type>();
-		int num = reader.Read<int>();
-		for (int i = 0; i < num; i++)
+		int count = reader.Read<int>();
+		for (int i = 0; i < count; i++)
 		{
 			_items.Add(Type.GetType(reader.Read<string>()));
 		}
