@@ -71,7 +71,7 @@ public class PetInfoPanel : AnimalInfoPanel
         MapObject animal = obj as MapObject;
         Bounds bounds = animal.GetBounds();
         Vector3 size = bounds.size;
-        float sizz = size.z;
+        float depth = size.z;
         // Example: bounds of 2 x 1 x 3 give a cube of side 2.7.
         float maxSize = Mathf.Max(new float[] { size.x, size.y, size.z }) * 0.9f;
         bounds.size = Vector3.one * maxSize;
@@ -79,7 +79,7 @@ public class PetInfoPanel : AnimalInfoPanel
         CameraController c = CameraController.instance;
         Vector3 offsetDir = 
             animal.gameObject.transform.position + 
-            c.gameObject.transform.TransformDirection(Vector3.left * sizz / 5);
+            c.gameObject.transform.TransformDirection(Vector3.left * depth / 5);
         Rect screenFreeSpace = GetScreenFreeSpace();
         _cameraData = c.FocusOnTarget(bounds, offsetDir, screenFreeSpace, 1f);
     }
