@@ -127,12 +127,12 @@ public class Recipe : IComparable<Recipe>
 	public int CompareTo(Recipe other)
 	{
 		int minLevel = product.product.GetMinLevel();
-		int minLevel2 = other.product.product.GetMinLevel();
-		if (minLevel > minLevel2)
+		int otherMinLevel = other.product.product.GetMinLevel();
+		if (minLevel > otherMinLevel)
 		{
 			return 1;
 		}
-		if (minLevel < minLevel2)
+		if (minLevel < otherMinLevel)
 		{
 			return -1;
 		}
