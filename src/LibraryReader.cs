@@ -76,9 +76,9 @@ internal class LibraryReader : MonoBehaviour
 		ResourceRequest request = Resources.LoadAsync<TextAsset>(csvPath);
         yield return request;
         TextAsset textAsset = request.asset as TextAsset;
-        string audioData2 = textAsset != null ? textAsset.text : string.Empty;
-        if (audioData2 != string.Empty)
-            callback(audioData2);
+        string csvText = textAsset != null ? textAsset.text : string.Empty;
+        if (csvText != string.Empty)
+            callback(csvText);
         else
             Debug.LogWarning("There is no file at " + csvPath + " or this file is empty!");
     }
