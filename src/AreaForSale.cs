@@ -189,7 +189,6 @@ public class AreaForSale : Obstacle {
 	}
 
 	protected override void FreeSpaceOnMap() {
-		Map map = GameController.map;
 		Bounds bounds = GetBounds();
 		GameController.map.MarkSectorsFree(bounds, this);
 		UpdateNavigationGraph(bounds);

@@ -332,8 +332,6 @@ public class CloudSerializationProvider : MonoBehaviour
 		if (name == null)
 			return;
 
-		string filePath = data.GetFilePath(name);
-
 		byte[] blob = data.GetData(name);
 		// The store holds strings, so data goes in as base64. A null blob removes both the key and
 		// its "_time" key, so no stale cloud copy remains.

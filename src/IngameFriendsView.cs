@@ -41,7 +41,6 @@ public class IngameFriendsView : RelationshipsView
         base.OnBeforePopulate(item, forObject);
 
         PlayerRelationship pr = (PlayerRelationship)item.tagObject;
-        PlayerRelationship newRelationship = forObject as PlayerRelationship;
         if (pr != null && (object)pr != forObject)
         {
             MarkNotified(pr);
