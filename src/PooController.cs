@@ -106,10 +106,9 @@ public class PooController : LazyMonoBehaviour, SerializableObject
 
 	private int ClampPoosToSpawn(int amount)
 	{
-		int num = amount;
-		num = Mathf.Clamp(num, 0, _poosMax);
+		int poos = Mathf.Clamp(amount, 0, _poosMax);
 		// No more droppings than animals, so each catch-up batch stays below both limits.
-		return Mathf.Clamp(num, 0, GameController.animals.Count);
+		return Mathf.Clamp(poos, 0, GameController.animals.Count);
 	}
 
 	private void SpawnAnimalPoo(bool withAnim, bool playersFarm)
