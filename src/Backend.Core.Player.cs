@@ -112,7 +112,7 @@ public class Player : SerializableObject {
 		score = reader.ReadAfterVersion(1017, 0L);
 		likes = reader.ReadAfterVersion(1021, 0L);
 		medalScore = reader.ReadAfterVersion(1021, 0L);
-		avatarIndex = reader.ReadAfterVersion((short) 1141, (short) 0);
+		avatarIndex = reader.ReadAfterVersion(1141, (short) 0);
 	}
 
 	public override bool Equals (object obj) {

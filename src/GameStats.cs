@@ -37,7 +37,7 @@ public class GameStats : SerializableObject {
 		// A zero fish count is seeded from the fishing achievement total, so catches made before
 		// this counter existed are not lost.
 		if (_stats [GameEvent.Type.FISH_CAUGHT] == 0) {
-			_stats [GameEvent.Type.FISH_CAUGHT] = (long)Achievements.instance.GetSumaryCounterForGroup ("Fishing.Fish");
+			_stats [GameEvent.Type.FISH_CAUGHT] = Achievements.instance.GetSumaryCounterForGroup ("Fishing.Fish");
 		}
 	}
 
