@@ -599,7 +599,7 @@ public class GameController : LazyMonoBehaviour, SerializableObject, BackendObse
         GlobalEventMetrics metrics = GlobalEventMetrics.instance;
 
         // Fake friend stock is regenerated after 86400 s, one day.
-        _fakeFriendsShopItems = new AsyncDataLoader<List<ShopBox>>(GenerateFakeFriendShopItems, 86400);
+        _fakeFriendsShopItems = new AsyncDataLoader<List<ShopBox>>(GenerateFakeFriendShopItems, Utils.DAY);
 
         base.Awake();
     }
@@ -2124,7 +2124,7 @@ public class GameController : LazyMonoBehaviour, SerializableObject, BackendObse
                     }
 
                     // Mark restored
-                    _fakeFriendsShopItems = new AsyncDataLoader<List<ShopBox>>(GenerateFakeFriendShopItems, 86400, restored, until);
+                    _fakeFriendsShopItems = new AsyncDataLoader<List<ShopBox>>(GenerateFakeFriendShopItems, Utils.DAY, restored, until);
                 }
             }
 

@@ -143,7 +143,7 @@ public class SocialListManager : LazyMonoBehaviour, SerializableObject, BackendO
 
         // Cached data expires after 3600 seconds, after which the next request reloads from the
         // backend.
-        _dataLoader = new AsyncDataLoader<RelationshipsContainer>(LoadRelationships, 3600); // 1 h
+        _dataLoader = new AsyncDataLoader<RelationshipsContainer>(LoadRelationships, Utils.HOUR);
     }
 
     protected override void OnGameInitialized(){
