@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-/// <summary>Issue 13, farm jobs: queued production, storage and shop rules, bees and flower beds, pets.</summary>
+/// <summary>Farm jobs: queued production, storage and shop rules, bees and flower beds, pets.</summary>
 public class FarmJobsTests
 {
     /// <summary>The player comes back after the absence: the game pauses, the clock moves on, the game resumes.</summary>

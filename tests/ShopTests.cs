@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.EventSystems;
 using Xunit;
 
-/// <summary>Issue 11: the farm shop lists what the sheets price and places what is bought by a drag from its row onto the map.</summary>
+/// <summary>The farm shop lists what the sheets price and places what is bought by a drag from its row onto the map.</summary>
 public class ShopTests
 {
     /// <summary>Opens the shop from the HUD button on the tab of the type (a tap on the tab button) and finds the type's row.</summary>
