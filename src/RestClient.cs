@@ -383,8 +383,7 @@ public class RestClient
         {
             var form = new WWWForm();
             form.AddBinaryData("data", _bytes);
-            UnityWebRequest www = UnityWebRequest.Post(this.url, form);
-            return www;
+            return UnityWebRequest.Post(this.url, form);
         }
     }
 

@@ -75,8 +75,7 @@ public class SyranorClient {
 	}
 
 	private AuthResult Deserializer(byte[] input) {
-		AuthResult ret = Utils.FromJson<AuthResult>(Encoding.UTF8.GetString(input));
-		return ret;
+		return Utils.FromJson<AuthResult>(Encoding.UTF8.GetString(input));
 	}
 
 	private void OnLoggedIn(AuthResult result) {
