@@ -114,22 +114,22 @@ public class PetInfoPanel : AnimalInfoPanel
             case PetInfoPanel.ACTIONS_FUN:
                     // Only revealed toys are listed; locked ones still appear and are sorted after
                     // unlocked ones by ToysAdapter.
-                    ToysAdapter be = new ToysAdapter(_pet.GetToys().Where(t => t.IsRevealed()));
-                    be.showBadges = false;
-                    be.tooltipFormatter = (Product, transform, index) => { FormatTooltip(Product, transform, index, _funBarIndicator.GetComponent<ProgressButton>()); };
-                    return be;
+                    ToysAdapter toysAdapter = new ToysAdapter(_pet.GetToys().Where(t => t.IsRevealed()));
+                    toysAdapter.showBadges = false;
+                    toysAdapter.tooltipFormatter = (product, transform, index) => { FormatTooltip(product, transform, index, _funBarIndicator.GetComponent<ProgressButton>()); };
+                    return toysAdapter;
 			case PetInfoPanel.ACTIONS_FEED:
-                    ProductActionAdapter adapter = new ProductActionAdapter(_pet.GetFoodProducts().Where(p => p.IsUnlocked()));
-                    adapter.tooltipFormatter = (Product, transform, index) => { FormatTooltip(Product, transform, index, _fedBarIndicator.GetComponent<ProgressButton>()); };
-                    return adapter;
+                    ProductActionAdapter foodAdapter = new ProductActionAdapter(_pet.GetFoodProducts().Where(p => p.IsUnlocked()));
+                    foodAdapter.tooltipFormatter = (product, transform, index) => { FormatTooltip(product, transform, index, _fedBarIndicator.GetComponent<ProgressButton>()); };
+                    return foodAdapter;
             case PetInfoPanel.ACTIONS_HEAL:
-                ProductActionAdapter adapter2 = new ProductActionAdapter(_pet.GetMedicines().Where(p => p.IsUnlocked()));
-                adapter2.tooltipFormatter = (Product, transform, index) => { FormatTooltip(Product, transform, index, _healthBarIndicator.GetComponent<ProgressButton>()); };
-                return adapter2;
+                ProductActionAdapter medicinesAdapter = new ProductActionAdapter(_pet.GetMedicines().Where(p => p.IsUnlocked()));
+                medicinesAdapter.tooltipFormatter = (product, transform, index) => { FormatTooltip(product, transform, index, _healthBarIndicator.GetComponent<ProgressButton>()); };
+                return medicinesAdapter;
 		    case PetInfoPanel.ACTIONS_ENERGY:
-				ProductActionAdapter adapter3 = new ProductActionAdapter(_pet.GetEnergizers().Where(p => p.IsUnlocked()));
-                adapter3.tooltipFormatter = (Product, transform, index) => { FormatTooltip(Product, transform, index, _energyBarIndicator.GetComponent<ProgressButton>()); };
-                return adapter3;
+				ProductActionAdapter energizersAdapter = new ProductActionAdapter(_pet.GetEnergizers().Where(p => p.IsUnlocked()));
+                energizersAdapter.tooltipFormatter = (product, transform, index) => { FormatTooltip(product, transform, index, _energyBarIndicator.GetComponent<ProgressButton>()); };
+                return energizersAdapter;
 		}
         return base.GetAdapter(category);
     }
