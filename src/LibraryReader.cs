@@ -52,11 +52,11 @@ internal class LibraryReader : MonoBehaviour
         if (SoundManager.DEBUG)
         {
             csvPath = GetStreamingAssetsURL() + "/" + csvPath;
-            WWW vbdataCsv = new WWW(csvPath);
+            WWW csvRequest = new WWW(csvPath);
 
-            yield return vbdataCsv;
+            yield return csvRequest;
 
-            string audioData = vbdataCsv.text;
+            string audioData = csvRequest.text;
             // On an empty or missing file the callback is never invoked, so the sound library
             // keeps its previous contents.
             if (audioData != string.Empty)
