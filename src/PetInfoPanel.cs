@@ -71,7 +71,7 @@ public class PetInfoPanel : AnimalInfoPanel
         MapObject animal = obj as MapObject;
         Bounds bounds = animal.GetBounds();
         Vector3 size = bounds.size;
-        float sizz = size.z;
+        float depth = size.z;
         // Example: bounds of 2 x 1 x 3 give a cube of side 2.7.
         float maxSize = Mathf.Max(new float[] { size.x, size.y, size.z }) * 0.9f;
         bounds.size = Vector3.one * maxSize;
@@ -79,7 +79,7 @@ public class PetInfoPanel : AnimalInfoPanel
         CameraController c = CameraController.instance;
         Vector3 offsetDir = 
             animal.gameObject.transform.position + 
-            c.gameObject.transform.TransformDirection(Vector3.left * sizz / 5);
+            c.gameObject.transform.TransformDirection(Vector3.left * depth / 5);
         Rect screenFreeSpace = GetScreenFreeSpace();
         _cameraData = c.FocusOnTarget(bounds, offsetDir, screenFreeSpace, 1f);
     }
@@ -114,22 +114,22 @@ public class PetInfoPanel : AnimalInfoPanel
             case PetInfoPanel.ACTIONS_FUN:
                     // Only revealed toys are listed; locked ones still appear and are sorted after
                     // unlocked ones by ToysAdapter.
-                    ToysAdapter be = new ToysAdapter(_pet.GetToys().Where(t => t.IsRevealed()));
-                    be.showBadges = false;
-                    be.tooltipFormatter = (Product, transform, index) => { FormatTooltip(Product, transform, index, _funBarIndicator.GetComponent<ProgressButton>()); };
-                    return be;
+                    ToysAdapter toysAdapter = new ToysAdapter(_pet.GetToys().Where(t => t.IsRevealed()));
+                    toysAdapter.showBadges = false;
+                    toysAdapter.tooltipFormatter = (product, transform, index) => { FormatTooltip(product, transform, index, _funBarIndicator.GetComponent<ProgressButton>()); };
+                    return toysAdapter;
 			case PetInfoPanel.ACTIONS_FEED:
-                    ProductActionAdapter adapter = new ProductActionAdapter(_pet.GetFoodProducts().Where(p => p.IsUnlocked()));
-                    adapter.tooltipFormatter = (Product, transform, index) => { FormatTooltip(Product, transform, index, _fedBarIndicator.GetComponent<ProgressButton>()); };
-                    return adapter;
+                    ProductActionAdapter foodAdapter = new ProductActionAdapter(_pet.GetFoodProducts().Where(p => p.IsUnlocked()));
+                    foodAdapter.tooltipFormatter = (product, transform, index) => { FormatTooltip(product, transform, index, _fedBarIndicator.GetComponent<ProgressButton>()); };
+                    return foodAdapter;
             case PetInfoPanel.ACTIONS_HEAL:
-                ProductActionAdapter adapter2 = new ProductActionAdapter(_pet.GetMedicines().Where(p => p.IsUnlocked()));
-                adapter2.tooltipFormatter = (Product, transform, index) => { FormatTooltip(Product, transform, index, _healthBarIndicator.GetComponent<ProgressButton>()); };
-                return adapter2;
+                ProductActionAdapter medicinesAdapter = new ProductActionAdapter(_pet.GetMedicines().Where(p => p.IsUnlocked()));
+                medicinesAdapter.tooltipFormatter = (product, transform, index) => { FormatTooltip(product, transform, index, _healthBarIndicator.GetComponent<ProgressButton>()); };
+                return medicinesAdapter;
 		    case PetInfoPanel.ACTIONS_ENERGY:
-				ProductActionAdapter adapter3 = new ProductActionAdapter(_pet.GetEnergizers().Where(p => p.IsUnlocked()));
-                adapter3.tooltipFormatter = (Product, transform, index) => { FormatTooltip(Product, transform, index, _energyBarIndicator.GetComponent<ProgressButton>()); };
-                return adapter3;
+				ProductActionAdapter energizersAdapter = new ProductActionAdapter(_pet.GetEnergizers().Where(p => p.IsUnlocked()));
+                energizersAdapter.tooltipFormatter = (product, transform, index) => { FormatTooltip(product, transform, index, _energyBarIndicator.GetComponent<ProgressButton>()); };
+                return energizersAdapter;
 		}
         return base.GetAdapter(category);
     }
