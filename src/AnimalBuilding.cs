@@ -179,8 +179,8 @@ public abstract partial class AnimalBuilding : Building, IPointerClickHandler {
 		animal.building = this;
 		_animals.Add(animal);
 		int price = FarmAnimal.GetParameter<int>(animal.GetType(), Params.PRICE);
-		int num = GameController.instance.GetAnimalsCountForType(animal.GetType());
-		Shop.UpdateItemPrice(animal.GetType(), num, price);
+		int animalCount = GameController.instance.GetAnimalsCountForType(animal.GetType());
+		Shop.UpdateItemPrice(animal.GetType(), animalCount, price);
 	}
 
 	public bool IsRoomForAnotherAnimal() {

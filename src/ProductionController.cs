@@ -178,11 +178,11 @@ public abstract class ProductionController : Handler, SerializableObject
 		{
 			if (CanProduce())
 			{
-				double num = Utils.CurrentTimeSeconds();
+				double now = Utils.CurrentTimeSeconds();
 				// Example: 0.1 s of a 10 s recipe at multiplier 2 adds 0.02.
-				_productionProgress = (float)((double)_productionProgress + (num - _lastProgressTime) / (double)productionTime * (double)GetProductionSpeedMultiplier());
+				_productionProgress = (float)((double)_productionProgress + (now - _lastProgressTime) / (double)productionTime * (double)GetProductionSpeedMultiplier());
 				_productionProgress = Mathf.Clamp(_productionProgress, 0f, 1f);
-				_lastProgressTime = num;
+				_lastProgressTime = now;
 				OnProgress(_productionProgress);
 				if (_productionProgress >= 1f)
 				{
@@ -431,24 +431,24 @@ public abstract class ProductionController : Handler, SerializableObject
 	protected virtual void RestoreProductionState()
 	{
 		// Clock going backwards counts as no elapsed time.
-		double num = Utils.CurrentTimeSeconds() - _lastProgressTime;
-		if (num < 0.0)
+		double elapsed = Utils.CurrentTimeSeconds() - _lastProgressTime;
+		if (elapsed < 0.0)
 		{
-			num = 0.0;
+			elapsed = 0.0;
 		}
-		double num2 = (1f - _productionProgress) * (float)productionTime;
+		double timeLeft = (1f - _productionProgress) * (float)productionTime;
 		if (_autoFinalize)
 		{
 			// With auto-finalize, whole cycles that fit in the absence are produced at once.
 			// Example: 100 s away, 30 s left, 40 s time gives two finalized cycles.
-			while (productionTime > 0 && num - num2 > 0.0 && CanProduce())
+			while (productionTime > 0 && elapsed - timeLeft > 0.0 && CanProduce())
 			{
 				OnProductionFinalized(_currentRecipe);
-				num -= (float)productionTime;
+				elapsed -= (float)productionTime;
 			}
 		}
 		// Leftover time advances the current cycle, clamped to one.
-		_productionProgress = Mathf.Clamp(_productionProgress + (float)num / (float)productionTime, 0f, 1f);
+		_productionProgress = Mathf.Clamp(_productionProgress + (float)elapsed / (float)productionTime, 0f, 1f);
 		if (_productionProgress == 1f)
 		{
 			OnProgress(_productionProgress);

@@ -204,9 +204,9 @@ public class PubSubClient<EventT> where EventT : PubSubEvent
         var acks = new AckRequest(ids);
 
         var url = subscriberURL + ":acknowledge";
-        var Ackwest = new RestClient.JsonRequest(url, acks, UnityWebRequest.kHttpVerbPOST);
+        var ackRequest = new RestClient.JsonRequest(url, acks, UnityWebRequest.kHttpVerbPOST);
 
-        restClient.Execute<int>(Ackwest, v => Debug.Log("Messages ack"), null);
+        restClient.Execute<int>(ackRequest, v => Debug.Log("Messages ack"), null);
     }
 
     #region Serializer / Deserializer

@@ -64,7 +64,7 @@ public static class RecipesManager
 		{
 			Dictionary<string, object> dictionary = (Dictionary<string, object>)data[Params.INGREDIENTS];
 			Ingredient[] array = new Ingredient[dictionary.Count];
-			int num = 0;
+			int index = 0;
 			foreach (string key in dictionary.Keys)
 			{
 				Type type = Type.GetType(key);
@@ -78,11 +78,11 @@ public static class RecipesManager
 				if (type.IsAbstract)
 				{
 					// Abstract types become ingredients that accept any matching product.
-					array[num++] = new Ingredient(new AbstractProduct(type), count);
+					array[index++] = new Ingredient(new AbstractProduct(type), count);
 				}
 				else
 				{
-					array[num++] = new Ingredient(type, count);
+					array[index++] = new Ingredient(type, count);
 				}
 			}
 			return array;
