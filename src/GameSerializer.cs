@@ -974,14 +974,17 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 					Utils.OverwriteFileIfNewer(_saveData.controllersDataPath, _saveData.backupControllersDataPath);
 					Utils.OverwriteFileIfNewer(_saveData.mapDataPath, _saveData.backupMapDataPath);
 					Utils.OverwriteFileIfNewer(_saveData.metaDataPath, _saveData.backupMetaDataPath);
+					Utils.OverwriteFileIfNewer(_saveData.transientDataPath, _saveData.backupTransientDataPath);
 
 					WriteStateBytes(_saveData.tmpControllersDataPath, _saveData.controllersData, obfuscate: true);
 					WriteStateBytes(_saveData.tmpMapDataPath, _saveData.mapData, obfuscate: true);
 					WriteStateBytes(_saveData.tmpMetaDataPath, _saveData.metaData, obfuscate: false);
+					WriteStateBytes(_saveData.tmpTransientDataPath, _saveData.transientData, obfuscate: true);
 
 					Utils.MoveFile(_saveData.tmpControllersDataPath, _saveData.controllersDataPath, true);
 					Utils.MoveFile(_saveData.tmpMapDataPath, _saveData.mapDataPath, true);
 					Utils.MoveFile(_saveData.tmpMetaDataPath, _saveData.metaDataPath, true);
+					Utils.MoveFile(_saveData.tmpTransientDataPath, _saveData.transientDataPath, true);
 				}
 			}
 			catch(Exception e)

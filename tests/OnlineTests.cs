@@ -171,6 +171,14 @@ public class OnlineTests
         Assert.True(game.RunUntil(() => GameController.playerManager.IsCurrentPlayerMe() && GameHost.isLoaded, 3000));
         Assert.Equal(coins - 5, GameController.store.coins);
         Assert.Equal(wheat + 2, Storage.GetCount(typeof(Wheat)));
+        // Back home, more wheat is saved; the next start has it, not the storage of the visit.
+        new ProductCount(typeof(Wheat), 1).Collect();
+        game.QuitSaved();
+        game.Dispose();
+        using var again = new GameHost(game.dataPath);
+        again.Start();
+        Assert.True(again.RunUntilLoaded(3000));
+        Assert.Equal(wheat + 3, Storage.GetCount(typeof(Wheat)));
     }
 
     [Fact]
