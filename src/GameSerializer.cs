@@ -769,8 +769,8 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 			mapData = writer.stream.ReadAllBytes();
 		}
 
-		// SaveObjects reports write errors through RollbackStateSave, which sets _failed. The map
-		// bytes are only taken when every object was written.
+		// SaveObjects and SaveObjectsState report write errors through RollbackStateSave, which sets
+		// _failed. The map bytes are only taken when every object was written.
 		if (_failed)
 			yield break;
 		_saveData.mapData = mapData;
@@ -1076,7 +1076,10 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 			}
 
 			if (exception != null)
+			{
+				RollbackStateSave(exception);
 				break;
+			}
 
 			if (++i % _objectsPerFrame == 0)
 			{

@@ -34,6 +34,33 @@ public class StartTests
             Assert.Equal(name, GameController.farmName);
             Assert.Equal(level, GameController.farmLevel);
             Assert.Equal(coins, GameController.store.coins);
+            // A controller failing to write: the save is refused and said so, and the saved files stay as they were.
+            Assert.True(game.RunUntil(() => !Backend.instance.HasUnsavedState(), 300));
+            string controllers = GameSerializer.DefaultSaveData().controllersDataPath;
+            byte[] saved = File.ReadAllBytes(controllers);
+            GameSerializer.RegisterController("GameSettings", new FailingController());
+            try
+            {
+                GameController.serializer.SaveStateSync();
+            }
+            finally
+            {
+                GameSerializer.RegisterController(GameController.settings);
+            }
+            Assert.Equal(saved, File.ReadAllBytes(controllers));
+            Assert.True(UIController.hud.saveFailButton.gameObject.activeSelf);
+        }
+    }
+
+    private class FailingController : SerializableObject
+    {
+        public void WriteState(ES2Writer writer)
+        {
+            throw new IOException("No space left on device");
+        }
+
+        public void ReadState(StateReader reader)
+        {
         }
     }
 
