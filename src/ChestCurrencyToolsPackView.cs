@@ -27,9 +27,9 @@ public class ChestCurrencyToolsPackView : ToolsPackView {
         int currencyToolsIndex = 0;
         int otherToolsIndex = 0;
         foreach (ProductCount pc in ev.item.items) {
-            // Only the image is set here; the chest count label is not updated in this view.
             if (pc.product is TreasureChestProduct) {
                 TreasureChest.SetImage(((TreasureChestProduct)pc.product).GetChestType(), _chest);
+                _chestCount.text = pc.count.ToString();
             } else if (pc.product is SpecialProduct) {
                 DisplayProduct(pc, _currencyTools, currencyToolsIndex++);
             } else {

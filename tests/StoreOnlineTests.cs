@@ -59,6 +59,13 @@ public class StoreOnlineTests
         Assert.True(pack.Find("Coins").gameObject.activeSelf);
         Assert.True(pack.Find("Tools/1").gameObject.activeSelf);
         Assert.False(pack.Find("Tools/2").gameObject.activeSelf);
+        Panel.current.Dismiss();
+        game.RunFrames(5);
+        // A chest with currencies and tools: the chest's count is shown.
+        var items = new System.Collections.Generic.List<ProductCount> { new ProductCount(TreasureChestProduct.FromChestType(typeof(TreasureChestSilver)), 2), new ProductCount(typeof(Gems), 50), new ProductCount(typeof(Coins), 500), new ProductCount(typeof(Saw), 3) };
+        UIController.instance.ShowTimeLimitedOfferPanel(new IAPDiscount(new VirtualItem("chest_tools_pack", "chest_tools_pack", items), Utils.CurrentTime(), 1), null);
+        Assert.True(game.RunUntil(() => Panel.IsShowing<SpecialOfferPanel>(), 10));
+        Assert.Equal("2", Panel.current.transform.Find("Wrapper/Items/ChestCurrencyToolsPack/TreasureChest/Count").GetComponent<UnityEngine.UI.Text>().text);
     }
 
     [Fact]
