@@ -18,9 +18,7 @@ public abstract class AdBuilding : Building, BackendObserver
 	{
 		base.OnGamePostLoad();
 
-		Events.Register((GameEvent e) => {
-			RefreshVisualState();
-		}, GameEvent.Type.WATCH_MOVIE,
+		Events.Register(OnAdEvent, GameEvent.Type.WATCH_MOVIE,
 		   GameEvent.Type.SPIN_FORTUNE_WHEEL,
 		   GameEvent.Type.ADS_AVAILABLE,
 		   GameEvent.Type.AD_WATCHED
@@ -41,14 +39,18 @@ public abstract class AdBuilding : Building, BackendObserver
 	protected override void OnDestroy()
 	{
 		base.OnDestroy();
-		// Removes every listener for these event types, not only the one this building registered.
-		Events.UnregisterAll(
+		Events.Unregister(OnAdEvent,
 			GameEvent.Type.WATCH_MOVIE,
 			GameEvent.Type.SPIN_FORTUNE_WHEEL,
 			GameEvent.Type.ADS_AVAILABLE,
 			GameEvent.Type.AD_WATCHED
 		);
 		CancelInvoke(RefreshVisualState);
+	}
+
+	private void OnAdEvent(GameEvent e)
+	{
+		RefreshVisualState();
 	}
 
 	protected abstract void RefreshVisualState();

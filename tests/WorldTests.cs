@@ -123,6 +123,24 @@ public class WorldTests
         Assert.True(cars[1].FindCycle());
     }
 
+    /// <summary>A car held before a locked waypoint and then switched off lets go of it: its opening reaches the car no more.</summary>
+    [Fact]
+    public void CarSwitchedOffWhileHeldByALockedWaypointIsLetGo()
+    {
+        Engine.Reset();
+        Waypoint here = new GameObject("Here").AddComponent<Waypoint>(), locked = new GameObject("Locked").AddComponent<Waypoint>();
+        locked.transform.position = new Vector3(5f, 0f, 0f);
+        here.next.Add(locked);
+        locked.SetLocked(true);
+        var car = new GameObject("Car", typeof(Rigidbody)).AddComponent<WaypointMovementController>();
+        car.FollowPath(here);
+        car.gameObject.SetActive(false);
+        int released = 0;
+        here.triggerCallback += (w, isOn) => released += isOn ? 0 : 1;
+        locked.SetLocked(false);
+        Assert.Equal(0, released);
+    }
+
     /// <summary>The disco party is paid in coins, starts with its layer and ends after its duration, the hummer's model shown again.</summary>
     [Fact]
     public void DiscoPartyStartsAndEnds()
@@ -163,6 +181,13 @@ public class WorldTests
             Assert.False(tree.IsAdAvailable());
             Show<ChristmasGiftTreePanel>(game, () => UIController.instance.ShowPanel<ChristmasGiftTreePanel>(tree.GetPanelPrefab(), tree));
             Assert.Null(tree.currentGift);
+            // The tree taken down lets go of its own listener only: the others still hear ad events.
+            int heard = 0;
+            Events.Register(e => heard++, GameEvent.Type.AD_WATCHED);
+            UnityEngine.Object.Destroy(tree.gameObject);
+            game.RunFrames(2);
+            Events.Trigger(GameEvent.Type.AD_WATCHED, typeof(Cinema));
+            Assert.Equal(1, heard);
         }
     }
 
