@@ -10,6 +10,7 @@ using System.Collections.Generic;
 public class WaypointMovementController : MovementController {
 	private Waypoint _currentWaypoint;
 	private Waypoint _previousWaypoint;
+	private Waypoint _awaitedWaypoint;
 	private Waypoint.Destination _destination;
 	private Vector3 _targetWaypointPosition;
 
@@ -82,6 +83,7 @@ public class WaypointMovementController : MovementController {
 				// Wait for the next waypoint to open; the current one is triggered on and its
 				// returned ticket stored.
 				nextWaypoint.triggerCallback += OnWaypointTrigger;
+				_awaitedWaypoint = nextWaypoint;
 				_tickets[_currentWaypoint] = _currentWaypoint.OnTrigger(true);
 				_waitingForTrigger = true;
 			}
@@ -100,6 +102,11 @@ public class WaypointMovementController : MovementController {
 	private void OnWaypointLeft(Waypoint waypoint) {
 		waypoint.OnLeft((w, ticket) => { _tickets[w] = ticket; });
 		waypoint.triggerCallback -= OnWaypointTrigger;
+		// A next waypoint still awaited is let go too, so it calls no vehicle that left.
+		if (_awaitedWaypoint != null) {
+			_awaitedWaypoint.triggerCallback -= OnWaypointTrigger;
+			_awaitedWaypoint = null;
+		}
 	}
 
 	private void OnWaypointTrigger(Waypoint waypoint, bool isOn) {
@@ -110,6 +117,7 @@ public class WaypointMovementController : MovementController {
 			// ticket.
 			if (waypoint != _currentWaypoint) {
 				waypoint.triggerCallback -= OnWaypointTrigger;
+				_awaitedWaypoint = null;
 				_currentWaypoint.OnTrigger(false);
 				_tickets[_currentWaypoint] = 0;
 			} else {
@@ -313,10 +321,10 @@ public class WaypointMovementController : MovementController {
 			next = next.Next(destination);
 			if (next == null) {
 				// At the end of the route, turn back once via turnBack toward start; when already
-				// headed to start, give up.
-				if (destination == start) {
+				// headed to start, or with no road to turn back on, give up.
+				if (destination == start || turnBack == null) {
 					return null;
-				} else if (turnBack != null) {
+				} else {
 					destination = start;
 					next = turnBack.outgoing;
 				}
