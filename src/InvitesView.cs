@@ -79,6 +79,8 @@ public class InvitesView : RecyclerListView
         _resultList.Clear();
         if (_tagInputField.text.Length == TAG_LENGTH)
         {
+            // Loading is turned on before the request starts, so an immediate callback ends it.
+            OnLoading(true);
             // A lookup that finds no player still calls OnDataAvailable, to end the loading state.
             GameController.socialListsManager.FindPlayerByTag(_tagInputField.text, delegate(Player player)
             {
@@ -88,9 +90,6 @@ public class InvitesView : RecyclerListView
                 }
                 OnDataAvailable();
             });
-            // Loading is turned on after the request starts, so an immediate callback is
-            // overridden by this call.
-            OnLoading(true);
         }
         else
         {
