@@ -88,8 +88,8 @@ public abstract class ToyController : Handler
             if(!_animal.movement.isJumping && (lastTrackTarget.x != target.x || lastTrackTarget.z != target.z)) 
             {
                 _animal.movement.RunTo(target);
+                lastTrackTarget = target;
             }
-            lastTrackTarget = target;
             yield return wait;
         }
         // Clearing the handle makes IsTrackingToy report false once play has ended.
