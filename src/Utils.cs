@@ -372,7 +372,7 @@ public static class Utils {
                     return component;
                 }
 
-                component = FindComponentInAllChildren<T>(child);
+                component = FindComponentInAllChildren<T>(child, filter);
                 if (component != null && !component.Equals(null) && filter(component)) {
                     return component;
                 }
