@@ -696,7 +696,8 @@ public static class Utils {
                 return element;
             }
         }
-        return default(T);
+        // A draw within epsilon of the sum passes every element: it falls to the last one that can be drawn.
+        return elements.LastOrDefault(e => weightSelector(e) > 0);
     }
 
     #region Object extension

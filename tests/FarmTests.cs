@@ -23,6 +23,9 @@ public class FarmTests
             Assert.DoesNotContain(new Honey(), forLevel3);
             Type drawn = Product.RandomizeProduct(3, typeof(AnimalProduct));
             Assert.True(typeof(AnimalProduct).IsAssignableFrom(drawn) && Product.GetMinLevel(drawn) <= 3);
+            // A weighted draw over one product of small chance (a chest's last card) never comes back empty, however the draw falls.
+            Product[] lastOne = { new Milk() };
+            Assert.DoesNotContain(null, Enumerable.Range(0, 100000).Select(i => lastOne.RandomWithWeight(p => 0.1f)));
 
             int gems = GameController.store.gems;
             Assert.True(new ConfirmableProductCount(typeof(Gems), 5).Spend());
