@@ -488,6 +488,9 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 
 	private void WriteStateBytes(string path, byte[] bytes, bool obfuscate)
 	{
+		// A slot without a file name (a recovery keeps the downloaded map) has no path: nothing to write.
+		if (path == null)
+			return;
 		if (bytes.Length == 0)
 			throw new MalformedStateException("Attempt to write empty byte array to file " + path);
 		byte[] byteToWrite = bytes;

@@ -30,7 +30,7 @@ public class ModesTests
     [Fact]
     public void StateReloadsAndFarmIsRecoveredFromBackend()
     {
-        string data;
+        string data, id;
         int coins;
         using (var game = LoadedGame.Start())
         {
@@ -71,6 +71,19 @@ public class ModesTests
             }
             Assert.True(game.RunUntilLoaded(3000));
             Assert.Equal(coins, GameController.store.coins);
+            id = GameController.playerManager.player.id;
+        }
+        // Another device's new farm takes the player's code: its farm is built for the player's level, saved and loaded.
+        using (var game = new GameHost(Engine.NewDataPath(), data + "-server"))
+        {
+            game.Start();
+            Assert.True(game.RunUntilLoaded(3000));
+            Assert.NotEqual(id, GameController.playerManager.player.id);
+            game.server.Store.UpdatePlayer(new System.Text.Json.Nodes.JsonObject { ["id"] = id, ["level"] = 4 }, null);
+            GameController.instance.RecoverPlayer(id, r => false);
+            Assert.True(game.RunUntil(() => GameHost.isLoaded && GameController.playerManager.player.id == id, 3000));
+            Assert.Equal(4, GameController.farmLevel);
+            Assert.Equal(8000, GameController.store.coins);
         }
     }
 
