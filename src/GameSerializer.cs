@@ -1182,8 +1182,9 @@ public class GameSerializer : LazyMonoBehaviour, BackendObserver
 
 	public void OnBackendAvailable()
 	{
-		// mapData is null until a save has run, so nothing is pushed before the first save.
-		if (_needsBackendUpdate && _saveData.mapData != null)
+		// mapData is null until a save has run, so nothing is pushed before the first save; as in
+		// SaveState, a read-only (visited) map never reaches the backend.
+		if (_needsBackendUpdate && !_saveData.isReadonly && _saveData.mapData != null)
 	    {
 	        byte[] mapData = _saveData.mapData;
 	        Backend.instance.SaveState(() => mapData, (id) => {
